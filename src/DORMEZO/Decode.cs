@@ -1,0 +1,241 @@
+using ReaderAPI.Core;
+using System;
+using System.Collections.Generic;
+
+namespace ReaderAPI.Protocol.DORMEZO
+{
+    /// <summary>
+    /// Rusty RFID Protocol (DORMEZO)数据类型解析
+    /// </summary>
+    internal class Decode : IProcess
+    {
+        private byte[] recvbuff;
+
+        /// <summary>
+        /// 获取由接收字节数组解析出来的消息
+        /// </summary>
+        public IMessage ConnectMessage
+        {
+            get
+            {
+                // The firmware version query is used as the probe message both when connecting and
+                // when disconnecting.
+                return new MsgFirmwareVersionQuery();
+            }
+        }
+        public IMessage DisconnectMessage
+        {
+            get
+            {
+                return new MsgFirmwareVersionQuery();
+            }
+        }
+
+        void IProcess.Parse(byte[] buff, out List<byte[]> msgAry)
+        {
+            msgAry = new List<byte[]>();
+            if (buff == null)
+                return;
+            byte[] m_buff = null;
+            byte[] newBuff;
+            if (recvbuff == null)
+            {
+                // Unconsumed bytes from the previous call are prepended, so a frame split across
+                // reads is rebuilt here. This state makes one Decode instance usable for one
+                // stream only.
+                recvbuff = buff;
+            }
+            else
+            {
+                newBuff = new byte[buff.Length + recvbuff.Length];
+                Array.Copy(recvbuff, 0, newBuff, 0, recvbuff.Length);
+                Array.Copy(buff, 0, newBuff, recvbuff.Length, buff.Length);
+                recvbuff = newBuff;
+            }
+
+            // Fewer than 8 bytes cannot hold even a header and tail, so they are kept for the next
+            // call.
+            if (recvbuff.Length < 8)
+                return;
+
+            m_buff = recvbuff;
+            // The carry buffer is cleared up front; every path that must keep a partial frame sets
+            // it again before returning.
+            recvbuff = null;
+
+            int i = 0;
+            int temp = 0;
+            int lastBegin = 0;
+            while (i < m_buff.Length - 1)
+            {
+                if (m_buff[i] == 0xA5 && m_buff[i + 1] == 0x5A)
+                {
+                    // Near the end of the buffer the length field may not have arrived yet, so the
+                    // tail from this sync pair on is carried over.
+                    if (i < m_buff.Length - 8)
+                    {
+                        temp = (m_buff[i + 2] << 8) + m_buff[i + 3];
+                    }
+                    else
+                    {
+                        recvbuff = new byte[m_buff.Length - i];
+                        Array.Copy(m_buff, i, recvbuff, 0, recvbuff.Length);
+                        if (i != lastBegin)
+                        {
+                            byte[] temp2 = new byte[i - lastBegin];
+                            Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
+                            Log.Debug("丢失的数据2：" + Util.ConvertByteArrayToHexString(temp2));
+                        }
+                        return;
+                    }
+                    //判断最大011B
+                    if (temp > 500 || temp <= 8)
+                    {
+                        i++;
+                    }
+                    else if (temp <= m_buff.Length - i)
+                    {
+                        byte[] m_msgs = new byte[temp];
+                        Array.Copy(m_buff, i, m_msgs, 0, m_msgs.Length);
+                        if (Common.ValidateMessage(m_msgs))
+                        {
+                            msgAry.Add(m_msgs);
+                            i += m_msgs.Length;
+                            lastBegin = i;
+                        }
+                        else
+                        {
+                            bool b = false;
+                            // On a bad checksum, scanning restarts at the next sync pair inside
+                            // the rejected span; if none is found, the whole span is dropped and
+                            // skipped.
+                            for (int k = i + 1; k < temp + i; k++)
+                            {
+                                if (m_buff[k] == 0xA5 && m_buff[k + 1] == 0x5A)
+                                {
+                                    b = true;
+                                    byte[] temp2 = new byte[k - lastBegin];
+                                    Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
+                                    Log.Debug("丢失的数据3：" + Util.ConvertByteArrayToHexString(temp2));
+                                    i = k; lastBegin = k;
+                                    break;
+                                }
+                            }
+                            if (!b)
+                            {
+                                byte[] temp2 = new byte[m_buff.Length - lastBegin];
+                                Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
+                                Log.Debug("丢失的数据4：" + Util.ConvertByteArrayToHexString(temp2));
+                                lastBegin = i = temp + i;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        recvbuff = new byte[m_buff.Length - i];
+                        Array.Copy(m_buff, i, recvbuff, 0, recvbuff.Length);
+                        // An incomplete frame normally waits for more data. When a long length is
+                        // claimed and more than 10 bytes are buffered, a later complete frame is
+                        // looked for so that a corrupt length field cannot stall the stream.
+                        if (temp > 50 && recvbuff.Length > 10)
+                        {
+                            bool b = false;
+                            for (int j = 1; j < recvbuff.Length - 1; j++)
+                            {
+                                if (recvbuff[j] == 0xA5 && recvbuff[j + 1] == 0x5A)
+                                {
+                                    int temp1 = 0;
+                                    if (j <= recvbuff.Length - 8)
+                                    {
+                                        temp1 = (recvbuff[j + 2] << 8) + recvbuff[j + 3];
+                                    }
+                                    // When j is within the last 8 bytes temp1 stays 0, and the
+                                    // zero-length candidate then fails validation.
+                                    if (temp1 <= recvbuff.Length - j)
+                                    {
+                                        byte[] m_msgs = new byte[temp1];
+                                        Array.Copy(recvbuff, j, m_msgs, 0, m_msgs.Length);
+                                        if (Common.ValidateMessage(m_msgs))
+                                        {
+                                            msgAry.Add(m_msgs);
+                                            i = i + j + m_msgs.Length;
+                                            lastBegin = i;
+                                            byte[] temp2 = new byte[j];
+                                            Array.Copy(recvbuff, 0, temp2, 0, temp2.Length);
+                                            Log.Debug("丢失的数据5：" + Util.ConvertByteArrayToHexString(temp2));
+                                            b = true;
+                                            recvbuff = null;
+                                            break;
+                                        }
+                                    }
+                                }
+                            }
+                            if (b)
+                            {
+                                // After recovering a frame the carry buffer is emptied and parsing
+                                // continues from just after it.
+                                continue;
+                            }
+                        }
+                        return;
+                    }
+                }
+                else
+                {
+                    // Reaching the last byte with no sync pair means everything since the last
+                    // good frame is discarded and only logged.
+                    if (i == m_buff.Length - 1)
+                    {
+                        byte[] temp2 = new byte[m_buff.Length - lastBegin];
+                        Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
+                        Log.Debug("丢失的数据1：" + Util.ConvertByteArrayToHexString(temp2));
+                    }
+                    i++;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 消息通知帧解析
+        /// </summary>
+        /// <param name="buff"></param>
+        /// <returns></returns>
+        public IMessageNotification ParseMessageNotification(byte[] recvMsg)
+        {
+            IMessageNotification msg = null;
+
+            uint msgType = getMessageID(recvMsg);
+            if (MessageType.msgType.ContainsKey((byte)msgType))
+            {
+                // The notification class is created by name from the type table inside this
+                // namespace; throwOnError makes a missing class throw instead of yielding null.
+                Type cmd = Type.GetType("ReaderAPI.Protocol.DORMEZO" + "." + MessageType.msgType[(byte)msgType], true);
+                msg = (IMessageNotification)Activator.CreateInstance(cmd, null);
+                msg.ReceivedData = recvMsg;
+            }
+
+            return msg;
+        }
+
+        public uint GetMessageID(byte[] msg)
+        {
+            return getMessageID(msg);
+        }
+        internal uint getMessageID(byte[] recvMsg)
+        {
+            uint rt = UInt32.MaxValue;
+            // A message shorter than 5 bytes has no type byte, so UInt32.MaxValue is returned, and
+            // casting it to a byte gives 0xFF for the table check.
+            if (recvMsg.Length >= 5)
+                rt = recvMsg[4];
+            if (MessageType.msgType.ContainsKey((byte)rt))
+            {
+                // A known response type is mapped back to its request ID so that replies can be
+                // matched with the command that was sent.
+                rt = MessageType.msgType[(byte)rt].RequestID;
+            }
+
+            return rt;
+        }
+    }
+}

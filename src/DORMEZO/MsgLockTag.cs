@@ -1,0 +1,126 @@
+using ReaderAPI.EntityClass;
+using System;
+
+namespace ReaderAPI.Protocol.DORMEZO {
+    internal class MsgLockTag : BaseMessage {
+        public MsgLockTag(LockTagParameter param) {
+            // 12 bytes is the password, 5 zero select bytes and a 3-byte lock payload.
+            int msgLength = 12;
+            int location = 0;
+            msgBody = new byte[msgLength];
+            Array.Copy(param.AccessPassword, 0, msgBody, location, param.AccessPassword.Length);
+            location += param.AccessPassword.Length;
+
+            location += 5;
+
+            int lockLoaction = 0;
+            byte lockParam = 0x00;
+            // This is the two-bit action: bit 1 is lock and bit 0 is permalock, so 0x03 is a
+            // permanent lock.
+            switch(param.LockType) {
+            case LockType.UnLock:
+                lockParam = 0x00;
+                break;
+            case LockType.Lock:
+                lockParam = 0x02;
+                break;
+            case LockType.PermanentUnLock:
+                lockParam = 0x01;
+                break;
+            case LockType.PermanentLock:
+                lockParam = 0x03;
+                break;
+            default:
+                break;
+            }
+
+            switch(param.LockMemory) {
+            // The payload is 20 bits. Each area has a two-bit mask field, set to 3 here, that lets
+            // its action apply, and a two-bit action field ten bits lower. The kill password uses
+            // bits 19-18 for the mask and bits 9-8 for the action.
+            case LockMemory.KillPassword:
+                lockLoaction += (3 << 18);
+                lockLoaction += (lockParam << 8);
+                break;
+            case LockMemory.AccessPassword:
+                lockLoaction += (3 << 16);
+                lockLoaction += (lockParam << 6);
+                break;
+            case LockMemory.EPC:
+                lockLoaction += (3 << 14);
+                lockLoaction += (lockParam << 4);
+                break;
+            case LockMemory.TID:
+                lockLoaction += (3 << 12);
+                lockLoaction += (lockParam << 2);
+                break;
+            case LockMemory.User:
+                lockLoaction += (3 << 10);
+                // For User with Lock the value is 0xC00 + 0x02 = 0x000C02.
+                lockLoaction += (lockParam << 0);
+                break;
+            // An unknown area leaves the payload at zero, so nothing is changed.
+            default:
+                break;
+            }
+
+            // The 20-bit value is sent as 3 big-endian bytes.
+            msgBody[location] = (byte)((lockLoaction >> 16) & 0xFF);
+            location += 1;
+            msgBody[location] = (byte)((lockLoaction >> 8) & 0xFF);
+            location += 1;
+            msgBody[location] = (byte)(lockLoaction & 0xFF);
+            location += 1;
+        }
+
+        public override MsgStatusCode StatusCode {
+            get {
+                if(rxData == null)
+                    return MsgStatusCode.Timeout;
+                statusCode = ReceivedMessage.Result ? MsgStatusCode.Success : MsgStatusCode.Failed;
+
+                return statusCode;
+            }
+
+            set {
+                statusCode = value;
+            }
+        }
+
+        public ReceivedInfo ReceivedMessage {
+            get {
+                if(msgBody == null)
+                    return null;
+                return new ReceivedInfo(msgBody);
+            }
+        }
+
+        public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo {
+            public ReceivedInfo(byte[] buff) : base(buff) { }
+
+            /// <summary>
+            /// 是否成功
+            /// </summary>
+            public bool Result {
+                get {
+                    bool ret = false;
+                    if(buff.Length >= 1)
+                        ret = (buff[0] == 0x01) ? true : false;
+                    return ret;
+                }
+            }
+
+            /// <summary>
+            /// 错误信息
+            /// </summary>
+            public byte Errflag {
+                get {
+                    byte ret = 0;
+                    if(buff.Length >= 2)
+                        ret = buff[1];
+                    return ret;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using ReaderAPI.EntityClass;
+using System;
+
+namespace ReaderAPI.Protocol.DORMEZO {
+    internal class MsgWriteTag : BaseMessage {
+        public MsgWriteTag(WriteTagParameter param) {
+            // 14 bytes is the password, 5 zero select bytes, the bank, a 2-byte pointer and a
+            // 2-byte word count; the data goes after.
+            int msgLength = 14;
+            if(param.WriteData != null)
+                msgLength += param.WriteData.Length;
+            int location = 0;
+            msgBody = new byte[msgLength];
+            Array.Copy(param.AccessPassword, 0, msgBody, location, param.AccessPassword.Length);
+            location += param.AccessPassword.Length;
+
+            location += 5;
+
+            msgBody[location] = (byte)param.MemoryBank;
+            location += 1;
+            msgBody[location] = (byte)((param.MemoryBankPtr >> 8) & 0xFF);
+            location += 1;
+            msgBody[location] = (byte)(param.MemoryBankPtr & 0xFF);
+            location += 1;
+            if(param.WriteData != null) {
+                // The count is in 16-bit words, so WriteData should be of even length; 8 bytes
+                // give 4 words.
+                int wdLen = param.WriteData.Length / 2;
+                msgBody[location] = (byte)((wdLen >> 8) & 0xFF);
+                location += 1;
+                msgBody[location] = (byte)(wdLen & 0xFF);
+                location += 1;
+                Array.Copy(param.WriteData, 0, msgBody, location, param.WriteData.Length);
+            }
+            else {
+                // With no data, a word count of zero is sent.
+                msgBody[location] = (byte)((0 >> 8) & 0xFF);
+                location += 1;
+                msgBody[location] = (byte)(0 & 0xFF);
+                location += 1;
+            }
+        }
+
+        public override MsgStatusCode StatusCode {
+            get {
+                if(rxData == null)
+                    return MsgStatusCode.Timeout;
+                statusCode = ReceivedMessage.Result ? MsgStatusCode.Success : MsgStatusCode.Failed;
+
+                return statusCode;
+            }
+
+            set {
+                statusCode = value;
+            }
+        }
+
+        public ReceivedInfo ReceivedMessage {
+            get {
+                if(msgBody == null)
+                    return null;
+                return new ReceivedInfo(msgBody);
+            }
+        }
+
+        public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo {
+            public ReceivedInfo(byte[] buff) : base(buff) { }
+
+            /// <summary>
+            /// 是否成功
+            /// </summary>
+            public bool Result {
+                get {
+                    bool ret = false;
+                    if(buff.Length >= 1)
+                        ret = (buff[0] == 0x01) ? true : false;
+                    return ret;
+                }
+            }
+
+            /// <summary>
+            /// 错误信息
+            /// </summary>
+            public byte Errflag {
+                get {
+                    byte ret = 0;
+                    if(buff.Length >= 2)
+                        ret = buff[1];
+                    return ret;
+                }
+            }
+        }
+    }
+}

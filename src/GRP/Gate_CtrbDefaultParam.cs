@@ -1,0 +1,55 @@
+namespace ReaderAPI.Protocol.GRP
+{
+    /// <summary>
+    /// Restores the controller's default settings. The body is empty.
+    /// </summary>
+    class Gate_CtrbDefaultParam : BaseMessage
+    {
+        public Gate_CtrbDefaultParam()
+        {
+        }
+
+
+        public new ReceivedInfo ReceivedMessage
+        {
+            get
+            {
+                byte[] buff = Decode.getRxMessageData(rxData);
+
+                if (buff == null) return null;
+
+                return new ReceivedInfo(buff);
+            }
+        }
+
+        public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo
+        {
+            public ReceivedInfo(byte[] buff)
+                : base(buff)
+            {
+            }
+
+            /// <summary>
+            /// 读写器配置结果，0x00成功，0xXX失败
+            /// </summary>
+            public byte ConfigResult
+            {
+                get
+                {
+                    // An empty payload also gives 0, the same value as success.
+                    byte result = 0;
+                    if (buff.Length < 1)
+                    {
+                    }
+                    else
+                    {
+                        result = buff[0];
+                    }
+
+                    return result;
+                }
+            }
+
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using ReaderAPI.Core;
+
+namespace ReaderAPI.Protocol.LRP
+{
+    /// <summary>
+    /// Reads back the tag group.
+    /// </summary>
+    class GroupQuery : BaseMessage
+    {        
+        /// <summary>
+        /// 构造
+        /// </summary>
+        public GroupQuery()
+        {
+        }
+
+        #region 发送属性
+        /// <summary>
+        /// 接收内容
+        /// </summary>
+        public ReceivedInfo ReceivedMessage
+        {
+            get
+            {
+                byte[] buff = Decode.getRxMessageData(this.rxData);
+                if (buff == null)
+                    return null;
+                return new ReceivedInfo(buff);
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// 接收内容
+        /// </summary>
+        public class ReceivedInfo : Core.ReceivedInfo
+        {
+            /// <summary>
+            /// 构造
+            /// </summary>
+            /// <param name="buff"></param>
+            public ReceivedInfo(byte[] buff)
+                : base(buff)
+            {
+            }
+
+            /// <summary>
+            /// 返回分组
+            /// </summary>
+            public byte Group
+            {
+                get
+                {
+                    // Throws on an empty reply, because there is no length check.
+                    return buff[0];
+                }
+            }
+        }
+    }
+}

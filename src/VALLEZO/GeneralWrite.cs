@@ -1,0 +1,62 @@
+using System;
+using ReaderAPI.EntityClass;
+using ReaderAPI.Core;
+
+namespace ReaderAPI.Protocol.VALLEZO {
+    /// <summary>
+    /// General write; the reply carries a status byte and the EPC of the written tag.
+    /// </summary>
+    class GeneralWrite : BaseMessage {
+
+        public GeneralWrite() { }
+
+        public ReceivedInfo ReceivedMessage
+        {
+            get
+            {
+                byte[] buff = Decode.getRxMessageData(rxData);
+                if (buff == null) return null;
+                ReceivedInfo mRxd = new ReceivedInfo(buff);
+                return mRxd;
+            }
+        }
+
+        public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo
+        {
+            public ReceivedInfo(byte[] buff) : base(buff) { }
+
+            public byte Status
+            {
+                get
+                {
+                    // Defaults to 1 when the payload is empty, so an empty reply never reads as
+                    // status 0.
+                    byte v = 1;
+                    if (buff.Length >= 1)
+                    {
+                        v = buff[0];
+                    }
+                    return v;
+                }
+            }
+
+            public byte[] EPC
+            {
+                get
+                {
+                    byte[] buff2 = null;
+                    if (this.buff.Length >= 2)
+                    {
+                        // Skips two header bytes. A two-byte payload gives an empty array, and a
+                        // shorter one gives null.
+                        buff2 = new byte[this.buff.Length - 2];
+                        Array.Copy(buff, 2, buff2, 0, buff2.Length);
+                    }
+                    return buff2;
+                }
+            }
+        }
+
+    }
+
+}

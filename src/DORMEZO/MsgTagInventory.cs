@@ -1,5 +1,4 @@
 using ReaderAPI.EntityClass;
-using ReaderAPI.Log;
 using System;
 
 namespace ReaderAPI.Protocol.DORMEZO {

@@ -1,6 +1,4 @@
 using ReaderAPI.EntityClass;
-using ReaderAPI.Helper;
-using ReaderAPI.Log;
 using System;
 
 namespace ReaderAPI.Protocol.DORMEZO {

@@ -5,7 +5,6 @@ using ReaderAPI.Protocol.GRP;
 using ReaderAPI.Protocol.GXP;
 using ReaderAPI.Protocol.LRP;
 using ReaderAPI.Protocol.DORMEZO;
-using ReaderAPI.Util;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,7 +1,6 @@
 using ReaderAPI.Core;
 using System;
 using System.Collections.Generic;
-using ReaderAPI.Log;
 using ReaderAPI.EntityClass;
 
 namespace ReaderAPI.Protocol.PRP

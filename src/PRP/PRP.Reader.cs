@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ReaderAPI.Core;
 using ReaderAPI.EntityClass;
-using ReaderAPI.Log;
 using ReaderAPI.Protocol.PRP;
 
 namespace ReaderAPI.Protocol.PRP

@@ -515,4 +515,63 @@ namespace ReaderAPI {
         }
 
     }
+
+    /**
+     * @className：TcpClientPort
+     * @description：TCP端口, 连接串为 IP地址:端口
+     */
+    class TcpClientPort : IPort
+    {
+        public TcpClientPort(string connStr)
+            : base(connStr)
+        {
+            this.port = PortType.TcpClient;
+        }
+    }
+
+    /**
+     * @className：Rs232Port
+     * @description：串口, 连接串为 串口名,波特率
+     */
+    class Rs232Port : IPort
+    {
+        public Rs232Port(string connStr)
+            : base(connStr)
+        {
+            this.port = PortType.RS232;
+        }
+    }
+
+    /**
+     * @className：Rs485Port
+     * @description：RS485总线上的串口, 带读写器地址
+     */
+    class Rs485Port : Rs232Port
+    {
+        private byte address;
+
+        public byte Address
+        {
+            get { return this.address; }
+        }
+
+        public Rs485Port(string connStr, byte address)
+            : base(connStr)
+        {
+            this.address = address;
+        }
+    }
+
+    /**
+     * @className：USBClientPort
+     * @description：USB HID端口, 连接串为十进制的 vid:pid
+     */
+    class USBClientPort : IPort
+    {
+        public USBClientPort(string connStr)
+            : base(connStr)
+        {
+            this.port = PortType.USBClient;
+        }
+    }
 }

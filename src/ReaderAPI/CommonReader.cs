@@ -9,7 +9,7 @@ namespace ReaderAPI
 
     using ReaderAPI.EntityClass;
     using System.Collections.Generic;
-    using Protocol.YWG;
+    using Protocol.VALLEZO;
 
     /**   
     * @className：CommonReader.cs

@@ -189,7 +189,7 @@ namespace ReaderAPI.Core
                         iComm.iProcess = new Protocol.DORMEZO.Decode();
                         break;
                     case ProtocolVersion.YWG:
-                        iComm.iProcess = new Protocol.YWG.Decode();
+                        iComm.iProcess = new Protocol.VALLEZO.Decode();
                         break;
                     default:
                         break;

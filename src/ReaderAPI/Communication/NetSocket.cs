@@ -1,0 +1,111 @@
+using System;
+using System.Net.Sockets;
+using ReaderAPI.Core;
+
+namespace ReaderAPI.Communication
+{
+    /// <summary>
+    /// TCP 传输, 连接串为 "ip:port". 收到的数据经异步接收放入 BufferQueue.
+    /// </summary>
+    class NetSocket : ICommunication
+    {
+        /// <summary>
+        /// 连接超时 (毫秒); 协议未知时会逐个协议尝试连接, 故取短值
+        /// </summary>
+        private const int ConnectTimeout = 1000;
+        private Socket socket;
+        private readonly byte[] recvBuff = new byte[4096];
+
+        public NetSocket()
+        {
+        }
+
+        public override bool Open(string connStr)
+        {
+            try
+            {
+                string[] args = connStr.Split(':');
+                Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                IAsyncResult ar = s.BeginConnect(args[0], int.Parse(args[1]), null, null);
+                if (!ar.AsyncWaitHandle.WaitOne(ConnectTimeout) || !s.Connected)
+                {
+                    s.Close();
+                    Log.Error("TCP:连接失败 " + connStr);
+                    return false;
+                }
+                s.EndConnect(ar);
+                socket = s;
+                isConnected = true;
+                socket.BeginReceive(recvBuff, 0, recvBuff.Length, SocketFlags.None, OnReceive, socket);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Log.Error("TCP:" + ex.Message);
+                isConnected = false;
+                return false;
+            }
+        }
+
+        private void OnReceive(IAsyncResult ar)
+        {
+            Socket s = (Socket)ar.AsyncState;
+            try
+            {
+                int len = s.EndReceive(ar);
+                if (len <= 0)
+                {
+                    isConnected = false;
+                    return;
+                }
+                byte[] data = new byte[len];
+                Array.Copy(recvBuff, data, len);
+                Log.Debug("TCP:RXD[" + Util.ConvertByteArrayToHexString(data) + "]");
+                BufferQueue = data;
+                s.BeginReceive(recvBuff, 0, recvBuff.Length, SocketFlags.None, OnReceive, s);
+            }
+            catch (Exception)
+            {
+                isConnected = false;
+            }
+        }
+
+        public override void Close()
+        {
+            isConnected = false;
+            Socket s = socket;
+            socket = null;
+            if (s != null)
+            {
+                try
+                {
+                    s.Shutdown(SocketShutdown.Both);
+                }
+                catch (Exception)
+                {
+                }
+                s.Close();
+            }
+        }
+
+        public override int Send(byte[] data)
+        {
+            Socket s = socket;
+            if (s == null || data == null)
+            {
+                return 0;
+            }
+            try
+            {
+                Log.Debug("TCP:TXD[" + Util.ConvertByteArrayToHexString(data) + "]");
+                return s.Send(data);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("TCP:" + ex.Message);
+                isConnected = false;
+                return 0;
+            }
+        }
+    }
+}

@@ -1466,5 +1466,78 @@ namespace ReaderAPI.Protocol.CRP
             base.OnMessageNotificationReceived -= new MessageNotificationReceivedHandle(Reader_OnMessageNotificationReceived);
         }
         #endregion
+
+        #region 不支持或补齐的IReader成员
+
+        public ReaderInfo FirmwareVersionQuery(out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public Gate_TriggerFrameParameter Gate_GetTriggerFrame(byte protocol, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool Gate_SetTriggerFrame(Gate_TriggerFrameParameter param, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        /// <summary>
+        /// 扫描用户区数据, 与 ScanTID 相同, 盘点参数带用户区 (起始字地址0, 最大长度)
+        /// </summary>
+        public bool ScanUserData(uint antenna, bool isLoop, byte maxLenght, out string errStr)
+        {
+            errStr = "";
+            ScanTagParameter newParam = new ScanTagParameter();
+            newParam.Antenna = antenna;
+            newParam.IsLoop = isLoop;
+            newParam.UserDataParameter = new byte[] { 0x00, 0x00, maxLenght };
+            MsgTagInventory msg = (antenna > 0xff) ? new MsgTagInventory(newParam, (ushort)((antenna >> 8) & 0xffff)) : new MsgTagInventory(newParam);
+            if (!Send(msg))
+            {
+                if (msg.ReceivedMessage != null)
+                    msg.getErrInfo(msg.ReceivedMessage.ConfigResult.ToString("X2"));
+                errStr = msg.ErrInfo;
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 设置频段
+        /// </summary>
+        public bool SetFrequencyBand(FrequencyParameter freqParam, out string errStr)
+        {
+            errStr = "";
+            MsgFrequencyBandConfig msg = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
+            if (!Send(msg))
+            {
+                if (msg.ReceivedMessage != null)
+                    msg.getErrInfo(msg.ReceivedMessage.ConfigResult.ToString("X2"));
+                errStr = msg.ErrInfo;
+                return false;
+            }
+            return true;
+        }
+
+        public bool SetReaderPortNum(byte portnum, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool SwitchModuleGroup(byte group, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        #endregion
+
     }
 }

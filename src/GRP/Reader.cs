@@ -8,6 +8,7 @@ using ReaderAPI.Protocol.DORMEZO;
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using KillTagParameter = ReaderAPI.EntityClass.KillTagParameter;
 
 namespace ReaderAPI.Protocol.GRP
 {
@@ -3337,5 +3338,16 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			return result;
 		}
+
+		#region 不支持或补齐的IReader成员
+
+		public bool SwitchModuleGroup(byte group, out string errStr)
+		{
+		    errStr = "不支持的指令";
+		    return false;
+		}
+
+		#endregion
+
 	}
 }

@@ -1162,5 +1162,63 @@ namespace ReaderAPI.Protocol.GXP
         }
 
         #endregion
+
+        #region 不支持或补齐的IReader成员
+
+        public ReaderInfo FirmwareVersionQuery(out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public Gate_TriggerFrameParameter Gate_GetTriggerFrame(byte protocol, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool Gate_SetTriggerFrame(Gate_TriggerFrameParameter param, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool ScanUserData(uint antenna, bool isLoop, byte maxLenght, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        /// <summary>
+        /// 设置频段
+        /// </summary>
+        public bool SetFrequencyBand(FrequencyParameter freqParam, out string errStr)
+        {
+            errStr = "";
+            MsgFrequencyBandConfig msg = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
+            if (!Send(msg))
+            {
+                if (msg.ReceivedMessage != null)
+                    msg.getErrInfo(msg.ReceivedMessage.ConfigResult.ToString("X2"));
+                errStr = msg.ErrInfo;
+                return false;
+            }
+            return true;
+        }
+
+        public bool SetReaderPortNum(byte portnum, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool SwitchModuleGroup(byte group, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        #endregion
+
     }
 }

@@ -1292,5 +1292,52 @@ namespace ReaderAPI.Protocol.LRP
             public int tagCount = 0;
             public volatile int readCount = 0;
         }
+
+        #region 不支持或补齐的IReader成员
+
+        public ReaderInfo FirmwareVersionQuery(out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public Gate_TriggerFrameParameter Gate_GetTriggerFrame(byte protocol, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool Gate_SetTriggerFrame(Gate_TriggerFrameParameter param, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public SWRParameter GetSWRParameter(uint ant, byte freq, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool SetFrequencyBand(FrequencyParameter freqParam, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool SetRFCarrier(uint ant, byte freq, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool SetReaderPortNum(byte portnum, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        #endregion
+
     }
 }

@@ -17,12 +17,8 @@ namespace ReaderAPI {
 
 		private static string getPath() 
 		{
-			string dir ;
-			dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-			if (Environment.OSVersion.Platform == PlatformID.WinCE)
-				return dir ;
-			else 
-				return dir.Substring(6); //去除 /////形式路径中多余的/
+			// 程序集文件所在的文件夹
+			return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		}
 
 		/// <summary>
@@ -50,10 +46,10 @@ namespace ReaderAPI {
     	/// The field initializer uses the path at construction; the constructor rebuilds it so a
     	/// SetPath call made earlier still takes effect.
     	/// </summary>
-    	protected string fn= path+@"\"+filename;
+    	protected string fn= Path.Combine(path, filename);
     	public ConfigFile()
     	{
-    		fn= path+@"\"+filename; 
+    		fn= Path.Combine(path, filename); 
     		// A missing file is created with one default Client entry before loading; if creation
     		// fails the Load below throws.
     		if (!File.Exists(fn)) 
@@ -426,7 +422,7 @@ namespace ReaderAPI {
             ErrDictionary = new Dictionary<string, string>();
             System.Globalization.CultureInfo cult = System.Globalization.CultureInfo.CurrentUICulture;//获取当前语言包设置
             // The current UI culture's file is used when present, otherwise LCID 1033.
-            if (System.IO.File.Exists(APIPath.folderName + @"\language\ErrCode(" + cult.LCID + ").xml"))
+            if (System.IO.File.Exists(Path.Combine(APIPath.folderName, "language", "ErrCode(" + cult.LCID + ").xml")))
             {
                 Reset(cult.LCID);
             }
@@ -442,7 +438,7 @@ namespace ReaderAPI {
         /// <param name="language">语言包序号</param>
         public static void Reset(int language)
         {
-            string filename = APIPath.folderName + @"\language\ErrCode(" + language + ").xml";
+            string filename = Path.Combine(APIPath.folderName, "language", "ErrCode(" + language + ").xml");
 
             if (File.Exists(filename))
             {

@@ -919,5 +919,99 @@ namespace ReaderAPI.Protocol.VALLEZO
             /// </summary>
             public volatile int readCount = 0;
         }
+
+        #region 不支持或补齐的IReader成员
+
+        /// <summary>
+        /// 查询固件 (软件) 版本
+        /// </summary>
+        public ReaderInfo FirmwareVersionQuery(out string errStr)
+        {
+            errStr = "";
+            GetSoftVersion msg = new GetSoftVersion();
+            if (Send(msg) && msg.ReceivedMessage != null)
+            {
+                ReaderInfo info = new ReaderInfo();
+                info.Version = msg.ReceivedMessage.softVersion;
+                return info;
+            }
+            errStr = msg.ErrInfo;
+            return null;
+        }
+
+        public Gate_TriggerFrameParameter Gate_GetTriggerFrame(byte protocol, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool Gate_SetTriggerFrame(Gate_TriggerFrameParameter param, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool ScanUserData(uint antenna, bool isLoop, byte maxLenght, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool SetFrequencyBand(FrequencyParameter freqParam, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool SetReaderPortNum(byte portnum, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public bool SwitchModuleGroup(byte group, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public SWRParameter GetSWRParameter(uint ant, byte freq, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool SetRFCarrier(uint ant, byte freq, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public TagReportParameter GetTagReportParamter(out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool SetTagReportParamter(ushort repeatTime, byte rssi, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        public Gate_WGParameter GetWGParameter(out string errStr)
+        {
+            errStr = "不支持的指令";
+            return null;
+        }
+
+        public bool SetWGParameter(Gate_WGParameter param, out string errStr)
+        {
+            errStr = "不支持的指令";
+            return false;
+        }
+
+        #endregion
+
     }
 }

@@ -243,6 +243,7 @@ namespace ReaderAPI
                     if (version != ProtocolVersion.Unknown)
                     {
                         reader = ReaderFactory.CreateReader(version.ToString(), readerName);
+                        if (reader == null) continue;
                         reader.ProtocolVer = version;
                         if (reader.Connect(out errStr))
                         {
@@ -269,7 +270,9 @@ namespace ReaderAPI
                 }
             }
             // errStr holds the text from the last call made, which on success can be a SetProtocol
-            // error and on a failed probe is the last candidate's disconnect message.
+            // error; a failed connect that left no text gets the FFF22 text.
+            if (!this.isConnected && string.IsNullOrEmpty(errStr))
+                errStr = ErrInfoList.ErrDictionary.ContainsKey("FFF22") ? ErrInfoList.ErrDictionary["FFF22"] : "FFF22";
             return this.isConnected;
 		}
 

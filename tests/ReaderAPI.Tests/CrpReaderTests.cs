@@ -46,5 +46,25 @@ namespace ReaderAPI.Tests
                 reader.Disconnect(out err);
             }
         }
+            [Fact]
+        public void Rs232_ConnectAndReaderInfo()
+        {
+            using (var device = TestEnv.Device(Frame(0x0100) + " => " + InfoReply()))
+            {
+                System.Diagnostics.Process socat;
+                CommonReader reader = TestEnv.SerialReader(device, "CRP", out socat);
+                try
+                {
+                    string err;
+                    Assert.True(reader.Connect(out err), err);
+                    Assert.Equal("R100", reader.ReaderInfoQuery(out err).Name);
+                    reader.Disconnect(out err);
+                }
+                finally
+                {
+                    socat.Kill();
+                }
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using ReaderAPI;
@@ -58,6 +59,28 @@ namespace ReaderAPI.Tests
         public static CommonReader Reader(DeviceStandIn device, string protocol, string subProtocol = null)
         {
             return new CommonReader(AddReader(protocol, "127.0.0.1:" + device.Port, subProtocol));
+        }
+
+        /// <summary>
+        /// 以 socat 把一个伪终端接到设备替代品上, 返回串口名 (用毕 Kill 该进程)
+        /// </summary>
+        public static Process SerialLine(DeviceStandIn device, out string ttyPath)
+        {
+            ttyPath = Path.Combine(Folder, "tty" + Interlocked.Increment(ref counter));
+            Process socat = Process.Start(new ProcessStartInfo("socat", "pty,link=" + ttyPath + ",raw,echo=0 tcp:127.0.0.1:" + device.Port) { UseShellExecute = false });
+            string path = ttyPath;
+            WaitFor(() => File.Exists(path));
+            return socat;
+        }
+
+        /// <summary>
+        /// 在设备替代品上经串口 (socat 伪终端) 建一个读写器配置; rs485Address 不为空时为 RS485
+        /// </summary>
+        public static CommonReader SerialReader(DeviceStandIn device, string protocol, out Process socat, string rs485Address = null, string subProtocol = null)
+        {
+            string tty;
+            socat = SerialLine(device, out tty);
+            return new CommonReader(AddReader(protocol, tty + ",115200", subProtocol, "RS232", rs485Address));
         }
 
         /// <summary>

@@ -209,7 +209,7 @@ namespace ReaderAPI.Protocol.DORMEZO
             {
                 // The notification class is created by name from the type table inside this
                 // namespace; throwOnError makes a missing class throw instead of yielding null.
-                Type cmd = Type.GetType("ReaderAPI.Protocol.DORMEZO" + "." + MessageType.msgType[(byte)msgType], true);
+                Type cmd = Type.GetType("ReaderAPI.Protocol.DORMEZO" + "." + MessageType.msgType[(byte)msgType].Name, true);
                 msg = (IMessageNotification)Activator.CreateInstance(cmd, null);
                 msg.ReceivedData = recvMsg;
             }

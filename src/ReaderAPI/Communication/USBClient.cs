@@ -58,7 +58,9 @@ namespace ReaderAPI.Communication
         /// </summary>
         public override void Close()
         {
-            // The timer is stopped first so that no further reads are queued.
+            // The timer is stopped first so that no further reads are queued. The connection is
+            // marked closed so that the receive thread ends.
+            isConnected = false;
             if (timer != null)
             {
                 timer.Stop();
@@ -97,6 +99,7 @@ namespace ReaderAPI.Communication
             if (hidDeviceList == null || hidDeviceList.Count == 0)
             {
                 isConnected = false;
+                Log.Info("USB连接失败");
             }
             else
             {

@@ -67,17 +67,6 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
-        public void ErrInfoList_ResetReadsShippedTableAndKeepsOldOnUnknownLanguage()
-        {
-            ErrInfoList.Reset(1033);
-            Assert.Equal("The reader did not answer in time.", ErrInfoList.ErrDictionary["FFF00"]);
-            int count = ErrInfoList.ErrDictionary.Count;
-            ErrInfoList.Reset(9999);
-            Assert.Equal(count, ErrInfoList.ErrDictionary.Count);
-            Assert.True(ErrInfoList.ErrDictionary.ContainsKey("FFF16"));
-        }
-
-        [Fact]
         public void LockManager_FramesAndReplies()
         {
             LockManager lm = new LockManager();
@@ -93,6 +82,29 @@ namespace ReaderAPI.Tests
             Assert.True(lm.getLockIsOpen(reply, 1));
             Assert.False(lm.getLockIsOpen(TestEnv.Bytes("9001000000"), 1));
             Assert.False(lm.getLockClosed(null, 2));
+        }
+    }
+
+    [CollectionDefinition("ErrTable", DisableParallelization = true)]
+    public class ErrTableCollection
+    {
+    }
+
+    /// <summary>
+    /// 错误码表是静态的: Reset 时不能有别的测试在读它
+    /// </summary>
+    [Collection("ErrTable")]
+    public class ErrTableTests
+    {
+        [Fact]
+        public void ResetReadsShippedTableAndKeepsOldOnUnknownLanguage()
+        {
+            ErrInfoList.Reset(1033);
+            Assert.Equal("The reader did not answer in time.", ErrInfoList.ErrDictionary["FFF00"]);
+            int count = ErrInfoList.ErrDictionary.Count;
+            ErrInfoList.Reset(9999);
+            Assert.Equal(count, ErrInfoList.ErrDictionary.Count);
+            Assert.True(ErrInfoList.ErrDictionary.ContainsKey("FFF16"));
         }
     }
 }

@@ -8,7 +8,7 @@ namespace ReaderAPI.Protocol.DRP
     /// DRP reader: turns TagMsg notifications into OnTagDataReceived events and sends ReadTag
     /// requests.
     /// </summary>
-    class Reader : BaseReader, IReader
+    partial class Reader : BaseReader, IReader
     {
 
         public Reader()

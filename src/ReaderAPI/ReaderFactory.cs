@@ -46,6 +46,12 @@ namespace ReaderAPI
                     case "YWG":
                         reader=new ReaderAPI.Protocol.VALLEZO.Reader(readerName);
                         break;
+                    case "PRP":
+                        reader=new ReaderAPI.Protocol.PRP.Reader(readerName);
+                        break;
+                    case "DRP":
+                        reader=new ReaderAPI.Protocol.DRP.Reader(readerName);
+                        break;
                 }
             }
             catch (Exception e)

@@ -16,6 +16,8 @@ namespace ReaderAPI
         GRP,
         GXP,
         YWG,
+        PRP,
+        DRP,
         ISO180006B
     }
 

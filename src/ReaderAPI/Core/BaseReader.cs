@@ -191,6 +191,12 @@ namespace ReaderAPI.Core
                     case ProtocolVersion.YWG:
                         iComm.iProcess = new Protocol.VALLEZO.Decode();
                         break;
+                    case ProtocolVersion.PRP:
+                        iComm.iProcess = new Protocol.PRP.Decode();
+                        break;
+                    case ProtocolVersion.DRP:
+                        iComm.iProcess = new Protocol.DRP.Decode();
+                        break;
                     default:
                         break;
                 }

@@ -53,7 +53,19 @@ namespace ReaderAPI.Protocol.PRP
         /// <summary>
         /// 返回的数据
         /// </summary>
-        public byte[] ReceivedData { get { return rxData; } set { rxData = value; } }
+        public byte[] ReceivedData
+        {
+            get { return rxData; }
+            set
+            {
+                rxData = value;
+                // Decode 已校验 CRC, 收到应答即成功 (a reply that passed the CRC check counts as success)
+                if (rxData != null)
+                {
+                    statusCode = MsgStatusCode.Success;
+                }
+            }
+        }
         /// <summary>
         /// 命令的标识符，同类命令标识符一样
         /// </summary>

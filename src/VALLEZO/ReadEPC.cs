@@ -4,9 +4,9 @@ using ReaderAPI.Core;
 namespace ReaderAPI.Protocol.VALLEZO {
     /// <summary>
     /// Starts an EPC read; any reply at all counts as Success because the payload carries no result
-    /// byte here.
+    /// byte here. 标签上报与 GeneralRead 同格式, 由 Reader 作为 GeneralRead 交给 OnTagDataReceived.
     /// </summary>
-    class ReadEPC : BaseMessage {
+    class ReadEPC : GeneralRead {
         public ReadEPC() {
         }
         public override MsgStatusCode StatusCode
@@ -23,29 +23,6 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 statusCode = value;
             }
         }
-
-        public ReceivedInfo ReceivedMessage
-        {
-            get
-            {
-                // The wrapper adds no fields, so only the raw payload from the base class is
-                // available.
-                byte[] buff = Decode.getRxMessageData(rxData);
-                if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);  
-                return mRxd;
-            }
-        }
-
-   
-
-        public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo
-        {
-            public ReceivedInfo(byte[] buff) : base(buff) { }
-           
-
-        }
-
 
     }
 

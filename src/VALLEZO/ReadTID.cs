@@ -3,8 +3,9 @@ using ReaderAPI.EntityClass;
 namespace ReaderAPI.Protocol.VALLEZO {
     /// <summary>
     /// Starts a TID read; success means only that a reply arrived.
+    /// 标签上报与 GeneralRead 同格式, 由 Reader 作为 GeneralRead 交给 OnTagDataReceived.
     /// </summary>
-    class ReadTID : BaseMessage {
+    class ReadTID : GeneralRead {
         public ReadTID() {
         }
         public override MsgStatusCode StatusCode {
@@ -18,25 +19,6 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 statusCode = value;
             }
         }
-
-        public ReceivedInfo ReceivedMessage {
-            get {
-                // Null when the reply holds no payload.
-                byte[] buff = Decode.getRxMessageData(rxData);
-                if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
-            }
-        }
-
-
-
-        public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo {
-            public ReceivedInfo(byte[] buff) : base(buff) { }
-           
-
-        }
-
 
     }
 }

@@ -112,14 +112,13 @@ namespace ReaderAPI.Protocol.VALLEZO
 
         void Reader_OnMessageNotificationReceived(BaseReader reader, IMessageNotification msg)
         {
-            // On an RS485 port a bare MessageFrame is consumed here and never reaches the tag
-            // handling below.
+            // On an RS485 port the address is read, but YWG frames carry no address, so nothing is
+            // filtered and every frame goes on to the tag handling below.
             if (reader.CommPort is Rs485Port)
             {
                 if (msg is MessageFrame)
                 {
                     Byte address = ((Rs485Port)(reader.CommPort)).Address;
-                    return;
                 }
             }
 

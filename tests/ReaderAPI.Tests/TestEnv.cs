@@ -6,6 +6,9 @@ using System.Threading;
 using ReaderAPI;
 using ReaderDevice;
 
+// 所有测试共用一个配置文件 (ConfigFile.SetPath 是静态的), 读写不能并行
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ReaderAPI.Tests
 {
     /// <summary>
@@ -33,16 +36,14 @@ namespace ReaderAPI.Tests
         {
             string name = protocol + "_" + Interlocked.Increment(ref counter);
             ConfigFileItem item = new ConfigFileItem(name, "Group1", portType, protocol, subProtocol ?? protocol, 4, connStr);
+            if (rs485Address != null)
+            {
+                item.IsRs485 = true;
+                item.Address = rs485Address;
+            }
             lock (typeof(TestEnv))
             {
                 new ConfigFile().AddReaderItem(item);
-                // AddReaderItem 不写 RS485 属性, 由 ModifyReaderItem 写入
-                if (rs485Address != null)
-                {
-                    item.IsRs485 = true;
-                    item.Address = rs485Address;
-                    new ConfigFile().ModifyReaderItem(name, item);
-                }
             }
             return name;
         }

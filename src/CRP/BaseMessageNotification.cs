@@ -56,7 +56,7 @@ namespace ReaderAPI.Protocol.CRP
                 if (Common.Validate(value))
                 {
                     IsRS485 = Common.IsRS485(value);
-                    if (Common.GetMessageID(value) == msgType)
+                    if ((Common.GetMessageID(value) >> (IsRS485 ? 8 : 0)) == msgType)   // RS485 的消息ID带地址, 只比较类型
                     {
                         if (IsRS485)
                             address = value[3];

@@ -53,11 +53,10 @@ namespace ReaderAPI.Protocol.CRP
                     return;
                 if (buffList[0] == MessageFrame.MsgHeader)
                 {
-                    int idx = 3;
+                    // RS485 帧 (控制字带 0x20) 在类型后多一个地址字节: the length is then at indexes 4 and 5, not 3 and 4.
+                    int idx = ((buffList[1] & 0x20) > 0) ? 4 : 3;
                     if (0 <= buffList.Count - MessageFrame.MsgMinLen)
                     {
-                        // Reads the length from indexes 3 and 4, which assumes no RS485 address
-                        // byte is present.
                         msglen = (Convert.ToInt32(buffList[idx]) << 8) +
                                         Convert.ToInt32(buffList[idx + 1]);
                     }
@@ -66,10 +65,10 @@ namespace ReaderAPI.Protocol.CRP
                         return;
                     }
                     //检查长度
-                    if (msglen + MessageFrame.MsgMinLen <= buffList.Count)
+                    if (msglen + MessageFrame.MsgMinLen + idx - 3 <= buffList.Count)
                     {
                         //检查校验
-                        byte[] buf = new byte[msglen + MessageFrame.MsgMinLen];
+                        byte[] buf = new byte[msglen + MessageFrame.MsgMinLen + idx - 3];
                         Array.Copy(buffList.ToArray(), 0, buf, 0, buf.Length);
                         if (Checksum.CheckCRC(buf))
                         {

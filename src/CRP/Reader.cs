@@ -79,7 +79,7 @@ namespace ReaderAPI.Protocol.CRP
             if (msg is MsgRxdKeepAlive)
             {
                 MsgKeepAlive msgReply = new MsgKeepAlive(((msg as MsgRxdKeepAlive).ReceivedMessage.MsgSerialNumber));
-                base.Send(msgReply);
+                Send(msgReply);   // 经本类 Send, RS485 时带上地址
             }
 
             if (msg is MsgRxdTagData)

@@ -135,6 +135,16 @@ namespace ReaderAPI {
 				nodePort.Attributes["PortNum"].Value = item.portnum.ToString();
 
 				nodePort.InnerText=item.connStr; 
+				// RS485 的 IsRs485/Address 属性与 ModifyReaderItem 一样写入, 否则 FindReaderItem 读不到
+				if (item.isRs485)
+				{
+					XmlAttribute attrRs485 = doc.CreateAttribute("IsRs485");
+					attrRs485.Value = "true";
+					nodePort.Attributes.Append(attrRs485);
+					XmlAttribute attrAddress = doc.CreateAttribute("Address");
+					attrAddress.Value = item.address;
+					nodePort.Attributes.Append(attrAddress);
+				}
 				nodeClient1.AppendChild(nodePort);
     			root.AppendChild(nodeClient1); 
    				doc.Save(fn); 

@@ -142,7 +142,8 @@ namespace ReaderAPI.Protocol
                     if (Common.Validate(value))
                     {
                         IsRS485 = Common.IsRS485(value);
-                        if (Common.GetMessageID(value) == msgType)
+                        // On RS485 the identifier carries the address in its low byte.
+                        if ((Common.GetMessageID(value) >> (IsRS485 ? 8 : 0)) == msgType)
                         {
                             if (IsRS485)
                                 address = value[5];
@@ -310,7 +311,7 @@ namespace ReaderAPI.Protocol
                     if (Common.Validate(value))
                     {
                         IsRS485 = Common.IsRS485(value);
-                        if (Common.GetMessageID(value) == msgType)
+                        if ((Common.GetMessageID(value) >> (IsRS485 ? 8 : 0)) == msgType)
                         {
                             if (IsRS485)
                                 address = value[5];
@@ -491,9 +492,10 @@ namespace ReaderAPI.Protocol
                 // byte 3 is the RS485 flag, so it is masked out here.
                 if (recvMsg.Length >= 5)
                     msgType = ((uint)(recvMsg[3] & 0x1F) << 8) + recvMsg[4];
-                // For RS485 frames, byte 6 is appended as a low byte, giving a 21-bit identifier.
+                // For RS485 frames, the address at byte 5 is appended as a low byte, giving a
+                // 21-bit identifier.
                 if (IsRS485(recvMsg))
-                    msgType = (msgType << 8) + recvMsg[6];
+                    msgType = (msgType << 8) + recvMsg[5];
                 return msgType;
             }
 
@@ -600,18 +602,18 @@ namespace ReaderAPI.Protocol
 
                     if (buffList[0] == MessageFrame.MsgHeader)
                     {
-                        // The body length is read from bytes 5 and 6. This is the layout of a
-                        // frame without an RS485 address byte.
-                        int offset = 5;
+                        // The body length is read from bytes 5 and 6, or from 6 and 7 when the
+                        // RS485 flag (0x20 in byte 3) says an address byte follows the type.
+                        int offset = 5 + ((buffList[3] & 0x20) > 0 ? 1 : 0);
                         if (!(0 > (buffList.Count - MessageFrame.MsgMinLen)))
                         {
-                            len = (Convert.ToInt32(buffList[offset]) << 8) + Convert.ToInt32(buffList[offset + 1]);
+                            len = (Convert.ToInt32(buffList[offset]) << 8) + Convert.ToInt32(buffList[offset + 1]) + offset - 5;
                         }
                         else
                             break;
-                        // A frame is the body length plus 9 bytes of overhead. When the frame is
-                        // not fully buffered yet, parsing stops and the bytes are kept for the
-                        // next call.
+                        // A frame is the body length plus 9 bytes of overhead (len above already
+                        // counts an address byte). When the frame is not fully buffered yet,
+                        // parsing stops and the bytes are kept for the next call.
                         if (len + MessageFrame.MsgMinLen <= buffList.Count)
                         {
                             byte[] buffer = new byte[len + MessageFrame.MsgMinLen];

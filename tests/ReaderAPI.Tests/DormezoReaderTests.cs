@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using ReaderAPI;
+using ReaderAPI.EntityClass;
+using Xunit;
+
+namespace ReaderAPI.Tests
+{
+    /// <summary>
+    /// CommonReader 经 TCP 以 DORMEZO 协议对设备替代品
+    /// </summary>
+    public class DormezoReaderTests
+    {
+        /// <summary>
+        /// DORMEZO 帧: A5 5A, 总长度(2), 类型(1), 消息体, 校验(1), 0D 0A
+        /// </summary>
+        internal static string Frame(byte type, string bodyHex = "")
+        {
+            byte[] body = TestEnv.Bytes(bodyHex);
+            byte[] f = new byte[8 + body.Length];
+            f[0] = 0xA5; f[1] = 0x5A;
+            f[2] = (byte)(f.Length >> 8); f[3] = (byte)f.Length;
+            f[4] = type;
+            Array.Copy(body, 0, f, 5, body.Length);
+            f[f.Length - 3] = ReaderAPI.Protocol.DORMEZO.Checksum.ComputeCRC(f, f.Length - 3);
+            f[f.Length - 2] = 0x0D; f[f.Length - 1] = 0x0A;
+            return TestEnv.Hex(f);
+        }
+
+        /// <summary>
+        /// 连接时发送的固件版本查询 (0x02) 及其应答 (0x03)
+        /// </summary>
+        private static readonly string VersionRule = Frame(0x02) + " => " + Frame(0x03, "020005");
+
+        /// <summary>
+        /// 标签上报 (0x83): PC(2), EPC, RSSI(2, 0.1), 天线
+        /// </summary>
+        private static string TagReport(string epcHex, short rssiTenths, byte antenna)
+        {
+            byte pc = (byte)((epcHex.Length / 4) << 3);
+            return Frame(0x83, pc.ToString("X2") + "00" + epcHex + ((ushort)rssiTenths).ToString("X4") + antenna.ToString("X2"));
+        }
+
+        private static CommonReader Connected(ReaderDevice.DeviceStandIn device)
+        {
+            CommonReader reader = TestEnv.Reader(device, "DORMEZO");
+            string err;
+            Assert.True(reader.Connect(out err), err);
+            return reader;
+        }
+
+        [Fact]
+        public void ConnectAndDisconnect()
+        {
+            using (var device = TestEnv.Device(VersionRule))
+            {
+                CommonReader reader = Connected(device);
+                Assert.True(reader.IsConnected);
+                string err;
+                reader.Disconnect(out err);
+                Assert.False(reader.IsConnected);
+                Assert.True(reader.Connect(out err), err);
+                reader.Disconnect(out err);
+            }
+            // 无设备监听: 返回 false 并给出错误文本, 不抛异常
+            CommonReader absent;
+            using (var device = TestEnv.Device())
+            {
+                absent = TestEnv.Reader(device, "DORMEZO");
+            }
+            string err2;
+            Assert.False(absent.Connect(out err2));
+            Assert.False(string.IsNullOrEmpty(err2));
+        }
+
+        [Fact]
+        public void FirmwareVersion()
+        {
+            using (var device = TestEnv.Device(VersionRule))
+            {
+                CommonReader reader = Connected(device);
+                string err;
+                ReaderInfo info = reader.FirmwareVersionQuery(out err);
+                Assert.NotNull(info);
+                Assert.Equal("V2.0.5", info.Version);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void GetAndSetPowerList()
+        {
+            using (var device = TestEnv.Device(VersionRule,
+                Frame(0x12) + " => " + Frame(0x13, "00" + "010BB80BB8" + "020A280A28"),
+                Frame(0x10, "0201" + "0A280A28") + " => " + Frame(0x11, "01"),
+                Frame(0x10, "0201" + "07D007D0") + " => " + Frame(0x11, "00")))
+            {
+                CommonReader reader = Connected(device);
+                string err;
+                Dictionary<byte, byte> powers = reader.GetPowerList(out err);
+                Assert.Equal(2, powers.Count);
+                Assert.Equal(30, powers[1]);
+                Assert.Equal(26, powers[2]);
+
+                Assert.True(reader.SetPowerList(new Dictionary<byte, byte> { { 1, 26 } }, out err), err);
+                // 应答结果字节为 0: 失败, 错误文本为 DORMEZO + 错误码
+                Assert.False(reader.SetPowerList(new Dictionary<byte, byte> { { 1, 20 } }, out err));
+                Assert.Equal("DORMEZO00", err);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void ScanEpcRaisesOneEventPerTagThenStop()
+        {
+            string epc1 = "E20000000000000000000001";
+            string epc2 = "E20000000000000000000002";
+            using (var device = TestEnv.Device(VersionRule,
+                Frame(0x70, "0000") + " => " + Frame(0x71, "01"),
+                Frame(0x28, "000001") + " => " + Frame(0x29, "01"),
+                Frame(0x8C) + " => " + Frame(0x8D, "01")))
+            {
+                CommonReader reader = Connected(device);
+                ConcurrentQueue<RxdTagData> tags = new ConcurrentQueue<RxdTagData>();
+                reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
+                string err;
+                Assert.True(reader.ScanEPC(1, true, out err), err);
+                device.Send(TestEnv.Bytes(TagReport(epc1, -655, 1) + TagReport(epc2, -700, 2)));
+                Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
+                Assert.True(reader.Stop(out err), err);
+                Assert.True(TestEnv.WaitFor(() => device.Received.Exists(c => TestEnv.Hex(c).StartsWith(Frame(0x8C)))));
+
+                RxdTagData[] got = tags.ToArray();
+                Assert.Equal(2, got.Length);
+                Assert.Equal(epc1, TestEnv.Hex(got[0].EPC));
+                Assert.Equal(1, got[0].Antenna);
+                Assert.Equal(-65.5, got[0].RSSI);
+                Assert.Equal(epc2, TestEnv.Hex(got[1].EPC));
+                Assert.Equal(2, got[1].Antenna);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void ReadTagEpc()
+        {
+            string epc = "E20000000000000000000001";
+            ReadTagParameter param = new ReadTagParameter();
+            param.MemoryBank = MemoryBank.EPCMemory;
+            param.MemoryBankPtr = 0;
+            param.MemoryBankLen = 6;
+            param.AccessPassword = new byte[4];
+            // 请求: 密码(4), 空选择头(5), MB, 指针(EPC 区 +2), 长度(2)
+            string request = Frame(0x84, "00000000" + "0000000000" + "01" + "0002" + "0006");
+            using (var device = TestEnv.Device(VersionRule, request + " => " + Frame(0x85, "01000000" + epc)))
+            {
+                CommonReader reader = Connected(device);
+                string err;
+                RxdTagData data = reader.ReadTag(param, out err);
+                Assert.NotNull(data);
+                Assert.Equal(epc, TestEnv.Hex(data.EPC));
+                reader.Disconnect(out err);
+            }
+        }
+    }
+}

@@ -1,11 +1,12 @@
 using System;
 using System.Net.Sockets;
+using System.Threading;
 using ReaderAPI.Core;
 
 namespace ReaderAPI.Communication
 {
     /// <summary>
-    /// TCP 传输, 连接串为 "ip:port". 收到的数据经异步接收放入 BufferQueue.
+    /// TCP 传输, 连接串为 "ip:port". 收到的数据由接收线程放入 BufferQueue.
     /// </summary>
     class NetSocket : ICommunication
     {
@@ -36,7 +37,8 @@ namespace ReaderAPI.Communication
                 s.EndConnect(ar);
                 socket = s;
                 isConnected = true;
-                socket.BeginReceive(recvBuff, 0, recvBuff.Length, SocketFlags.None, OnReceive, socket);
+                // 独立的接收线程: 不占线程池, 应答不会因线程池忙而迟到
+                new Thread(ReceiveLoop) { IsBackground = true }.Start(socket);
                 return true;
             }
             catch (Exception ex)
@@ -47,27 +49,28 @@ namespace ReaderAPI.Communication
             }
         }
 
-        private void OnReceive(IAsyncResult ar)
+        private void ReceiveLoop(object state)
         {
-            Socket s = (Socket)ar.AsyncState;
+            Socket s = (Socket)state;
             try
             {
-                int len = s.EndReceive(ar);
-                if (len <= 0)
+                while (true)
                 {
-                    isConnected = false;
-                    return;
+                    int len = s.Receive(recvBuff);
+                    if (len <= 0)
+                    {
+                        break;
+                    }
+                    byte[] data = new byte[len];
+                    Array.Copy(recvBuff, data, len);
+                    Log.Debug("TCP:RXD[" + Util.ConvertByteArrayToHexString(data) + "]");
+                    BufferQueue = data;
                 }
-                byte[] data = new byte[len];
-                Array.Copy(recvBuff, data, len);
-                Log.Debug("TCP:RXD[" + Util.ConvertByteArrayToHexString(data) + "]");
-                BufferQueue = data;
-                s.BeginReceive(recvBuff, 0, recvBuff.Length, SocketFlags.None, OnReceive, s);
             }
             catch (Exception)
             {
-                isConnected = false;
             }
+            isConnected = false;
         }
 
         public override void Close()

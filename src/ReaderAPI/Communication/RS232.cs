@@ -1,11 +1,12 @@
 using System;
 using System.IO.Ports;
+using System.Threading;
 using ReaderAPI.Core;
 
 namespace ReaderAPI.Communication
 {
     /// <summary>
-    /// 串口传输, 连接串为 "port,baud". 收到的数据放入 BufferQueue.
+    /// 串口传输, 连接串为 "port,baud". 收到的数据由接收线程放入 BufferQueue.
     /// </summary>
     class RS232 : ICommunication
     {
@@ -21,10 +22,11 @@ namespace ReaderAPI.Communication
             {
                 string[] args = connStr.Split(',');
                 SerialPort port = new SerialPort(args[0], int.Parse(args[1]), Parity.None, 8, StopBits.One);
-                port.DataReceived += SerialPort_DataReceived;
+                port.ReadTimeout = 100;
                 port.Open();
                 serialPort = port;
                 isConnected = true;
+                new Thread(ReceiveLoop) { IsBackground = true }.Start(port);
                 return true;
             }
             catch (Exception ex)
@@ -35,22 +37,32 @@ namespace ReaderAPI.Communication
             }
         }
 
-        private void SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
+        /// <summary>
+        /// 接收线程: 端口关闭后结束
+        /// </summary>
+        private void ReceiveLoop(object state)
         {
-            SerialPort port = (SerialPort)sender;
-            try
+            SerialPort port = (SerialPort)state;
+            byte[] buff = new byte[4096];
+            while (port.IsOpen)
             {
-                int len = port.BytesToRead;
-                if (len <= 0) return;
-                byte[] data = new byte[len];
-                len = port.Read(data, 0, len);
-                if (len < data.Length) Array.Resize(ref data, len);
-                Log.Debug("RS232:RXD[" + Util.ConvertByteArrayToHexString(data) + "]");
-                BufferQueue = data;
-            }
-            catch (Exception ex)
-            {
-                Log.Error("RS232:" + ex.Message);
+                try
+                {
+                    int len = port.Read(buff, 0, buff.Length);
+                    if (len <= 0) continue;
+                    byte[] data = new byte[len];
+                    Array.Copy(buff, data, len);
+                    Log.Debug("RS232:RXD[" + Util.ConvertByteArrayToHexString(data) + "]");
+                    BufferQueue = data;
+                }
+                catch (TimeoutException)
+                {
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("RS232:" + ex.Message);
+                    break;
+                }
             }
         }
 
@@ -63,7 +75,6 @@ namespace ReaderAPI.Communication
             {
                 try
                 {
-                    port.DataReceived -= SerialPort_DataReceived;
                     port.Close();
                 }
                 catch (Exception ex)

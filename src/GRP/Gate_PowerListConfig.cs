@@ -18,6 +18,14 @@ namespace ReaderAPI.Protocol.GRP
             Array.Copy(powerlist, 0, msgBody, 2, powerlist.Length);
         }
 
+        /// <summary>
+        /// 指定读写器地址(门禁的读写器1或2), 取代首字节 0x01
+        /// </summary>
+        public Gate_PowerListConfig(byte address, byte[] powerlist) : this(powerlist)
+        {
+            msgBody[0] = address;
+        }
+
         #region 属性
         public override MsgStatusCode StatusCode
         {

@@ -13,6 +13,14 @@ namespace ReaderAPI.Protocol.GRP
             msgBody = new byte[] { 0x01};
         }
 
+        /// <summary>
+        /// 指定读写器地址(门禁的读写器1或2)
+        /// </summary>
+        public Gate_PowerListQuery(byte address):base()
+        {
+            msgBody = new byte[] { address };
+        }
+
         #region 属性
         public override MsgStatusCode StatusCode
         {

@@ -503,9 +503,8 @@ namespace ReaderAPI
                         return false;
                     break;
                 case ProtocolVersion.DORMEZO:
-                    // The DORMEZO result is ignored, so this path returns true even when the inventory
-                    // failed.
-                    DormezoTagInventory(param, readerAddress, out errStr);
+                    if (!DormezoTagInventory(param, readerAddress, out errStr))
+                        return false;
                     break;
             }
 
@@ -569,8 +568,9 @@ namespace ReaderAPI
                     ReaderAPI.Protocol.DORMEZO.MsgTagInventory_Single command = new ReaderAPI.Protocol.DORMEZO.MsgTagInventory_Single();
                     success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, command, out errStr);
                     // A single inventory returns its tag in the reply, so it is raised through
-                    // OnTagDataReceived here rather than arriving through the gate's event.
-                    if (OnTagDataReceived != null)
+                    // OnTagDataReceived here rather than arriving through the gate's event (only
+                    // when the reply came).
+                    if (success && OnTagDataReceived != null)
                     {
                         RxdTagData tagData = new RxdTagData();
                         tagData.Antenna = command.ReceivedMessage.Antenna;

@@ -135,6 +135,16 @@ namespace ReaderAPI {
 				nodePort.Attributes["PortNum"].Value = item.portnum.ToString();
 
 				nodePort.InnerText=item.connStr; 
+				// RS-485 属性与 ModifyReaderItem 相同, 仅在启用时写入
+				if (item.isRs485)
+				{
+					XmlAttribute attrIsRs485 = doc.CreateAttribute("IsRs485");
+					attrIsRs485.Value = "true";
+					nodePort.Attributes.Append(attrIsRs485);
+					XmlAttribute attrAddress = doc.CreateAttribute("Address");
+					attrAddress.Value = item.address;
+					nodePort.Attributes.Append(attrAddress);
+				}
 				nodeClient1.AppendChild(nodePort);
     			root.AppendChild(nodeClient1); 
    				doc.Save(fn); 

@@ -44,6 +44,8 @@ namespace ReaderAPI.Protocol.LRP
                 Type type = Type.GetType(MethodInfo.GetCurrentMethod().DeclaringType.Namespace + "." + MessageType.msgType[MsgID], true);
                 notifyMsg = (IMessageNotification)System.Activator.CreateInstance(type);
                 notifyMsg.ReceivedData = recvMsg;
+                // 帧中的地址 (索引2) 交给消息, RS485 时据此丢弃其他读写器的帧
+                ((MessageFrame)notifyMsg).address = recvMsg[2];
             }
 
             return notifyMsg;

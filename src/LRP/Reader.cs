@@ -422,10 +422,6 @@ namespace ReaderAPI.Protocol.LRP
                 byte addr = maLst[i];
                 do
                 {
-                    if (isStop)
-                    {
-                        break;
-                    }
                     // Group 1 is selected only for antennas 8-15. The switch is skipped when the
                     // cached group already matches.
                     if (addr >= 8 && maERPG && group != 1)
@@ -1228,9 +1224,9 @@ namespace ReaderAPI.Protocol.LRP
                 errStr = cfg.ErrInfo;
                 ret = false;
             }
-            // The cached group is updated even when the command fails, so later scans may skip a
-            // switch the device never made.
-            this.group = group;
+            // 仅在切换成功时更新缓存的组号
+            else
+                this.group = group;
             return ret;
         }
 

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using ReaderAPI;
+using ReaderAPI.EntityClass;
+using Xunit;
+
+namespace ReaderAPI.Tests
+{
+    /// <summary>
+    /// CommonReader 经 TCP (及 RS485) 以 LRP 协议对设备替代品
+    /// </summary>
+    public class LrpReaderTests
+    {
+        /// <summary>
+        /// LRP 帧: A0, 长度(其后字节数), 地址, 命令, 数据, 校验
+        /// </summary>
+        internal static string Frame(byte cmd, string bodyHex = "", byte addr = 1)
+        {
+            byte[] body = TestEnv.Bytes(bodyHex);
+            byte[] f = new byte[5 + body.Length];
+            f[0] = 0xA0; f[1] = (byte)(body.Length + 3); f[2] = addr; f[3] = cmd;
+            Array.Copy(body, 0, f, 4, body.Length);
+            f[f.Length - 1] = ReaderAPI.Protocol.LRP.CRCClass.GetCRC(f.Take(f.Length - 1).ToArray());
+            return TestEnv.Hex(f);
+        }
+
+        /// <summary>
+        /// 读标签应答 (0x81): 标签数(2), 数据长度, 数据, 读出长度, 天线, 读次数
+        /// </summary>
+        internal static string TagReply(int tagCount, string dataHex, byte ant = 0, byte addr = 1)
+        {
+            string len = (dataHex.Length / 2).ToString("X2");
+            return Frame(0x81, tagCount.ToString("X4") + len + dataHex + len + ant.ToString("X2") + "01", addr);
+        }
+
+        const string Epc1 = "E200001122334455";
+        const string Epc2 = "E2000011223344AA";
+
+        // 连接/断开时发送的工作天线查询 (0x75) 及其应答
+        static string ConnectRule(byte addr = 1)
+        {
+            return Frame(0x75, "", addr) + " => " + Frame(0x75, "00", addr);
+        }
+
+        static bool SentFrame(ReaderDevice.DeviceStandIn device, string frameHex)
+        {
+            return device.Received.Any(c => TestEnv.Hex(c) == frameHex);
+        }
+
+        [Fact]
+        public void ConnectDisconnectAndInfo()
+        {
+            using (var device = TestEnv.Device(ConnectRule()))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Assert.True(SentFrame(device, Frame(0x75)));
+                // LRP 无读写器信息查询, 以 "不支持" 作答
+                Assert.Null(reader.ReaderInfoQuery(out err));
+                Assert.Equal("不支持！", err);
+                reader.Disconnect(out err);
+                Assert.True(reader.Connect(out err), err);
+                reader.Disconnect(out err);
+            }
+
+            int port;
+            using (var closed = TestEnv.Device()) port = closed.Port;
+            CommonReader none = new CommonReader(TestEnv.AddReader("LRP", "127.0.0.1:" + port));
+            string err2;
+            Assert.False(none.Connect(out err2));
+            Assert.False(string.IsNullOrEmpty(err2));
+        }
+
+        [Fact]
+        public void GetAndSetPowerList()
+        {
+            using (var device = TestEnv.Device(ConnectRule(),
+                Frame(0x97) + " => " + Frame(0x97, "1415161718191A1B"),
+                "A00B0176 => " + Frame(0x76, "10")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Dictionary<byte, byte> powers = reader.GetPowerList(out err);
+                Assert.Equal(8, powers.Count);
+                Assert.Equal(0x14, powers[1]);
+                Assert.Equal(0x1B, powers[8]);
+
+                // 未给出的天线保持原功率
+                Assert.True(reader.SetPowerList(new Dictionary<byte, byte> { { 2, 0x1E } }, out err), err);
+                Assert.True(SentFrame(device, Frame(0x76, "141E161718191A1B")));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void ScanEpc_TwoTagReports_EachRaisedOnceThenStop()
+        {
+            using (var device = TestEnv.Device(ConnectRule(), Frame(0x74, "00") + " => " + Frame(0x74, "10")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                var tags = new ConcurrentQueue<RxdTagData>();
+                reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
+
+                // 循环扫描: 选天线 0, 读 EPC 区 (字 2 起 4 字); 读写器随后上报两个标签
+                Assert.True(reader.ScanEPC(0x01, true, out err), err);
+                Assert.True(TestEnv.WaitFor(() => SentFrame(device, Frame(0x81, "010204"))));
+                device.Send(TestEnv.Bytes(TagReply(2, Epc1) + TagReply(2, Epc2, 1)));
+                Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
+                Assert.True(reader.Stop(out err));
+                Assert.Equal(new[] { Epc1, Epc2 }, tags.Select(t => TestEnv.Hex(t.EPC)));
+                Assert.Equal(new byte[] { 1, 2 }, tags.Select(t => t.Antenna));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void ScanEpc_NotLoop_RunsOneRound()
+        {
+            using (var device = TestEnv.Device(ConnectRule(),
+                Frame(0x74, "00") + " => " + Frame(0x74, "10"),
+                Frame(0x81, "010204") + " => " + TagReply(2, Epc1) + TagReply(2, Epc2)))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                var tags = new ConcurrentQueue<RxdTagData>();
+                reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
+
+                Assert.True(reader.ScanEPC(0x01, false, out err), err);
+                Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
+                Assert.Equal(new[] { Epc1, Epc2 }, tags.Select(t => TestEnv.Hex(t.EPC)));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void ReadTag()
+        {
+            using (var device = TestEnv.Device(ConnectRule(),
+                Frame(0x81, "010204") + " => " + TagReply(1, Epc1)))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                var param = new ReadTagParameter { MemoryBank = MemoryBank.EPCMemory, MemoryBankPtr = 2, MemoryBankLen = 4 };
+                RxdTagData tag = reader.ReadTag(param, out err);
+                Assert.Equal(Epc1, TestEnv.Hex(tag.EPC));
+                Assert.Equal(1, tag.Antenna);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void SwitchModuleGroup()
+        {
+            using (var device = TestEnv.Device(ConnectRule(),
+                Frame(0x6C, "01") + " => " + Frame(0x6C, "10"),
+                Frame(0x6C, "00") + " => " + Frame(0x6C, "11")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Assert.True(reader.SwitchModuleGroup(1, out err), err);
+                Assert.Equal(1, reader.Group);
+
+                // 切换失败: 返回 false 及错误码, 仍记为原组
+                Assert.False(reader.SwitchModuleGroup(0, out err));
+                Assert.Equal("LRP11", err);
+                Assert.Equal(1, reader.Group);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void Rs485_OwnAddressTakenOtherAddressIgnored()
+        {
+            using (var device = TestEnv.Device(ConnectRule(5),
+                // 先有地址 6 的读写器应答, 再是本机 (地址 5)
+                Frame(0x97, "", 5) + " => " + Frame(0x97, "0A0A0A0A0A0A0A0A", 6) + Frame(0x97, "1E1E1E1E1E1E1E1E", 5),
+                Frame(0x74, "00", 5) + " => " + Frame(0x74, "10", 5),
+                Frame(0x81, "010204", 5) + " => " + TagReply(1, Epc2, 0, 6) + TagReply(1, Epc1, 0, 5)))
+            {
+                System.Diagnostics.Process socat;
+                CommonReader reader = TestEnv.SerialReader(device, "LRP", out socat, rs485Address: "5");
+                try
+                {
+                    string err;
+                    Assert.True(reader.Connect(out err), err);
+                    Assert.Equal(0x1E, reader.GetPowerList(out err)[1]);
+
+                    var tags = new ConcurrentQueue<RxdTagData>();
+                    reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
+                    Assert.True(reader.ScanEPC(0x01, false, out err), err);
+                    Assert.True(TestEnv.WaitFor(() => tags.Count >= 1));
+                    reader.Stop(out err);
+                    Assert.Equal(new[] { Epc1 }, tags.Select(t => TestEnv.Hex(t.EPC)));
+                    reader.Disconnect(out err);
+                }
+                finally
+                {
+                    socat.Kill();
+                }
+            }
+        }
+    }
+}

@@ -185,28 +185,26 @@ namespace ReaderAPI.Protocol.LRP
             if (msg is ReadTag)
             {
                 ReadTag rd = (ReadTag)msg;
-                bool sss = base.Send(msg);
-                if (sss)
+                bool sss;
+                // lockEvent allows only one ReadTag wait at a time, because the notification
+                // handler matches replies to the single info slot.
+                lock (lockEvent)
                 {
-                    // lockEvent allows only one ReadTag wait at a time, because the notification
-                    // handler matches replies to the single info slot.
-                    lock (lockEvent)
+                    lock (lockinfo)
                     {
-                        lock (lockinfo)
-                        {
-                            // The info slot is set up only after base.Send returns. Any reply that
-                            // arrives before this point finds info null and is not counted.
-                            info = new messageInfo();
-                            info.msg = rd;
-                            info.ev = new AutoResetEvent(false);
-                        }
-                        // The return value reflects only whether the frame was sent; a timeout
-                        // here is not reported as a failure.
+                        // 等待槽在发送前建立, 发送后随即到达的应答也能计入
+                        info = new messageInfo();
+                        info.msg = rd;
+                        info.ev = new AutoResetEvent(false);
+                    }
+                    sss = base.Send(msg);
+                    // The return value reflects only whether the frame was sent; a timeout
+                    // here is not reported as a failure.
+                    if (sss)
                         info.ev.WaitOne(msg.Timeout, true);
-                        lock (lockinfo)
-                        {
-                            info = null;
-                        }
+                    lock (lockinfo)
+                    {
+                        info = null;
                     }
                 }
                 return sss;

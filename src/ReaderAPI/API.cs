@@ -135,19 +135,11 @@ namespace ReaderAPI {
 				nodePort.Attributes["PortNum"].Value = item.portnum.ToString();
 
 				nodePort.InnerText=item.connStr; 
-				// RS-485 属性与 ModifyReaderItem 相同, 仅在启用时写入
-				if (item.isRs485)
-				{
-					XmlAttribute attrIsRs485 = doc.CreateAttribute("IsRs485");
-					attrIsRs485.Value = "true";
-					nodePort.Attributes.Append(attrIsRs485);
-					XmlAttribute attrAddress = doc.CreateAttribute("Address");
-					attrAddress.Value = item.address;
-					nodePort.Attributes.Append(attrAddress);
-				}
 				nodeClient1.AppendChild(nodePort);
     			root.AppendChild(nodeClient1); 
    				doc.Save(fn); 
+				// RS485 的地址属性由 ModifyReaderItem 写入 (IsRs485, Address)
+				if (item.isRs485) ModifyReaderItem(item.name, item);
 			} else {
 				// A duplicate name is not overwritten; the call only logs and leaves the file
 				// unchanged.

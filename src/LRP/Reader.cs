@@ -185,28 +185,26 @@ namespace ReaderAPI.Protocol.LRP
             if (msg is ReadTag)
             {
                 ReadTag rd = (ReadTag)msg;
-                bool sss = base.Send(msg);
-                if (sss)
+                bool sss;
+                // lockEvent allows only one ReadTag wait at a time, because the notification
+                // handler matches replies to the single info slot.
+                lock (lockEvent)
                 {
-                    // lockEvent allows only one ReadTag wait at a time, because the notification
-                    // handler matches replies to the single info slot.
-                    lock (lockEvent)
+                    lock (lockinfo)
                     {
-                        lock (lockinfo)
-                        {
-                            // The info slot is set up only after base.Send returns. Any reply that
-                            // arrives before this point finds info null and is not counted.
-                            info = new messageInfo();
-                            info.msg = rd;
-                            info.ev = new AutoResetEvent(false);
-                        }
-                        // The return value reflects only whether the frame was sent; a timeout
-                        // here is not reported as a failure.
+                        // 等待槽在发送前建立, 发送后随即到达的应答也能计入
+                        info = new messageInfo();
+                        info.msg = rd;
+                        info.ev = new AutoResetEvent(false);
+                    }
+                    sss = base.Send(msg);
+                    // The return value reflects only whether the frame was sent; a timeout
+                    // here is not reported as a failure.
+                    if (sss)
                         info.ev.WaitOne(msg.Timeout, true);
-                        lock (lockinfo)
-                        {
-                            info = null;
-                        }
+                    lock (lockinfo)
+                    {
+                        info = null;
                     }
                 }
                 return sss;
@@ -422,10 +420,6 @@ namespace ReaderAPI.Protocol.LRP
                 byte addr = maLst[i];
                 do
                 {
-                    if (isStop)
-                    {
-                        break;
-                    }
                     // Group 1 is selected only for antennas 8-15. The switch is skipped when the
                     // cached group already matches.
                     if (addr >= 8 && maERPG && group != 1)
@@ -1228,9 +1222,9 @@ namespace ReaderAPI.Protocol.LRP
                 errStr = cfg.ErrInfo;
                 ret = false;
             }
-            // The cached group is updated even when the command fails, so later scans may skip a
-            // switch the device never made.
-            this.group = group;
+            // 仅在切换成功时更新缓存的组号
+            else
+                this.group = group;
             return ret;
         }
 

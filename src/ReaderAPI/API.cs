@@ -148,8 +148,6 @@ namespace ReaderAPI {
 				nodeClient1.AppendChild(nodePort);
     			root.AppendChild(nodeClient1); 
    				doc.Save(fn); 
-				// RS485 的地址属性由 ModifyReaderItem 写入 (IsRs485, Address)
-				if (item.isRs485) ModifyReaderItem(item.name, item);
 			} else {
 				// A duplicate name is not overwritten; the call only logs and leaves the file
 				// unchanged.

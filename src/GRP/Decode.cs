@@ -45,6 +45,8 @@ namespace ReaderAPI.Protocol.GRP
                 Type typ = Type.GetType(MethodInfo.GetCurrentMethod().DeclaringType.Namespace + "." + MessageType.msgType[mesgID], true);
                 msgNotification = (IMessageNotification)Activator.CreateInstance(typ);
                 msgNotification.ReceivedData = recvMsg;
+                // 帧中的地址 (索引3) 交给消息, RS485 时据此丢弃其他读写器的帧
+                ((MessageFrame)msgNotification).address = recvMsg[3];
             }
 
             return msgNotification;

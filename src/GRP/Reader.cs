@@ -240,10 +240,11 @@ namespace ReaderAPI.Protocol.GRP
 						this.OnTagDataReceived(reader.ReaderName, tagData);
 					}
 				}
-				else if (subMsg is ReaderAPI.Protocol.LRP.RxdRealTimeInventory)
+				else if (subMsg is ReaderAPI.Protocol.LRP.RealTimeInventory)
 				{
+					// LRP 解码器把实时盘存上报 (0x89) 解为 RealTimeInventory
 					RxdTagData tagData = new RxdTagData();
-					ReaderAPI.Protocol.LRP.RxdRealTimeInventory lrpInventory = subMsg as ReaderAPI.Protocol.LRP.RxdRealTimeInventory;
+					ReaderAPI.Protocol.LRP.RealTimeInventory lrpInventory = subMsg as ReaderAPI.Protocol.LRP.RealTimeInventory;
 					tagData.Antenna = (byte)(lrpInventory.ReceivedMessage.Antenna + 1);
 					tagData.EPC = lrpInventory.ReceivedMessage.EPC;
 					tagData.RSSI = lrpInventory.ReceivedMessage.RSSI;
@@ -750,6 +751,7 @@ namespace ReaderAPI.Protocol.GRP
 				this.scanTag = true;
 				ScanTagParameter scanTagParameter = new ScanTagParameter();
 				scanTagParameter.Antenna = antenna;
+				scanTagParameter.IsLoop = isLoop;
 				Gate_ManualInventory inventoryMsg = new Gate_ManualInventory(true, scanTagParameter);
 				if (!this.Send(inventoryMsg))
 				{

@@ -320,15 +320,6 @@ namespace ReaderAPI.Tests
                 CommonReader reader = TestEnv.SerialReader(device, "GRP", out socat, rs485Address: "5", subProtocol: "GRP");
                 try
                 {
-                    // 确保配置项带有 RS485 属性 (AddReaderItem 未必写入)
-                    lock (typeof(TestEnv))
-                    {
-                        ConfigFile cfg = new ConfigFile();
-                        ConfigFileItem item = cfg.FindReaderItem(reader.ReaderName);
-                        item.IsRs485 = true;
-                        item.Address = "5";
-                        cfg.ModifyReaderItem(reader.ReaderName, item);
-                    }
                     var tags = new ConcurrentQueue<RxdTagData>();
                     reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
                     string err;

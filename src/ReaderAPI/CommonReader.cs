@@ -749,10 +749,10 @@ namespace ReaderAPI
                     case 0x06:
                         break;
                     case 0x0b:
+                    case 0x0c:
                         par.Protocol = ProtocolVersion.GRP;
-                        // Address is always reported as 1 here, even when the frame was stored
-                        // under protocol number 12.
-                        par.Address = 0x01;
+                        // 协议号11为地址1, 12为地址2 (与 Gate_SetTriggerFrame 相同)
+                        par.Address = (byte)(protocol.Protocol == 0x0c ? 0x02 : 0x01);
                         par.ScanParam = new ScanTagParameter();
                         if (protocol.ConfigData == null)
                         {

@@ -237,19 +237,20 @@ namespace ReaderAPI.Tests
         [Fact]
         public void TriggerFrame_SetAndGet_IrAndTriggerDataEvents()
         {
-            // 触发帧的内容为 GRP 手动盘点帧 (开始, 天线 1, 循环)
+            // 触发帧的内容为 GRP 手动盘点帧 (开始, 天线 1, 循环); 地址2存于协议号12
             string inventory = Frame(0x57, "01" + "00000001" + "01");
             DeviceStandIn device;
             CommonReader reader = Open(out device, "GRP",
-                R(Frame(0x68, "0B" + inventory), Frame(0x68, "00")),
-                R(Frame(0x69, "0B"), Frame(0x69, "00" + "0B" + inventory)));
+                R(Frame(0x68, "0C" + inventory), Frame(0x68, "00")),
+                R(Frame(0x69, "0C"), Frame(0x69, "00" + "0C" + inventory)));
             using (device)
             {
                 string err;
                 var scan = new ScanTagParameter { Antenna = 1, IsLoop = true };
-                Assert.True(reader.Gate_SetTriggerFrame(new TriggerFrameParameter { Protocol = ProtocolVersion.GRP, Address = 1, ScanParam = scan }, out err), err);
-                TriggerFrameParameter got = reader.Gate_GetTriggerFrame(0x0B, out err);
+                Assert.True(reader.Gate_SetTriggerFrame(new TriggerFrameParameter { Protocol = ProtocolVersion.GRP, Address = 2, ScanParam = scan }, out err), err);
+                TriggerFrameParameter got = reader.Gate_GetTriggerFrame(0x0C, out err);
                 Assert.Equal(ProtocolVersion.GRP, got.Protocol);
+                Assert.Equal(2, got.Address);
                 Assert.Equal(1u, got.ScanParam.Antenna);
                 Assert.True(got.ScanParam.IsLoop);
 

@@ -513,7 +513,6 @@ namespace ReaderAPI.Protocol.LRP
             byte addr = maLst[i];
             do
             {
-                if (isStop) return;
                 if (addr >= 8 && maERPG && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
@@ -594,7 +593,6 @@ namespace ReaderAPI.Protocol.LRP
             byte addr = maLst[i];
             do
             {
-                if (isStop) return;
                 if (addr >= 8 && maERPG && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
@@ -786,7 +784,6 @@ namespace ReaderAPI.Protocol.LRP
                 else
                 {
                     int u = 0;
-                    if (isStop) return;
                     // Cleared before each antenna so the wait below only sees the end frame of
                     // this round.
                     inventoryEnd = false;

@@ -178,6 +178,19 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
+        public void SetReaderAddress()
+        {
+            using (var device = TestEnv.Device(ConnectRule(), Frame(0x73, "03") + " => " + Frame(0x73, "10")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Assert.True(reader.SetReaderAddress(3, out err), err);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
         public void Rs485_OwnAddressTakenOtherAddressIgnored()
         {
             using (var device = TestEnv.Device(ConnectRule(5),

@@ -88,15 +88,22 @@ namespace ReaderAPI.Tests
         [Fact]
         public void Rs232_ConnectAndReaderInfo()
         {
-            using (var device = TestEnv.Device(Frame(0x0100) + " => " + InfoReply()))
+            string epc1 = "E20000000000000000000001", epc2 = "E20000000000000000000002";
+            using (var device = TestEnv.Device(Frame(0x0100) + " => " + InfoReply(),
+                R(Frame(0x0210, "0101"), Frame(0x0210, "00") + Tag(epc1) + Tag(epc2))))
             {
                 System.Diagnostics.Process socat;
                 CommonReader reader = TestEnv.SerialReader(device, "CRP", out socat);
                 try
                 {
                     string err;
+                    List<RxdTagData> tags = new List<RxdTagData>();
+                    reader.OnTagDataReceived += (name, t) => { lock (tags) tags.Add(t); };
                     Assert.True(reader.Connect(out err), err);
                     Assert.Equal("R100", reader.ReaderInfoQuery(out err).Name);
+                    Assert.True(reader.ScanEPC(1, true, out err), err);
+                    Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
+                    lock (tags) Assert.Equal(new[] { epc1, epc2 }, tags.Select(t => TestEnv.Hex(t.EPC)));
                     reader.Disconnect(out err);
                 }
                 finally

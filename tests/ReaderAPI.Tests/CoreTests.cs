@@ -45,23 +45,17 @@ namespace ReaderAPI.Tests
         public void ConfigFile_DuplicateAndUnknownLeaveFileAsItWas()
         {
             string a = TestEnv.AddReader("CRP", "127.0.0.1:9003");
-            lock (typeof(TestEnv))
-            {
-                string before = FileText();
-                new ConfigFile().AddReaderItem(new ConfigFileItem(a, "Group9", "TcpClient", "LRP", "LRP", 4, "127.0.0.1:1"));
-                new ConfigFile().RemoveReaderItem("no such reader");
-                Assert.Equal(before, FileText());
-            }
+            string before = FileText();
+            new ConfigFile().AddReaderItem(new ConfigFileItem(a, "Group9", "TcpClient", "LRP", "LRP", 4, "127.0.0.1:1"));
+            new ConfigFile().RemoveReaderItem("no such reader");
+            Assert.Equal(before, FileText());
         }
 
         [Fact]
         public void ConfigFile_NameWithQuoteRoundTrips()
         {
             string name = "it's <" + TestEnv.AddReader("CRP", "127.0.0.1:9004") + "> & co";
-            lock (typeof(TestEnv))
-            {
-                new ConfigFile().AddReaderItem(new ConfigFileItem(name, "Group1", "TcpClient", "CRP", "CRP", 4, "127.0.0.1:9004"));
-            }
+            new ConfigFile().AddReaderItem(new ConfigFileItem(name, "Group1", "TcpClient", "CRP", "CRP", 4, "127.0.0.1:9004"));
             ConfigFileItem found = new ConfigFile().FindReaderItem(name);
             Assert.Equal(name, found.ReaderName);
         }
@@ -83,21 +77,9 @@ namespace ReaderAPI.Tests
             Assert.False(lm.getLockIsOpen(TestEnv.Bytes("9001000000"), 1));
             Assert.False(lm.getLockClosed(null, 2));
         }
-    }
 
-    [CollectionDefinition("ErrTable", DisableParallelization = true)]
-    public class ErrTableCollection
-    {
-    }
-
-    /// <summary>
-    /// 错误码表是静态的: Reset 时不能有别的测试在读它
-    /// </summary>
-    [Collection("ErrTable")]
-    public class ErrTableTests
-    {
         [Fact]
-        public void ResetReadsShippedTableAndKeepsOldOnUnknownLanguage()
+        public void ErrInfoList_ResetReadsShippedTableAndKeepsOldOnUnknownLanguage()
         {
             ErrInfoList.Reset(1033);
             Assert.Equal("The reader did not answer in time.", ErrInfoList.ErrDictionary["FFF00"]);

@@ -41,10 +41,7 @@ namespace ReaderAPI.Tests
                 item.IsRs485 = true;
                 item.Address = rs485Address;
             }
-            lock (typeof(TestEnv))
-            {
-                new ConfigFile().AddReaderItem(item);
-            }
+            new ConfigFile().AddReaderItem(item);
             return name;
         }
 

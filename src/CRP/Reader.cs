@@ -1469,10 +1469,13 @@ namespace ReaderAPI.Protocol.CRP
 
         #region 不支持或补齐的IReader成员
 
+        /// <summary>
+        /// 查询固件版本: 读写器信息查询的应答带版本号 (Version)
+        /// </summary>
         public ReaderInfo FirmwareVersionQuery(out string errStr)
         {
-            errStr = "不支持的指令";
-            return null;
+            ReaderInfo readerInfo = ReaderInfoQuery(out errStr);
+            return errStr == "" ? readerInfo : null;
         }
 
         public Gate_TriggerFrameParameter Gate_GetTriggerFrame(byte protocol, out string errStr)

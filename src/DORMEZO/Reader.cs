@@ -42,10 +42,19 @@ namespace ReaderAPI.Protocol.DORMEZO
             return false;
         }
 
+        /// <summary>
+        /// 设置频段 (只发频段配置 0x2C, 与 SetFrequency 的第一步相同)
+        /// </summary>
         public bool SetFrequencyBand(FrequencyParameter freqParam, out string errStr)
         {
-            errStr = "不支持的指令";
-            return false;
+            errStr = "";
+            MsgFreqAreaConfig msg = new MsgFreqAreaConfig(freqParam.FrequencyBand, true);
+            if (!Send(msg))
+            {
+                errStr = msg.ErrInfo;
+                return false;
+            }
+            return true;
         }
 
         public bool SetReaderPortNum(byte portnum, out string errStr)

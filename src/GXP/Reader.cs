@@ -1165,10 +1165,23 @@ namespace ReaderAPI.Protocol.GXP
 
         #region 不支持或补齐的IReader成员
 
+        /// <summary>
+        /// 查询固件版本: 读写器信息查询 (0x0100) 的应答带版本号 (Version)
+        /// </summary>
         public ReaderInfo FirmwareVersionQuery(out string errStr)
         {
-            errStr = "不支持的指令";
-            return null;
+            errStr = "";
+            MsgReaderInfoQuery msg = new MsgReaderInfoQuery();
+            if (!Send(msg))
+            {
+                errStr = msg.ErrInfo;
+                return null;
+            }
+            ReaderInfo readerInfo = new ReaderInfo();
+            readerInfo.Name = msg.ReceivedMessage.Name;
+            readerInfo.PoweredOnTime = msg.ReceivedMessage.PoweredOnTime;
+            readerInfo.Version = msg.ReceivedMessage.Version;
+            return readerInfo;
         }
 
         public Gate_TriggerFrameParameter Gate_GetTriggerFrame(byte protocol, out string errStr)
@@ -1183,10 +1196,16 @@ namespace ReaderAPI.Protocol.GXP
             return false;
         }
 
+        /// <summary>
+        /// 扫描用户区数据: 盘点参数带用户区 (起始字地址0, 最大长度)
+        /// </summary>
         public bool ScanUserData(uint antenna, bool isLoop, byte maxLenght, out string errStr)
         {
-            errStr = "不支持的指令";
-            return false;
+            ScanTagParameter param = new ScanTagParameter();
+            param.Antenna = antenna;
+            param.IsLoop = isLoop;
+            param.UserDataParameter = new byte[] { 0x00, 0x00, maxLenght };
+            return TagInventory(param, out errStr);
         }
 
         /// <summary>

@@ -950,10 +950,16 @@ namespace ReaderAPI.Protocol.VALLEZO
             return false;
         }
 
+        /// <summary>
+        /// 扫描用户区数据: 盘点参数带用户区 (起始字地址0, 最大长度)
+        /// </summary>
         public bool ScanUserData(uint antenna, bool isLoop, byte maxLenght, out string errStr)
         {
-            errStr = "不支持的指令";
-            return false;
+            ScanTagParameter param = new ScanTagParameter();
+            param.Antenna = antenna;
+            param.IsLoop = isLoop;
+            param.UserDataParameter = new byte[] { 0x00, 0x00, maxLenght };
+            return TagInventory(param, out errStr);
         }
 
         public bool SetFrequencyBand(FrequencyParameter freqParam, out string errStr)

@@ -81,6 +81,7 @@ namespace ReaderAPI.Tests
                 ReaderInfo info = reader.ReaderInfoQuery(out err);
                 Assert.Equal("R100", info.Name);
                 Assert.Equal("1020.0.3.4", info.Version);
+                Assert.Equal("1020.0.3.4", reader.FirmwareVersionQuery(out err).Version);
                 reader.Disconnect(out err);
             }
         }

@@ -143,6 +143,24 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
+        public void SetFrequencyBandSendsAreaConfigOnly()
+        {
+            // 频段配置 0x2C: 保存标志 01, 频段代码 (FCC 08, ETSI 04); 应答 0x2D 结果 01 成功
+            using (var device = TestEnv.Device(VersionRule,
+                Frame(0x2C, "0108") + " => " + Frame(0x2D, "01"),
+                Frame(0x2C, "0104") + " => " + Frame(0x2D, "00")))
+            {
+                CommonReader reader = Connected(device);
+                string err;
+                Assert.True(reader.SetFrequencyBand(new FrequencyParameter { FrequencyBand = FrequencyArea.FCC }, out err), err);
+                Assert.True(device.Received.Exists(c => TestEnv.Hex(c) == Frame(0x2C, "0108")));
+                Assert.False(reader.SetFrequencyBand(new FrequencyParameter { FrequencyBand = FrequencyArea.ETSI }, out err));
+                Assert.Equal("DORMEZO00", err);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
         public void ReadTagEpc()
         {
             string epc = "E20000000000000000000001";

@@ -59,15 +59,21 @@ namespace ReaderAPI.Tests
             {
                 CommonReader reader = Connected(device);
                 string err;
-                // GXP 的读写器信息与版本查询回答 "不支持"
+                // GXP 的读写器信息查询回答 "不支持", 版本由读写器信息查询 (0x0100) 的应答得到
                 Assert.Null(reader.ReaderInfoQuery(out err));
                 Assert.StartsWith("不支持", err);
-                Assert.Null(reader.FirmwareVersionQuery(out err));
-                Assert.StartsWith("不支持", err);
+                Assert.Equal("1020.0.3.4", reader.FirmwareVersionQuery(out err).Version);
                 reader.Disconnect(out err);
                 Assert.False(reader.IsConnected);
                 Assert.True(reader.Connect(out err), err);
                 reader.Disconnect(out err);
+            }
+            // 不应答的读写器: null 与超时文本
+            using (var silent = TestEnv.Device())
+            {
+                string e0;
+                Assert.Null(Connected(silent).FirmwareVersionQuery(out e0));
+                Assert.Equal("The reader did not answer in time.", e0);
             }
             var gone = TestEnv.Device();
             CommonReader idle = TestEnv.Reader(gone, "GXP");
@@ -127,6 +133,23 @@ namespace ReaderAPI.Tests
                 Assert.Equal(1, tags[0].Antenna);
                 Assert.Equal("E20033334444", TestEnv.Hex(tags[1].EPC));
                 Assert.Equal(2, tags[1].Antenna);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void ScanUserDataRaisesUserDataOfEachTag()
+        {
+            string reply = Frame(0x0210, "00") + Frame(0x1200, Tag("E20011112222", 1, "04000411223344")) + Frame(0x1200, Tag("E20033334444", 2, "040004AABBCCDD"));
+            using (var device = TestEnv.Device(InfoRule(), Frame(0x0210, "00000001" + "01" + "03000004") + " => " + reply))
+            {
+                CommonReader reader = Connected(device);
+                var tags = new List<RxdTagData>();
+                reader.OnTagDataReceived += (name, tag) => { lock (tags) tags.Add(tag); };
+                string err;
+                Assert.True(reader.ScanUserData(1, true, 4, out err), err);
+                Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
+                lock (tags) Assert.Equal(new[] { "11223344", "AABBCCDD" }, tags.Select(t => TestEnv.Hex(t.UserData)));
                 reader.Disconnect(out err);
             }
         }

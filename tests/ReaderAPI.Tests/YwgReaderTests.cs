@@ -156,6 +156,27 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
+        public void ScanUserData_GeneralReadRaisesUserDataOfEachTag()
+        {
+            // 应答: 结果, 天线, EPC长度, EPC, TID长度 0, 用户区长度, 用户区
+            using (var device = TestEnv.Device(Connect, StopRule,
+                Frame(0x2003, "00000000" + "00" + "0000" + "04") + " => "
+                + Frame(0x2003, "0000" + "0C" + Epc1 + "00" + "04" + "11223344") + Frame(0x2003, "0001" + "0C" + Epc2 + "00" + "04" + "AABBCCDD")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "YWG");
+                var tags = new ConcurrentQueue<RxdTagData>();
+                reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Assert.True(reader.ScanUserData(1, true, 4, out err), err);
+                Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
+                Assert.True(reader.Stop(out err), err);
+                Assert.Equal(new[] { "11223344", "AABBCCDD" }, tags.Select(t => TestEnv.Hex(t.UserData)));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
         public void LockTag_SuccessAndReaderError()
         {
             using (var device = TestEnv.Device(Connect,

@@ -41,6 +41,11 @@ namespace ReaderAPI.Protocol.GRP
 
 		private MemoryBank memBank = MemoryBank.EPCMemory;
 
+		/// <summary>
+		/// CRP 子协议单标签读取 (ReadTag) 的等待; 不为空时透传的 CRP 标签上报交给它, 不触发事件
+		/// </summary>
+		private ReaderAPI.Protocol.CRP.Reader.SingleTagInventoryInfo stInventory;
+
 		IPort IReader.CommPort
 		{
 			get
@@ -221,6 +226,15 @@ namespace ReaderAPI.Protocol.GRP
 					tagData.RSSI = crpTagData.ReceivedMessage.RSSI;
 					tagData.TID = crpTagData.ReceivedMessage.TID;
 					tagData.UserData = crpTagData.ReceivedMessage.UserData;
+					if (this.stInventory != null)
+					{
+						if (this.stInventory.ev != null)
+						{
+							this.stInventory.TagData = tagData;
+							this.stInventory.ev.Set();
+						}
+						return;
+					}
 					if (this.OnTagDataReceived != null)
 					{
 						this.OnTagDataReceived(reader.ReaderName, tagData);
@@ -1588,8 +1602,8 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.LRP.WriteTagBlock)
 					{
-						// For LRP, CRP and GXP writes, result byte 16 means success. The GRP
-						// branch below treats 0 as success instead.
+						// For LRP writes, result byte 16 means success. CRP, GXP and GRP writes
+						// succeed on 0.
 						if ((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.WriteTagBlock).ReceivedMessage.ConfigResult != 16)
 						{
 							errStr = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.WriteTagBlock).ErrInfo;
@@ -1634,8 +1648,9 @@ namespace ReaderAPI.Protocol.GRP
 					{
 						// A reply of a different sub-message type leaves result false with no
 						// error text.
-						if ((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgWriteTag).ReceivedMessage.WriteResult != 16)
+						if ((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgWriteTag).ReceivedMessage.WriteResult != 0)
 						{
+							(passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgWriteTag).getErrInfo((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgWriteTag).ReceivedMessage.WriteResult.ToString("X2"));
 							errStr = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgWriteTag).ErrInfo;
 							result = false;
 						}
@@ -1676,8 +1691,9 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgWriteTag)
 					{
-						if ((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgWriteTag).ReceivedMessage.WriteResult != 16)
+						if ((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgWriteTag).ReceivedMessage.WriteResult != 0)
 						{
+							(passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgWriteTag).getErrInfo((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgWriteTag).ReceivedMessage.WriteResult.ToString("X2"));
 							errStr = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgWriteTag).ErrInfo;
 							result = false;
 						}
@@ -2088,20 +2104,23 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter);
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, inventoryMsg);
 				ReaderAPI.Protocol.CRP.Reader.SingleTagInventoryInfo singleTagInventoryInfo = new ReaderAPI.Protocol.CRP.Reader.SingleTagInventoryInfo();
-				// The wait lasts up to 1000 ms on this event. On success 200 ms more pass before
-				// returning. On timeout the error text is taken from the reply, and any exception
-				// from that lookup is ignored, leaving errStr empty.
+				// The wait lasts up to 1000 ms on this event, which the notification handler sets
+				// with the tag report. On success 200 ms more pass before returning. On timeout
+				// the error text is taken from the reply, and any exception from that lookup is
+				// ignored, leaving errStr empty.
 				singleTagInventoryInfo.ev = new AutoResetEvent(false);
+				this.stInventory = singleTagInventoryInfo;
 				this.Send(passMsg);
 				if (singleTagInventoryInfo.ev.WaitOne(1000, true))
 				{
 					rxdTagData = singleTagInventoryInfo.TagData;
 					singleTagInventoryInfo.ev = null;
 					Thread.Sleep(200);
-					singleTagInventoryInfo = null;
+					this.stInventory = null;
 				}
 				else
 				{
+					this.stInventory = null;
 					try
 					{
 						if (passMsg.ReceivedMessage.SubMessage != null)

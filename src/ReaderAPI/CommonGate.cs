@@ -852,9 +852,9 @@ namespace ReaderAPI
                         if ((param.ScanParam.TidParameter != null) && (param.ScanParam.TidParameter[1] > 0))
                         {
                             ReaderAPI.Protocol.LRP.FastTidSaveAndConfig tidCommand = new ReaderAPI.Protocol.LRP.FastTidSaveAndConfig(false);
-                            // The LRP code 0x03/0x04 is passed as the reader address here, while
-                            // DORMEZO below passes 0x05/0x06 the same way.
-                            success = gate.Gate_PassingMessages(ProtocolVersion.LRP, protocol, tidCommand, out errStr);
+                            // Set-up frames go in pass-through to the built-in reader's address (1 or 2);
+                            // only the stored trigger frame carries the code 0x03/0x04.
+                            success = gate.Gate_PassingMessages(ProtocolVersion.LRP, param.Address, tidCommand, out errStr);
                             if (!success)
                                 return false;
                         }
@@ -871,7 +871,7 @@ namespace ReaderAPI
                         // frame is stored, because the stored frame holds only the inventory
                         // command. Any failure returns before the frame is written.
                         ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig annCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param.ScanParam.Antenna, false);
-                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, protocol, annCommand, out errStr);
+                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, param.Address, annCommand, out errStr);
 
                         if (!success)
                             return false;
@@ -881,7 +881,7 @@ namespace ReaderAPI
                             tidQuery = true;
 
                         ReaderAPI.Protocol.DORMEZO.MsgEpcTidInventoryConfig tidCommand = new ReaderAPI.Protocol.DORMEZO.MsgEpcTidInventoryConfig(tidQuery, false);
-                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, protocol, tidCommand, out errStr);
+                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, param.Address, tidCommand, out errStr);
                         if (!success)
                             return false;
 

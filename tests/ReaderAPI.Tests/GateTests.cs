@@ -278,7 +278,14 @@ namespace ReaderAPI.Tests
                 Rule(0x65, "01" + "0102" + "01F4", "00"),
                 Rule(0x66, "01", "00" + "01" + "0102" + "01F4"),
                 Rule(0x68, "01" + crpFrame, "00"),
-                Rule(0x69, "01", "00" + "01" + crpFrame)))
+                Rule(0x69, "01", "00" + "01" + crpFrame),
+                // DORMEZO 读写器2: 天线与 TID 配置透传到地址 2, 触发帧存于协议号 06
+                Pass(3, 2, Dormezo(0x28, "000001")) + " => " + Pass(3, 2, Dormezo(0x29, "01")),
+                Pass(3, 2, Dormezo(0x70, "0001")) + " => " + Pass(3, 2, Dormezo(0x71, "01")),
+                Rule(0x68, "06" + Dormezo(0x80, "03E8"), "00"),
+                // LRP 读写器1: 工作读写器 (天线槽不变), TID 配置透传到地址 1
+                Rule(0x52, WorkReader, "00"),
+                Pass(2, 1, Lrp(0x8D, "00")) + " => " + Pass(2, 1, Lrp(0x8D, "10"))))
             {
                 CommonGate gate = Connect(device);
                 string err;
@@ -297,6 +304,12 @@ namespace ReaderAPI.Tests
                 Assert.True(frame.ScanParam.IsLoop);
                 Assert.Equal(new byte[] { 0, 6 }, frame.ScanParam.TidParameter);
                 Assert.Equal(crpFrame, TestEnv.Hex(gate.Gate_GetTriggerFrameBuff(1, out err)));
+
+                ScanTagParameter tid = new ScanTagParameter { Antenna = 1, IsLoop = false, TidParameter = new byte[] { 0, 6 } };
+                Assert.True(gate.Gate_SetTriggerFrame(new TriggerFrameParameter { Protocol = ProtocolVersion.DORMEZO, Address = 2, ScanParam = tid }, out err), err);
+                tid.Antenna = 3;
+                Assert.True(gate.Gate_SetTriggerFrame(new TriggerFrameParameter { Protocol = ProtocolVersion.LRP, Address = 1, ScanParam = tid }, out err), err);
+                Assert.True(Sent(device, Pass(2, 1, Lrp(0x8D, "00"))));
                 gate.Disconnect();
             }
         }

@@ -212,6 +212,34 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
+        public void PassThrough_CrpReadTagAndWriteTag()
+        {
+            DeviceStandIn device;
+            // 读 TID: 单次盘点 (天线1, 不循环, TID 长度) 的确认之后是带 TID 的标签上报; 长度 2 时无标签上报
+            CommonReader reader = Open(out device, "CRP",
+                R(Pass(1, CrpReaderTests.Frame(0x0210, "0100020004")),
+                  Pass(1, CrpReaderTests.Frame(0x0210, "00"))
+                  + Pass(1, CrpReaderTests.Frame(0x1200, "000C" + Epc1 + "3000" + "01" + "0152" + "03000411223344"))),
+                R(Pass(1, CrpReaderTests.Frame(0x0210, "0100020002")), Pass(1, CrpReaderTests.Frame(0x0210, "00"))),
+                R(Pass(1, CrpReaderTests.Frame(0x0211, "0103000000021122" + "0300")), Pass(1, CrpReaderTests.Frame(0x0211, "00"))),
+                R(Pass(1, CrpReaderTests.Frame(0x0211, "0103000000023344" + "0300")), Pass(1, CrpReaderTests.Frame(0x0211, "05"))));
+            using (device)
+            {
+                string err;
+                RxdTagData tag = reader.ReadTag(new ReadTagParameter { Antenna = 1, MemoryBank = MemoryBank.TIDMemory, MemoryBankLen = 4 }, out err);
+                Assert.NotNull(tag);
+                Assert.Equal("11223344", TestEnv.Hex(tag.TID));
+                Assert.Null(reader.ReadTag(new ReadTagParameter { Antenna = 1, MemoryBank = MemoryBank.TIDMemory, MemoryBankLen = 2 }, out err));
+                Assert.False(string.IsNullOrEmpty(err));
+
+                Assert.True(reader.WriteTag(new WriteTagParameter { Antenna = 1, MemoryBank = MemoryBank.UserMemory, WriteData = new byte[] { 0x11, 0x22 } }, out err), err);
+                Assert.False(reader.WriteTag(new WriteTagParameter { Antenna = 1, MemoryBank = MemoryBank.UserMemory, WriteData = new byte[] { 0x33, 0x44 } }, out err));
+                Assert.False(string.IsNullOrEmpty(err));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
         public void PassThrough_LrpRealTimeInventoryRaisesTagEvents()
         {
             DeviceStandIn device;

@@ -109,7 +109,7 @@ namespace ReaderAPI.Protocol.DRP
         }
 
         /// <summary>
-        /// Stop disconnects, so it returns true only if the link is still up afterwards.
+        /// Stop disconnects, so it returns true when the link is down afterwards.
         /// </summary>
         public bool Stop(out string errStr)
         {
@@ -122,7 +122,7 @@ namespace ReaderAPI.Protocol.DRP
             {
                 errStr = oe.Message;
             }
-            return this.IsConnected;
+            return !this.IsConnected;
         }
 
         InventoryParam inventoryparam = new InventoryParam();

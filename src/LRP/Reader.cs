@@ -415,6 +415,8 @@ namespace ReaderAPI.Protocol.LRP
                 if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
                 string errStr = "";
                 int i = 0;
+                // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
+                bool oneRound = isStop;
                 // An empty mask leaves maLst empty, so this index throws. In scanEpc the catch
                 // swallows it and the thread simply ends.
                 byte addr = maLst[i];
@@ -457,7 +459,7 @@ namespace ReaderAPI.Protocol.LRP
                     i = i % maLst.Count;
                     addr = maLst[i];
                 }
-                while (!isStop);
+                while (!isStop || (oneRound && i != 0));
             }
             catch (Exception ex)
             {
@@ -510,6 +512,8 @@ namespace ReaderAPI.Protocol.LRP
             if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
             string errStr = "";
             int i = 0;
+            // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
+            bool oneRound = isStop;
             byte addr = maLst[i];
             do
             {
@@ -539,7 +543,7 @@ namespace ReaderAPI.Protocol.LRP
                 i = i % maLst.Count;
                 addr = maLst[i];
             }
-            while (!isStop);
+            while (!isStop || (oneRound && i != 0));
         }
 
         public bool ScanUserData(uint antenna, bool isLoop, byte maxLength, out string errStr)
@@ -590,6 +594,8 @@ namespace ReaderAPI.Protocol.LRP
             if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
             string errStr = "";
             int i = 0;
+            // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
+            bool oneRound = isStop;
             byte addr = maLst[i];
             do
             {
@@ -619,7 +625,7 @@ namespace ReaderAPI.Protocol.LRP
                 i = i % maLst.Count;
                 addr = maLst[i];
             }
-            while (!isStop);
+            while (!isStop || (oneRound && i != 0));
         }
 
         public bool SetComParameter(BaudRate baudRate, out string errStr)
@@ -743,6 +749,8 @@ namespace ReaderAPI.Protocol.LRP
             if ((param.Antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
             if ((param.Antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
             int i = 0;
+            // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止 (模式 1 一条快速盘存即为一轮), 循环时直到 Stop
+            bool oneRound = isStop;
             byte addr = maLst[i];
             do
             {
@@ -825,7 +833,7 @@ namespace ReaderAPI.Protocol.LRP
                 i++;
                 i = i % maLst.Count;
                 addr = maLst[i];
-            } while (!isStop);
+            } while (!isStop || (oneRound && i != 0 && inventoryParam.inventoryMode != 1));
         }
 
         public bool Inventory6BTag(ScanTagParameter param, out string errStr)

@@ -75,6 +75,8 @@ namespace ReaderAPI.Tests
             Assert.False(lm.getLockIsOpen(reply, 2));
             Assert.True(lm.getLockIsOpen(reply, 1));
             Assert.False(lm.getLockIsOpen(TestEnv.Bytes("9001000000"), 1));
+            Assert.True(lm.getLockClosed(reply, 2));
+            Assert.False(lm.getLockClosed(reply, 1));
             Assert.False(lm.getLockClosed(null, 2));
         }
 

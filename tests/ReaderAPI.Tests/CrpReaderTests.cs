@@ -190,6 +190,22 @@ namespace ReaderAPI.Tests
             }
         }
 
+        // 基带参数: 查询所得的速率, Q, Session, Flag 以参数号 1-4 原样设回
+        [Fact]
+        public void EpcBasebandParameter()
+        {
+            DeviceStandIn device;
+            CommonReader reader = Open(out device,
+                R(Frame(0x020C), Frame(0x020C, "01040201")), R(Frame(0x020B, "0101" + "0204" + "0302" + "0401"), Frame(0x020B, "00")));
+            using (device)
+            {
+                string err;
+                Dictionary<EpcBasebandParam, byte> p = reader.GetEpcBasebandParameter(out err);
+                Assert.Equal(new byte[] { 1, 4, 2, 1 }, new[] { p[EpcBasebandParam.BasebandRate], p[EpcBasebandParam.Q], p[EpcBasebandParam.Session], p[EpcBasebandParam.Flag] });
+                Assert.True(reader.SetEpcBasebandParameter(p, out err), err);
+            }
+        }
+
         // Job 5
         [Fact]
         public void KeepAlive_Capability_AnswersReaderKeepAlive()

@@ -189,7 +189,7 @@ namespace ReaderAPI.Tests
         {
             using (var device = TestEnv.Device(InfoRule(),
                 Frame(0x020C) + " => " + Frame(0x020C, "01040201"),
-                Frame(0x020B, "01050200") + " => " + Frame(0x020B, "00")))
+                Frame(0x020B, "02050300") + " => " + Frame(0x020B, "00")))
             {
                 CommonReader reader = Connected(device);
                 string err;

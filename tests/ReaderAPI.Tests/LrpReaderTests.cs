@@ -120,21 +120,32 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
-        public void ScanEpc_NotLoop_RunsOneRound()
+        public void ScanEpc_NotLoop_RunsOneRoundOverTheMask()
         {
             using (var device = TestEnv.Device(ConnectRule(),
                 Frame(0x74, "00") + " => " + Frame(0x74, "10"),
-                Frame(0x81, "010204") + " => " + TagReply(2, Epc1) + TagReply(2, Epc2)))
+                Frame(0x74, "01") + " => " + Frame(0x74, "10")))
             {
                 CommonReader reader = TestEnv.Reader(device, "LRP");
                 string err;
                 Assert.True(reader.Connect(out err), err);
                 var tags = new ConcurrentQueue<RxdTagData>();
                 reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
+                Func<string, int> count = f => (string.Concat(device.Received.Select(TestEnv.Hex)).Length
+                    - string.Concat(device.Received.Select(TestEnv.Hex)).Replace(f, "").Length) / f.Length;
 
-                Assert.True(reader.ScanEPC(0x01, false, out err), err);
+                // 天线掩码 0x03: 天线 0 与 1 各选一次, 各读一次 EPC, 然后不再发送
+                Assert.True(reader.ScanEPC(0x03, false, out err), err);
+                // 每次读 EPC 由读写器以一个标签作答 (天线 0, 然后天线 1)
+                Assert.True(TestEnv.WaitFor(() => count(Frame(0x81, "010204")) >= 1));
+                device.Send(TestEnv.Bytes(TagReply(1, Epc1, 0)));
+                Assert.True(TestEnv.WaitFor(() => count(Frame(0x81, "010204")) >= 2));
+                device.Send(TestEnv.Bytes(TagReply(1, Epc2, 1)));
                 Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
+                System.Threading.Thread.Sleep(500);
+                Assert.Equal(new[] { 1, 1, 2 }, new[] { count(Frame(0x74, "00")), count(Frame(0x74, "01")), count(Frame(0x81, "010204")) });
                 Assert.Equal(new[] { Epc1, Epc2 }, tags.Select(t => TestEnv.Hex(t.EPC)));
+                Assert.Equal(new byte[] { 1, 2 }, tags.Select(t => t.Antenna));
                 reader.Disconnect(out err);
             }
         }

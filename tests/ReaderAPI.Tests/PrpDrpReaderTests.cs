@@ -134,7 +134,8 @@ namespace ReaderAPI.Tests
                 Assert.True(reader.Connect(out err), err);
                 Assert.True(TestEnv.WaitFor(() => { device.Send(TestEnv.Bytes(DrpFrame(0x01, "00" + "E0040A0B0C0D0E0F"))); return TestEnv.WaitFor(() => got != null, 200); }));
                 Assert.Equal("E0040A0B0C0D0E0F", TestEnv.Hex(got.TID));
-                reader.Disconnect(out err);
+                // Stop 断开连接, 断开后返回 true
+                Assert.True(reader.Stop(out err), err);
             }
         }
 

@@ -12,20 +12,20 @@ namespace ReaderAPI.EntityClass
     }
 
     /// <summary>
-    /// 基带参数 (值即线上的参数号)
+    /// 基带参数 (值即线上的参数号; CRP 发 RF_ProfileIndex..RF_Link, GXP 发 Q..S)
     /// </summary>
     public enum EpcBasebandParam
     {
-        BasebandRate,
-        Q,
-        Session,
-        Flag,
-        S,
+        RF_ProfileIndex = 0,
+        BasebandRate = 1,
+        Q = 2,
+        Session = 3,
+        Flag = 4,
+        S = 5,
+        RF_Link = 6,
         Mode,
         Repeat,
-        ParamType,
-        RF_ProfileIndex,
-        RF_Link
+        ParamType
     }
 
     /// <summary>

@@ -6,8 +6,8 @@ namespace ReaderAPI.NetAPI
 	public sealed class LockManager
 	{
 		/// <summary>
-		/// getLockClosed reports a lock closed only where the matching bit here is 0. Starting at
-		/// all ones, no bit counts until something clears it.
+		/// getLockClosed reports a lock closed only where the matching bit here is 1 (a lock is in
+		/// that slot). Starting at all ones, every slot counts as holding a lock.
 		/// </summary>
 		private volatile uint doorStatus = 0xffffffff; // 0 表示对应槽位没有插锁    
 		/// <summary>
@@ -125,7 +125,7 @@ namespace ReaderAPI.NetAPI
 			int status = Util.LockBytesToInt(data, 0, 4);
 			// Both tests use boardPosition as the bit index. C# masks an int shift count to 5
 			// bits, so position 32 tests the same bit as 0.
-			return ((doorStatus & (1 << boardPosition)) == 0) && ((status & (1 << boardPosition)) > 0);
+			return ((doorStatus & (1 << boardPosition)) != 0) && ((status & (1 << boardPosition)) > 0);
 		}
 
 		/// <summary>

@@ -53,7 +53,7 @@ namespace ReaderAPI.Protocol.CRP
                     return;
                 if (buffList[0] == MessageFrame.MsgHeader)
                 {
-                    // RS485 帧 (控制字带 0x20) 在类型后多一个地址字节: the length is then at indexes 4 and 5, not 3 and 4.
+                    // RS485 帧 (控制字带 0x20) 在类型后多一个地址字节, 长度因此在索引 4、5 而不是 3、4
                     int idx = ((buffList[1] & 0x20) > 0) ? 4 : 3;
                     if (0 <= buffList.Count - MessageFrame.MsgMinLen)
                     {

@@ -1491,24 +1491,15 @@ namespace ReaderAPI.Protocol.CRP
         }
 
         /// <summary>
-        /// 扫描用户区数据, 与 ScanTID 相同, 盘点参数带用户区 (起始字地址0, 最大长度)
+        /// 扫描用户区数据: 盘点参数带用户区 (起始字地址0, 最大长度)
         /// </summary>
         public bool ScanUserData(uint antenna, bool isLoop, byte maxLenght, out string errStr)
         {
-            errStr = "";
-            ScanTagParameter newParam = new ScanTagParameter();
-            newParam.Antenna = antenna;
-            newParam.IsLoop = isLoop;
-            newParam.UserDataParameter = new byte[] { 0x00, 0x00, maxLenght };
-            MsgTagInventory msg = (antenna > 0xff) ? new MsgTagInventory(newParam, (ushort)((antenna >> 8) & 0xffff)) : new MsgTagInventory(newParam);
-            if (!Send(msg))
-            {
-                if (msg.ReceivedMessage != null)
-                    msg.getErrInfo(msg.ReceivedMessage.ConfigResult.ToString("X2"));
-                errStr = msg.ErrInfo;
-                return false;
-            }
-            return true;
+            ScanTagParameter param = new ScanTagParameter();
+            param.Antenna = antenna;
+            param.IsLoop = isLoop;
+            param.UserDataParameter = new byte[] { 0x00, 0x00, maxLenght };
+            return TagInventory(param, out errStr);
         }
 
         /// <summary>

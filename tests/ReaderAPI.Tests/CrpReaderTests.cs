@@ -71,22 +71,6 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
-        public void ConnectAndReaderInfo()
-        {
-            using (var device = TestEnv.Device(Frame(0x0100) + " => " + InfoReply()))
-            {
-                CommonReader reader = TestEnv.Reader(device, "CRP");
-                string err;
-                Assert.True(reader.Connect(out err), err);
-                ReaderInfo info = reader.ReaderInfoQuery(out err);
-                Assert.Equal("R100", info.Name);
-                Assert.Equal("1020.0.3.4", info.Version);
-                Assert.Equal("1020.0.3.4", reader.FirmwareVersionQuery(out err).Version);
-                reader.Disconnect(out err);
-            }
-        }
-
-        [Fact]
         public void Rs232_ConnectAndReaderInfo()
         {
             string epc1 = "E20000000000000000000001", epc2 = "E20000000000000000000002";
@@ -126,7 +110,10 @@ namespace ReaderAPI.Tests
                 reader.Disconnect(out err);
                 Assert.False(reader.IsConnected);
                 Assert.True(reader.Connect(out err), err);
-                Assert.Equal("R100", reader.ReaderInfoQuery(out err).Name);
+                ReaderInfo info = reader.ReaderInfoQuery(out err);
+                Assert.Equal("R100", info.Name);
+                Assert.Equal("1020.0.3.4", info.Version);
+                Assert.Equal("1020.0.3.4", reader.FirmwareVersionQuery(out err).Version);
                 reader.Disconnect(out err);
 
                 // Unknown: 按枚举顺序试, CRP 第一个

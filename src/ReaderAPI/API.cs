@@ -188,18 +188,18 @@ namespace ReaderAPI {
                     item.type = node.FirstChild.Attributes["Type"].Value;
                     item.protocol = node.FirstChild.Attributes["Protocol"].Value;
                     item.subprotocol = node.FirstChild.Attributes["SubProtocol"].Value;
-                    // All fields are read together; any missing attribute or bad number throws, is
-                    // swallowed, and leaves a partly filled item rather than null.
+                    // All fields are read together; any missing attribute or bad number throws and
+                    // gives null, as for a missing entry, rather than a partly filled item.
                     item.portnum = int.Parse(node.FirstChild.Attributes["PortNum"].Value);
                     item.connStr = node.FirstChild.InnerText;
                     // Address is read only when IsRs485 exists; a file with IsRs485 but no Address
-                    // throws and stops the copy there.
+                    // throws as well.
                     if (node.FirstChild.Attributes["IsRs485"] != null)
                     {
                         item.isRs485 = node.FirstChild.Attributes["IsRs485"].Value.ToLower() == "true";
                         item.address = node.FirstChild.Attributes["Address"].Value;
                     }
-    			} catch (Exception) {}
+    			} catch (Exception) { item = null; }
     		}
     		return item;
 		}

@@ -255,6 +255,8 @@ namespace ReaderAPI
                 gate.OnRxdGpiTriggerState -= new RxdGpiTriggerStateHandle(Gate_OnRxdGpiTriggerState);
                 gate.OnRxdInOutState -= new RxdInOutStateHandle(Gate_OnRxdInOutState);
                 gate.OnRxdIrTriggerState -= new RxdIrTriggerStateHandle(Gate_OnRxdIrTriggerState);
+                gate.OnGateBuffTagDataReceived -= new GateRxdBuffDataReceivedHandle(Gate_OnGateBuffTagDataReceived);
+                gate.OnTriggerRxdDataState -= new TriggerRxdDataStateHandle(Gate_OnTriggerRxdDataState);
 
                 // Every later call through the gate needs Connect first, since gate is null here
                 // and the pass-through methods do not check it.
@@ -945,7 +947,7 @@ namespace ReaderAPI
                                 // The payload after antenna and loop flag is a list of tagged
                                 // fields: 0x01 select filter with a 2-byte big-endian length, 0x02
                                 // TID with 2 bytes, 0x03 user data with 3 bytes. An unknown tag
-                                // does not advance k, so the loop would never end.
+                                // ends parsing, because its length cannot be known.
                                 do
                                 {
                                     switch (config[k])
@@ -965,6 +967,9 @@ namespace ReaderAPI
                                         case 0x03:
                                             parameter.ScanParam.UserDataParameter = new byte[3] { config[k + 1], config[k + 2], config[k + 3] };
                                             k += 4;
+                                            break;
+                                        default:
+                                            k = config.Length;
                                             break;
                                     }
                                 } while (k < config.Length);

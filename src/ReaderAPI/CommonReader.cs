@@ -225,6 +225,7 @@ namespace ReaderAPI
                     reader.OnTagDataReceived += new ReaderAPI.TagDataReceivedHandle(Reader_OnMsgTagDataReceived);
                     reader.OnRxdIrTriggerState += new RxdIrTriggerStateHandle(Reader_OnRxdIrTriggerState);
                     reader.OnTriggerRxdDataState += new TriggerRxdDataStateHandle(Reader_OnTriggerRxdDataState);
+                    ((ReaderAPI.Core.BaseReader)reader).OnBrokenNetwork += new BrokenNetworkHandle(Reader_OnBrokenNetwork);
                     // A GRP reader is told which sub-protocol to use; SetProtocol's error text
                     // overwrites errStr, yet the method still returns true because the connection
                     // itself succeeded.
@@ -249,10 +250,11 @@ namespace ReaderAPI
                         {
                             isConnected = true;
                             this.protocol = version;
-                            // Only the tag-data event is wired on this path; the IR trigger and
-                            // trigger-data events stay unwired when the protocol was
-                            // auto-detected.
+                            // The same events are wired as for a known protocol.
                             reader.OnTagDataReceived += new ReaderAPI.TagDataReceivedHandle(Reader_OnMsgTagDataReceived);
+                            reader.OnRxdIrTriggerState += new RxdIrTriggerStateHandle(Reader_OnRxdIrTriggerState);
+                            reader.OnTriggerRxdDataState += new TriggerRxdDataStateHandle(Reader_OnTriggerRxdDataState);
+                            ((ReaderAPI.Core.BaseReader)reader).OnBrokenNetwork += new BrokenNetworkHandle(Reader_OnBrokenNetwork);
                             if (protocol == ProtocolVersion.GRP)
                             {
                                 (reader as ReaderAPI.Protocol.GRP.Reader).SetProtocol(this.SubProtocol, out errStr);
@@ -343,9 +345,11 @@ namespace ReaderAPI
             if (reader != null && isConnected)
             {
                 this.isConnected = false;
-                // Only the tag-data handler is detached; the trigger handlers stay attached to the
-                // dropped inner reader.
+                // All handlers attached in Connect are detached from the dropped inner reader.
                 reader.OnTagDataReceived -= new ReaderAPI.TagDataReceivedHandle(Reader_OnMsgTagDataReceived);
+                reader.OnRxdIrTriggerState -= new RxdIrTriggerStateHandle(Reader_OnRxdIrTriggerState);
+                reader.OnTriggerRxdDataState -= new TriggerRxdDataStateHandle(Reader_OnTriggerRxdDataState);
+                ((ReaderAPI.Core.BaseReader)reader).OnBrokenNetwork -= new BrokenNetworkHandle(Reader_OnBrokenNetwork);
                 reader.Disconnect(out errStr);
                 reader = null;
             }
@@ -714,9 +718,9 @@ namespace ReaderAPI
                 case ProtocolVersion.ISO180006B:
                     break;
             }
-            // LRP is never sent. CRP, GXP and ISO180006B still send par with no protocol number or
-            // config data set, because only the GRP case fills it.
-            if (param.Protocol != ProtocolVersion.LRP)
+            // Only the GRP case fills par (protocol number and config data), so only it is sent;
+            // the other protocols send nothing and return false.
+            if (param.Protocol == ProtocolVersion.GRP)
             {
                 ret=reader.Gate_SetTriggerFrame(par, out errStr);
             }

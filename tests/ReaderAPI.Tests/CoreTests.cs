@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Xml;
 using ReaderAPI;
+using ReaderAPI.EntityClass;
 using ReaderAPI.NetAPI;
 using Xunit;
 
@@ -78,6 +80,19 @@ namespace ReaderAPI.Tests
             Assert.True(lm.getLockClosed(reply, 2));
             Assert.False(lm.getLockClosed(reply, 1));
             Assert.False(lm.getLockClosed(null, 2));
+        }
+
+        [Fact]
+        public void IpParameter_UnparsableOctetThrowsInsteadOfSendingZeros()
+        {
+            using (var device = TestEnv.Device())
+            {
+                CommonReader reader = TestEnv.Reader(device, "CRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Assert.Throws<FormatException>(() => reader.SetIpParameter(new IpParameter { IP = "192.168.1.x", Subnet = "255.255.255.0", Gateway = "192.168.1.1" }, out err));
+                reader.Disconnect(out err);
+            }
         }
 
         [Fact]

@@ -147,6 +147,8 @@ namespace ReaderAPI.Tests
                 Assert.Equal("0011223344AA", TestEnv.Hex(gate.Gate_Ctrb_GetMac(out err)));
                 Gate_IpParameter ipParam = new Gate_IpParameter { IP = "192.168.0.10", Subnet = "255.255.255.0", Gateway = "192.168.0.1", Port = 9090 };
                 Assert.True(gate.Gate_Ctrb_SetIP(ipParam, out err), err);
+                // 不能解析的地址段: 抛出, 不发出半填零的地址
+                Assert.Throws<FormatException>(() => gate.Gate_Ctrb_SetIP(new Gate_IpParameter { IP = "192.168.0.x", Subnet = "255.255.255.0", Gateway = "192.168.0.1", Port = 9090 }, out err));
                 Gate_IpParameter ipRead = gate.Gate_Ctrb_GetIP(out err);
                 Assert.Equal(new[] { "192.168.0.10", "255.255.255.0", "192.168.0.1", "9090" }, new[] { ipRead.IP, ipRead.Subnet, ipRead.Gateway, ipRead.Port.ToString() });
                 Assert.True(gate.Gate_Ctrb_DefaultParam(out err), err);
@@ -279,6 +281,8 @@ namespace ReaderAPI.Tests
                 Rule(0x66, "01", "00" + "01" + "0102" + "01F4"),
                 Rule(0x68, "01" + crpFrame, "00"),
                 Rule(0x69, "01", "00" + "01" + crpFrame),
+                // CRP 读写器2 的触发帧带一个未知字段 (04)
+                Rule(0x69, "02", "00" + "02" + CrpReaderTests.Frame(0x0210, "0201" + "0400")),
                 // DORMEZO 读写器2: 天线与 TID 配置透传到地址 2, 触发帧存于协议号 06
                 Pass(3, 2, Dormezo(0x28, "000001")) + " => " + Pass(3, 2, Dormezo(0x29, "01")),
                 Pass(3, 2, Dormezo(0x70, "0001")) + " => " + Pass(3, 2, Dormezo(0x71, "01")),
@@ -304,6 +308,13 @@ namespace ReaderAPI.Tests
                 Assert.True(frame.ScanParam.IsLoop);
                 Assert.Equal(new byte[] { 0, 6 }, frame.ScanParam.TidParameter);
                 Assert.Equal(crpFrame, TestEnv.Hex(gate.Gate_GetTriggerFrameBuff(1, out err)));
+                // 未知字段结束解析, 不会卡住
+                TriggerFrameParameter unknown = null;
+                var query = new System.Threading.Thread(() => unknown = gate.Gate_GetTriggerFrame(2, out err)) { IsBackground = true };
+                query.Start();
+                Assert.True(query.Join(5000));
+                Assert.Equal(2, unknown.Address);
+                Assert.Equal(2u, unknown.ScanParam.Antenna);
 
                 ScanTagParameter tid = new ScanTagParameter { Antenna = 1, IsLoop = false, TidParameter = new byte[] { 0, 6 } };
                 Assert.True(gate.Gate_SetTriggerFrame(new TriggerFrameParameter { Protocol = ProtocolVersion.DORMEZO, Address = 2, ScanParam = tid }, out err), err);

@@ -52,6 +52,7 @@ namespace ReaderAPI.Communication
         private void ReceiveLoop(object state)
         {
             Socket s = (Socket)state;
+            string errInfo = "TCP:连接已断开";
             try
             {
                 while (true)
@@ -67,10 +68,16 @@ namespace ReaderAPI.Communication
                     BufferQueue = data;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                errInfo = "TCP:" + ex.Message;
             }
             isConnected = false;
+            // socket 仍是这一连接: 不是 Close 关闭的, 是链路断了
+            if (socket == s)
+            {
+                TrigerBroken(errInfo);
+            }
         }
 
         public override void Close()

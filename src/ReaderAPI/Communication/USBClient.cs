@@ -71,6 +71,7 @@ namespace ReaderAPI.Communication
             {
                 if (targetDevice.IsOpen)
                 {
+                    targetDevice.CloseDevice();
                     targetDevice = null;
                 }
             }
@@ -128,8 +129,13 @@ namespace ReaderAPI.Communication
                     targetDevice.CloseDevice();
                     targetDevice.OpenDevice();
                     Log.Info("USB连接成功");
-                    // The connected state reflects the reopen, not the first open.
+                    // The connected state reflects the reopen, not the first open; a failed
+                    // reopen stops the poll timer again.
                     isConnected = targetDevice.IsOpen;
+                    if (!isConnected)
+                    {
+                        Close();
+                    }
                 }
                 else
                 {
@@ -210,10 +216,9 @@ namespace ReaderAPI.Communication
                             Log.Error("指令发送失败");
                         }
                         Log.Debug("USB:TXD[" + Util.ConvertByteArrayToHexString(data) + "]");
-                        // Returns data.Length whenever no exception is thrown, even if WriteReport
-                        // returned false. A return of 0 means null data, no connected device or an
-                        // exception.
-                        return data.Length;
+                        // Returns data.Length only when WriteReport succeeded. A return of 0 means
+                        // a failed write, null data, no connected device or an exception.
+                        return bResult ? data.Length : 0;
                     }
                     catch (Exception e)
                     {

@@ -53,6 +53,11 @@ namespace ReaderAPI.Core
         /// </summary>
         public static event ErrorMessageHandle OnErrorMessage;
 
+        /// <summary>
+        /// Event, this event will trigger when the link to the reader breaks (not on Disconnect)
+        /// </summary>
+        public event CommonReader.BrokenNetworkHandle OnBrokenNetwork;
+
         #endregion
 
         public bool IsConnected {
@@ -212,6 +217,7 @@ namespace ReaderAPI.Core
                         // subscriber.
                         iComm.OnMsgReceived += iConn_OnMsgReceived;
                         iComm.OnBuffReceived += iConn_OnBuffReceived;
+                        iComm.OnBroken += iConn_OnBroken;
                         // start read data fro port
                         iComm.threadProcess = new Thread(iComm.process);
                         iComm.threadProcess.Start();
@@ -274,6 +280,7 @@ namespace ReaderAPI.Core
                 iComm.Close();
                 iComm.OnMsgReceived -= iConn_OnMsgReceived;
                 iComm.OnBuffReceived -= iConn_OnBuffReceived;
+                iComm.OnBroken -= iConn_OnBroken;
             }
 
             #endregion
@@ -408,6 +415,14 @@ namespace ReaderAPI.Core
             if (OnBufferReceived != null)
             {
                 OnBufferReceived(this, e);
+            }
+        }
+
+        private void iConn_OnBroken(string errInfo)
+        {
+            if (OnBrokenNetwork != null)
+            {
+                OnBrokenNetwork(ReaderName, errInfo);
             }
         }
 

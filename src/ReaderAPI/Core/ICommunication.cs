@@ -17,6 +17,15 @@ namespace ReaderAPI.Core
 
         public event Action<IMessageNotification> OnMsgReceived;
         public event Action<byte[]> OnBuffReceived;
+        /// <summary>
+        /// 连接被对端断开或出错 (不是 Close 关闭的) 时触发, 参数为错误信息
+        /// </summary>
+        public event Action<string> OnBroken;
+
+        protected void TrigerBroken(string errInfo)
+        {
+            if (OnBroken != null) OnBroken(errInfo);
+        }
 
         public abstract bool Open(string connStr);
         public abstract void Close();

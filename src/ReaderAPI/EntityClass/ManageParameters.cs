@@ -66,8 +66,8 @@ namespace ReaderAPI.EntityClass
         /// <returns></returns>
         internal byte[] getData()
         {
-            // The result is always 12 bytes. A null field or an unparsable octet ends the filling
-            // at that point, and the remaining bytes stay 0.
+            // The result is always 12 bytes. A null field or an unparsable octet throws, so no
+            // partly zero address is sent.
             byte[] data = new byte[12];
             try
             {
@@ -91,9 +91,9 @@ namespace ReaderAPI.EntityClass
                     j++;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                throw new FormatException("IP参数格式错误", ex);
             }
             return data;
         }
@@ -180,9 +180,9 @@ namespace ReaderAPI.EntityClass
                 data[j] = (Byte)(this.Port & 0xFF);
                 j++;
             }
-            catch
+            catch (Exception ex)
             {
-
+                throw new FormatException("IP参数格式错误", ex);
             }
             return data;
         }

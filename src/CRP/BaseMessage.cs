@@ -35,7 +35,7 @@ namespace ReaderAPI.Protocol.CRP
         protected int timeout = 2000; //two second;
         protected byte[] rxData = null;
         /// <summary>
-        /// Starts as Timeout. The StatusCode getter turns it to Success once any reply data is
+        /// Starts as Timeout. The StatusCode getter turns it to Success once a decoded reply is
         /// stored.
         /// </summary>
         protected MsgStatusCode statusCode = MsgStatusCode.Timeout;
@@ -106,10 +106,9 @@ namespace ReaderAPI.Protocol.CRP
             }
             set
             {
-                rxData = value;
-
-                // The data is stored even when it fails validation or carries another message ID.
-                // In those cases msgBody is not decoded.
+                // Only a reply that is decoded into msgBody is stored; one that fails validation,
+                // carries another message ID or is too short leaves rxData null (no reply), since
+                // msgBody then still holds the request.
                 if (Common.Validate(value))
                 {
                     IsRS485 = Common.IsRS485(value);
@@ -128,6 +127,7 @@ namespace ReaderAPI.Protocol.CRP
                             return;
                         }
                         bodyLength = length;
+                        rxData = value;
 
                         msgBody = new byte[bodyLength];
 
@@ -157,8 +157,7 @@ namespace ReaderAPI.Protocol.CRP
         {
             get 
             {
-                // Any stored reply, even one that failed validation, reports Success, and this
-                // overrides a value set earlier.
+                // A stored (decoded) reply reports Success, and this overrides a value set earlier.
                 if (rxData != null)
                 {
                     statusCode = MsgStatusCode.Success;

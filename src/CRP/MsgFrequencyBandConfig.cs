@@ -150,7 +150,7 @@ namespace ReaderAPI.Protocol.CRP
             {
                 int bodyLen = 1;
                 if (freqParam.FrequencyList != null)
-                    bodyLen += freqParam.FrequencyList.Length + 1;
+                    bodyLen += freqParam.FrequencyList.Length;
                 msgBody = new byte[bodyLen];
                 msgBody[0] = 0x00;
                 if (freqParam.FrequencyList != null)

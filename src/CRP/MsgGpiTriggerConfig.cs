@@ -172,15 +172,14 @@ namespace ReaderAPI.Protocol.CRP
                 // Needs all 10 bytes; shorter bodies give DateTime.MinValue.
                 if (msgBody.Length < 10)
                     return value;
-                // Seconds and microseconds are each 4 bytes big-endian. Both are held in an int,
-                // so values from 0x80000000 up go negative.
-                int sec = (msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5];
-                int microsec = (msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9];
-                // Converts to 100 ns ticks: seconds × 10^7 plus microseconds × 10. The ticks count
-                // from 0001-01-01, not from 1970.
+                // Seconds (since 1970) and microseconds are each 4 bytes big-endian, unsigned.
+                uint sec = (uint)((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
+                uint microsec = (uint)((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
+                // Converts to 100 ns ticks: seconds × 10^7 plus microseconds × 10, counted from
+                // 1970-01-01 (Unix epoch).
                 Int64 utc = sec * (Int64)10000000 + ((Int64)microsec) * 10;
 
-                value = new DateTime(utc, DateTimeKind.Utc);
+                value = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(utc);
 
                 return value;
             }
@@ -235,11 +234,11 @@ namespace ReaderAPI.Protocol.CRP
                 // ticks as in the start notice.
                 if (msgBody.Length < 10)
                     return value;
-                int sec = (msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5];
-                int microsec = (msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9];
+                uint sec = (uint)((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
+                uint microsec = (uint)((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
                 Int64 utc = sec * (Int64)10000000 + ((Int64)microsec) * 10;
 
-                value = new DateTime(utc, DateTimeKind.Utc);
+                value = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(utc);
 
                 return value;
             }
@@ -256,12 +255,12 @@ namespace ReaderAPI.Protocol.CRP
             msgBody = new byte[] { (byte)port };
         }
 
-        public MsgGpiQuery.ReceivedInfo ReceivedMessage
+        public ReceivedInfo ReceivedMessage
         {
             get
             {
                 if (msgBody == null) return null;
-                return new MsgGpiQuery.ReceivedInfo(msgBody);
+                return new ReceivedInfo(msgBody);
             }
         }
 

@@ -85,7 +85,8 @@ namespace ReaderAPI.Protocol.CRP
                     if (this.buff.Length >= 5)
                     {
                         int freqListLen = (this.buff[3] << 8) + this.buff[4];
-                        result = new byte[freqListLen];
+                        // No protocol list length field after the frequency list: an empty list.
+                        result = new byte[0];
 
                         // The protocol list length sits right after the frequency list, e.g. at
                         // bytes 15 and 16 when freqListLen is 10.

@@ -20,12 +20,6 @@ namespace ReaderAPI.Protocol.CRP
         private object lockStInventory = new object();
         #endregion
 
-        /// <summary>
-        /// This flag is never set in this class, so KillTag, LockTag, WriteTag and ReadTag always
-        /// use the single-byte antenna form.
-        /// </summary>
-        bool is16Port = false;                                      // 是否为实现新指标的
-
         public Reader()
             : base()
         {
@@ -92,13 +86,15 @@ namespace ReaderAPI.Protocol.CRP
                 receiveData.TID = msgd.ReceivedMessage.TID;
                 receiveData.UserData = msgd.ReceivedMessage.UserData;
 
-                /* 单标签读取数据 */
-                if (stInventory != null)
+                /* 单标签读取数据: ReadTag 在另一线程清空 stInventory/ev, 各取一次 */
+                SingleTagInventoryInfo st = stInventory;
+                if (st != null)
                 {
-                    if (stInventory.ev != null)
+                    AutoResetEvent ev = st.ev;
+                    if (ev != null)
                     {
-                        stInventory.TagData = receiveData;
-                        stInventory.ev.Set();
+                        st.TagData = receiveData;
+                        ev.Set();
                     }
                     return;
 
@@ -120,13 +116,15 @@ namespace ReaderAPI.Protocol.CRP
                 receiveData.TID = msgd.ReceivedMessage.TID;
                 receiveData.UserData = msgd.ReceivedMessage.UserData;
 
-                /* 单标签读取数据 */
-                if (stInventory != null)
+                /* 单标签读取数据: ReadTag 在另一线程清空 stInventory/ev, 各取一次 */
+                SingleTagInventoryInfo st = stInventory;
+                if (st != null)
                 {
-                    if (stInventory.ev != null)
+                    AutoResetEvent ev = st.ev;
+                    if (ev != null)
                     {
-                        stInventory.TagData = receiveData;
-                        stInventory.ev.Set();
+                        st.TagData = receiveData;
+                        ev.Set();
                     }
                     return;
                 }
@@ -378,11 +376,10 @@ namespace ReaderAPI.Protocol.CRP
             newParam.SelectTagParameter = param.SelectTagParameter;
 
             MsgKillTag msg = null;
-            if (is16Port)
+            if (param.Antenna > 0xff)
             {
                 // The extended antenna field carries the bits above the low byte. For example,
-                // Antenna 0x0305 gives newParam.Antenna 0x05 and exAnt 0x03. The high bits are
-                // used only when is16Port is set.
+                // Antenna 0x0305 gives newParam.Antenna 0x05 and exAnt 0x03.
                 ushort exAnt =  (ushort)((param.Antenna >> 8)&0xffff);
                 msg = new MsgKillTag(newParam, exAnt);
             }
@@ -422,7 +419,7 @@ namespace ReaderAPI.Protocol.CRP
             newParam.AccessPassword = param.AccessPassword;
 
             MsgLockTag msg = null;
-            if (is16Port)
+            if (param.Antenna > 0xff)
             {
                 ushort exAnt = (ushort)((param.Antenna >> 8)&0xffff);
                 msg = new MsgLockTag(newParam, exAnt);
@@ -743,7 +740,7 @@ namespace ReaderAPI.Protocol.CRP
             newParam.BlockWriteParameter = param.BlockWriteParameter;
 
             MsgWriteTag msg = null;
-            if (is16Port)
+            if (param.Antenna > 0xff)
             {
                 ushort exAnt =  (ushort)((param.Antenna >> 8)&0xffff);
                 msg = new MsgWriteTag(newParam, exAnt);
@@ -809,6 +806,10 @@ namespace ReaderAPI.Protocol.CRP
                 ipParam.Subnet = getIpParam.Subnet;
                 ipParam.Gateway = getIpParam.Gateway;
             }
+            else
+            {
+                errStr = msg.ErrInfo;
+            }
 
             return ipParam;
         }
@@ -857,10 +858,10 @@ namespace ReaderAPI.Protocol.CRP
             else
             {
                 errStr = msg.ErrInfo;
+                return false;
             }
 
-            // A true result requires the reply to echo the same serial number. On a send failure
-            // msgSN stays 0, so a request with serial number 0 still returns true.
+            // A true result requires the reply to echo the same serial number.
             return msgSerialNumber == msgSN;
         }
 
@@ -1013,7 +1014,7 @@ namespace ReaderAPI.Protocol.CRP
 
             /* 将指令转换成一个消息实例 */
             MsgTagInventory msg = null;
-            if (is16Port)
+            if (param.Antenna > 0xff)
             {
                 ushort exAnt = (ushort)((param.Antenna >> 8)&0xffff);
                 msg = new MsgTagInventory(newParam, exAnt);

@@ -177,6 +177,23 @@ namespace ReaderAPI.Tests
             }
         }
 
+        // 频段与频点: 查询所得 (FCC, 手动频点 1、2) 原样设回
+        [Fact]
+        public void Frequency()
+        {
+            DeviceStandIn device;
+            CommonReader reader = Open(out device,
+                R(Frame(0x0204), Frame(0x0204, "03")), R(Frame(0x0206), Frame(0x0206, "000102")),
+                R(Frame(0x0203, "03"), Frame(0x0203, "00")), R(Frame(0x0205, "000102"), Frame(0x0205, "00")));
+            using (device)
+            {
+                string err;
+                FrequencyParameter f = reader.GetFrequency(out err);
+                Assert.Equal(new byte[] { 1, 2 }, f.FrequencyList);
+                Assert.True(reader.SetFrequency(f, out err), err);
+            }
+        }
+
         // 基带参数: 查询所得的速率, Q, Session, Flag 以参数号 1-4 原样设回
         [Fact]
         public void EpcBasebandParameter()
@@ -266,7 +283,8 @@ namespace ReaderAPI.Tests
                 R(Frame(0x0210, "0100020004"), Frame(0x0210, "00") + Tag("E200000000000000000000AA", "11223344")),
                 R(Frame(0x0211, "0103000000021122" + "0300"), Frame(0x0211, "00")),
                 R(Frame(0x0212, "010201"), Frame(0x0212, "00")),
-                R(Frame(0x0213, "0101020304"), Frame(0x0213, "00")));
+                R(Frame(0x0213, "0101020304"), Frame(0x0213, "00")),
+                R(Frame(0x0213, "0201020304" + "020001"), Frame(0x0213, "00")));
             using (device)
             {
                 string err;
@@ -280,6 +298,8 @@ namespace ReaderAPI.Tests
                 Assert.True(reader.WriteTag(new WriteTagParameter { Antenna = 1, MemoryBank = MemoryBank.UserMemory, WriteData = new byte[] { 0x11, 0x22 } }, out err), err);
                 Assert.True(reader.LockTag(new LockTagParameter { Antenna = 1, LockMemory = LockMemory.EPC, LockType = LockType.Lock }, out err), err);
                 Assert.True(reader.KillTag(new KillTagParameter { Antenna = 1, KillPassword = new byte[] { 1, 2, 3, 4 } }, out err), err);
+                // 天线号大于 255: 高位经扩展天线字段 (2, 高字节) 发出
+                Assert.True(reader.KillTag(new KillTagParameter { Antenna = 0x0102, KillPassword = new byte[] { 1, 2, 3, 4 } }, out err), err);
             }
         }
 
@@ -295,6 +315,8 @@ namespace ReaderAPI.Tests
                 Assert.False(reader.SetPowerList(new Dictionary<byte, byte> { { 1, 30 } }, out err));
                 Assert.Equal("CRP020101", err);
                 Assert.False(reader.SetPowerList(new Dictionary<byte, byte> { { 2, 30 } }, out err));
+                Assert.Equal("The reader did not answer in time.", err);
+                reader.GetIpParameter(out err);
                 Assert.Equal("The reader did not answer in time.", err);
             }
         }

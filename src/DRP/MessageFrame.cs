@@ -35,9 +35,8 @@ namespace ReaderAPI.Protocol.DRP
             // The length counts the body plus the type byte, e.g. a 2-byte body gives 3.
             msgbuf[offset] = (byte)(msgBody.Length + 1);    //长度 自身发出 加1
             offset++;
-            // + binds tighter than &, so this masks msgType with 0xFF or 0x11F; the RS485 flag is
-            // not added as a separate bit.
-            msgbuf[offset] = (byte)(msgType & 0xFF + (isRS485 ?0x20:0x00));
+            // The type's low byte, plus 0x20 as the RS485 flag.
+            msgbuf[offset] = (byte)((msgType & 0xFF) + (isRS485 ?0x20:0x00));
             offset++;
             Array.Copy (msgBody,0, msgbuf, offset, msgBody.Length);
                 return msgbuf;

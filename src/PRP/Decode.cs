@@ -209,7 +209,7 @@ namespace ReaderAPI.Protocol.PRP
             // Returns -1 when the message is too short to hold the ID bytes at offsets 8 and 9.
             if (msg.Length >= USER_BIT + 2)
             {
-                msgID = ((msg[USER_BIT + 1] <<8)& 0xFF) + (msg[USER_BIT] & 0xFF);
+                msgID = ((msg[USER_BIT + 1] & 0xFF) << 8) + (msg[USER_BIT] & 0xFF);
             }
 
             return msgID;

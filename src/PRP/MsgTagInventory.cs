@@ -180,9 +180,9 @@ namespace ReaderAPI.Protocol.PRP
                     byte[] epc = new byte[8];
                     Array.Copy(EPCData, i * 8, epc, 0, 8);
 
-                    // Takes 16 bytes per tag at a stride of 16 and stores them as UserData.
+                    // Takes the first 16 bytes of each tag's 4 * UIISize block and stores them as UserData.
                     byte[] uid = new byte[16];
-                    Array.Copy(TIDData, i * 16, uid, 0, 16);
+                    Array.Copy(TIDData, i * 4 * UIISize, uid, 0, 16);
 
                     rxdTagData.UserData = uid;
                     rxdTagData.EPC = epc;

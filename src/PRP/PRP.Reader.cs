@@ -62,22 +62,22 @@ namespace ReaderAPI.Protocol.PRP
             errStr = "";
 
 
-            // Exceptions from Connect are swallowed. The return value comes only from IsConnected.
+            // An exception from Connect goes to errStr. The return value comes only from IsConnected.
             try
             {
                 this.Connect();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                errStr = ex.Message;
             }
 
 
-            // Resets the RF field after connecting. The result is only logged and does not change
+            // Resets the RF field once connected. The result is only logged and does not change
             // the return value.
             RFControll cmd = new RFControll(0x02);
             cmd.IsReturn = true;
-            if (this.Send(cmd))
+            if (this.IsConnected && this.Send(cmd))
             {
                 bool re = cmd.ConfigResult;
            
@@ -102,7 +102,8 @@ namespace ReaderAPI.Protocol.PRP
         #region 断连接
         public void Disconnect(out String errStr)
         {
-            errStr = "";
+            // 先停止盘存定时器 (stops the polling timer first)
+            this.Stop(out errStr);
             try
             {
                 this.Disconnect();

@@ -91,7 +91,7 @@ namespace ReaderAPI.Protocol.PRP
             buff[index] = msgHeader[1]; ++index;
 
             //总长度
-            buff[index] = (byte)(0x00); ++index;
+            buff[index] = (byte)(bufLen - 3); ++index;
 
             //目的地址
             buff[index] = 0x00; ++index;

@@ -69,7 +69,12 @@ namespace ReaderAPI.Tests
                 + "E004000000000001" + "E004000000000002" + "0000"
                 + string.Concat(Enumerable.Repeat("11", 16)) + string.Concat(Enumerable.Repeat("22", 16))
                 + "0102";
-            string inventory = PrpReply(0x3F, "3C00" + payload);
+            // UII 长 5: 每个标签的 TID 块为 4 x 5 = 20 字节
+            string payload5 = "0000" + "05" + "0000000000" + "02"
+                + "E004000000000003" + "E004000000000004" + "0000"
+                + string.Concat(Enumerable.Repeat("11", 20)) + string.Concat(Enumerable.Repeat("22", 20))
+                + "0102";
+            string inventory = PrpReply(0x3F, "3C00" + payload) + PrpReply(0x3F, "4500" + payload5);
             using (var device = TestEnv.Device(RfReset, PrpRequest(0x3F, "00C30400010203") + " => " + inventory))
             {
                 CommonReader reader = TestEnv.Reader(device, "PRP");
@@ -78,7 +83,7 @@ namespace ReaderAPI.Tests
                 string err;
                 Assert.True(reader.Connect(out err), err);
                 Assert.True(reader.TagInventory(new ScanTagParameter { Antenna = 1 }, out err), err);
-                Assert.True(TestEnv.WaitFor(() => { lock (tags) return tags.Count >= 2; }));
+                Assert.True(TestEnv.WaitFor(() => { lock (tags) return tags.Count >= 4; }));
                 reader.Stop(out err);
                 lock (tags)
                 {
@@ -86,6 +91,8 @@ namespace ReaderAPI.Tests
                     Assert.Equal("E004000000000002", TestEnv.Hex(tags[1].EPC));
                     Assert.Equal(2, tags[1].Antenna);
                     Assert.Equal(string.Concat(Enumerable.Repeat("22", 16)), TestEnv.Hex(tags[1].UserData));
+                    Assert.Equal("E004000000000004", TestEnv.Hex(tags[3].EPC));
+                    Assert.Equal(string.Concat(Enumerable.Repeat("22", 16)), TestEnv.Hex(tags[3].UserData));
                 }
                 reader.Disconnect(out err);
             }
@@ -102,6 +109,24 @@ namespace ReaderAPI.Tests
                 RxdTagData tag = reader.ReadTag(new ReadTagParameter { MemoryBank = MemoryBank.TIDMemory }, out err);
                 Assert.NotNull(tag);
                 Assert.Equal("E00401020304A5B6", TestEnv.Hex(tag.TID));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void Prp_WriteUserData()
+        {
+            string uid = "E00401020304A5B6";
+            string data = "00112233445566778899AABBCCDDEEFF";
+            // 消息体 34 字节: 9 字节固定头, UID, 数据, 末尾补 0
+            string body = "200000040001020301" + uid + data + "00";
+            using (var device = TestEnv.Device(RfReset, PrpRequest(0x41, body) + " => " + PrpReply(0x41, "0100" + "00")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "PRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Assert.True(reader.WriteTag(new WriteTagParameter { MemoryBank = MemoryBank.UserMemory, Antenna = 1,
+                    SelectTagParameter = TestEnv.Bytes(uid), WriteData = TestEnv.Bytes(data) }, out err), err);
                 reader.Disconnect(out err);
             }
         }

@@ -97,10 +97,9 @@ namespace ReaderAPI.Protocol.GRP
         {
             get
             {
-                // Failed is only ever set after rxData was checked to hold at least 7 bytes, so
-                // byte 5 can be read. The exception is a status assigned directly through the
-                // setter.
-                if (StatusCode == MsgStatusCode.Failed)
+                // The getter sets Failed only for rxData of at least 7 bytes; a Failed assigned
+                // through the setter may come with no reply, and then has no code to look up.
+                if (StatusCode == MsgStatusCode.Failed && rxData != null)
                 {
                     string errCode = "GRP" + rxData[5].ToString("X2");
 

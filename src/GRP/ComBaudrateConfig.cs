@@ -32,7 +32,7 @@ namespace ReaderAPI.Protocol.GRP
                     return MsgStatusCode.Timeout;
 
                 // 0x10 is the only success code.
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

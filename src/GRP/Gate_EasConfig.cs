@@ -27,10 +27,16 @@ namespace ReaderAPI.Protocol.GRP
                 index++;
                 msgBody[index] = param.Time;
                 index++;
-                Array.Copy(param.EPC, 0, msgBody, index, param.EPC.Length);
-                index += param.EPC.Length;
-                Array.Copy(param.Mask, 0, msgBody, index, param.Mask.Length);
-                index += param.Mask.Length;
+                if (param.EPC != null)
+                {
+                    Array.Copy(param.EPC, 0, msgBody, index, param.EPC.Length);
+                    index += param.EPC.Length;
+                }
+                if (param.Mask != null)
+                {
+                    Array.Copy(param.Mask, 0, msgBody, index, param.Mask.Length);
+                    index += param.Mask.Length;
+                }
             }
             else
             {

@@ -26,7 +26,7 @@ namespace ReaderAPI.Protocol.GRP
                     return MsgStatusCode.Timeout;
 
                 // Unlike the antenna, baud rate and address commands, this one succeeds on 0x00.
-                if (ReceivedMessage.ConfigResult == 0x00)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x00)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -82,7 +82,7 @@ namespace ReaderAPI.Protocol.GRP
                     return MsgStatusCode.Timeout;
 
                 // Success is 0x00.
-                if (ReceivedMessage.ConfigResult == 0x00)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x00)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

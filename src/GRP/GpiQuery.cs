@@ -8,6 +8,8 @@ namespace ReaderAPI.Protocol.GRP
         public GpiQuery()
             : base()
         {
+            // The code table knows this command only by its prefixed name, Gate_GpiQuery (0x64).
+            this.msgType = MessageType.msgClass["Gate_GpiQuery"];
         }
 
         #region 属性

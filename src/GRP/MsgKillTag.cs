@@ -75,8 +75,8 @@ namespace ReaderAPI.Protocol.GRP
             {
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // A reply with no payload reads as 0 here too and is reported as Success.
-                if (ReceivedMessage.KillResult == 0x00)
+                // A reply with no payload counts as Failed.
+                if (ReceivedMessage != null && ReceivedMessage.KillResult == 0x00)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

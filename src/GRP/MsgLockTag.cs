@@ -82,8 +82,8 @@ namespace ReaderAPI.Protocol.GRP
             {
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // As with writing, an empty reply decodes to 0 and counts as Success.
-                if (ReceivedMessage.LockResult == 0x00)
+                // As with writing, an empty reply counts as Failed.
+                if (ReceivedMessage != null && ReceivedMessage.LockResult == 0x00)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -54,9 +54,7 @@ namespace ReaderAPI.Protocol.GRP
             {
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // This decodes msgBody, the request built above, not rxData. ConfigResult is
-                // therefore always the 0x01 tag, and any received reply reports Failed.
-                if (ReceivedMessage.ConfigResult == 0x00)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x00)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -69,9 +67,10 @@ namespace ReaderAPI.Protocol.GRP
         {
             get
             {
-                if (msgBody == null)
+                byte[] buff = Decode.getRxMessageData(rxData);
+                if (buff == null)
                     return null;
-                return new ReceivedInfo(msgBody);
+                return new ReceivedInfo(buff);
             }
         }
     }

@@ -52,11 +52,10 @@ namespace ReaderAPI.Protocol.GRP
         {
             get
             {
-                // ReceivedInfo is built from msgBody, not from the reply. This constructor never
-                // sets msgBody, so any value here comes from BaseMessage.
-                if (msgBody == null)
+                byte[] buff = Decode.getRxMessageData(rxData);
+                if (buff == null)
                     return null;
-                return new ReceivedInfo(msgBody);
+                return new ReceivedInfo(buff);
             }
         }
     }

@@ -258,8 +258,8 @@ namespace ReaderAPI.Protocol.GRP
             {
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // A reply with no payload bytes reads as WriteResult 0 and is reported as Success.
-                if (ReceivedMessage.WriteResult == 0x00)
+                // A reply with no payload bytes counts as Failed.
+                if (ReceivedMessage != null && ReceivedMessage.WriteResult == 0x00)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

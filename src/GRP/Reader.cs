@@ -785,7 +785,7 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((scanTagParameter2.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
 					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2, wAnt);
 				}
 				else
@@ -817,7 +817,7 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((scanTagParameter3.Antenna >> 8 & 65535u));
+					ushort wAnt2 = (ushort)((antenna >> 8 & 65535u));
 					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3, wAnt2);
 				}
 				else
@@ -1021,7 +1021,7 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((scanTagParameter2.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
 					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2, wAnt);
 				}
 				else
@@ -1055,7 +1055,7 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((scanTagParameter3.Antenna >> 8 & 65535u));
+					ushort wAnt2 = (ushort)((antenna >> 8 & 65535u));
 					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3, wAnt2);
 				}
 				else
@@ -1292,9 +1292,9 @@ namespace ReaderAPI.Protocol.GRP
 					dictionary[key] = powerList[key];
 					if (key <= 8)
 					{
-						// Key k of 8 or less flags array[k + 2]; key 3 sets array[5]. Keys above 8
-						// change power but set no flag.
-						array[(int)(key + 2)] = 1;
+						// Flagged as in the full-list branch below: keys 1-4 at array[k + 2], keys
+						// 5-8 at array[k + 6]. Keys above 8 change power but set no flag.
+						array[(int)(key > 4 ? key + 6 : key + 2)] = 1;
 					}
 				}
 			}
@@ -2546,9 +2546,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				case 3:
 				{
-					// StartFreq is cast to byte before the call, so only its low 8 bits are sent
-					// in this path. SetFrequency passes it uncast.
-					Gate_FrequencyConfig frequencyMsg = new Gate_FrequencyConfig((int)((byte)freqParam.StartFreq), freqParam.FreqSpace, freqParam.FreqCount);
+					Gate_FrequencyConfig frequencyMsg = new Gate_FrequencyConfig(freqParam.StartFreq, freqParam.FreqSpace, freqParam.FreqCount);
 					if (this.Send(frequencyMsg))
 					{
 						if (frequencyMsg.ReceivedMessage.ConfigResult == 0)
@@ -3201,11 +3199,9 @@ namespace ReaderAPI.Protocol.GRP
 				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, carrierMsg);
 				if (this.Send(gate_PassingMessages))
 				{
-					// The result stays false in the CRP and GXP branches; only errStr is filled,
-					// from the reply.
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgFrequencyBandConfig)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgCarrierWave && (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgCarrierWave).ReceivedMessage.Result == 0)
 					{
-						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+						result = true;
 					}
 					else
 					{
@@ -3219,9 +3215,9 @@ namespace ReaderAPI.Protocol.GRP
 				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, carrierMsg);
 				if (this.Send(gate_PassingMessages2))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgFrequencyBandConfig)
+					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgCarrierWave && (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgCarrierWave).ReceivedMessage.Result == 0)
 					{
-						errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
+						result = true;
 					}
 					else
 					{

@@ -20,9 +20,9 @@ namespace ReaderAPI.Protocol.GRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                // 0x10 is the only success code for this command; any other value, including the 0
-                // returned for an empty reply, counts as failed.
-                if (ReceivedMessage.ConfigResult == 0x10)
+                // 0x10 is the only success code for this command; any other value, and a reply
+                // with no payload, counts as failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -142,6 +142,57 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
+        public void PassThrough_LrpSetPowerListFlagsWorkReader()
+        {
+            DeviceStandIn device;
+            // 工作读写器标志: 字节1,2 读写器使能; 天线1-4 在字节3-6, 天线5-8 在字节11-14
+            CommonReader reader = Open(out device, "LRP",
+                R(Pass(2, LrpFrame(0x77)), Pass(2, LrpFrame(0x77, "1E1E1E1E1E1E1E1E"))),
+                R(Pass(2, LrpFrame(0x76, "1E1E1E1E141E1E1E")), Pass(2, LrpFrame(0x76, "10"))),
+                R("EA0016FF52", Frame(0x52, "00")));
+            using (device)
+            {
+                string err;
+                Assert.True(reader.SetPowerList(new Dictionary<byte, byte> { { 5, 20 } }, out err), err);
+                Assert.True(Sent(device, Frame(0x52, "000101" + "00000000" + "00000000" + "01000000" + "00000000")));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void SetFrequencyBand_CustomStartFrequency()
+        {
+            DeviceStandIn device;
+            // 自定义频点: 01, 04, 00 00, 步进, 个数, 起始频点(3 字节, 高字节在前)
+            CommonReader reader = Open(out device, "GRP",
+                R(Frame(0x43, "0104" + "0000" + "FA" + "10" + "0E0A3D"), Frame(0x43, "00")));
+            using (device)
+            {
+                string err;
+                var freq = new FrequencyParameter { FreqType = 3, StartFreq = 920125, FreqSpace = 250, FreqCount = 16, FrequencyList = new byte[0] };
+                Assert.True(reader.SetFrequencyBand(freq, out err), err);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void SetReaderAddress_ReplyWithoutResultFails()
+        {
+            DeviceStandIn device;
+            CommonReader reader = Open(out device, "GRP",
+                R(Frame(0x80, "05"), Frame(0x80, "10")),
+                R(Frame(0x80, "06"), Frame(0x80)));
+            using (device)
+            {
+                string err;
+                Assert.True(reader.SetReaderAddress(5, out err), err);
+                Assert.False(reader.SetReaderAddress(6, out err));
+                Assert.False(string.IsNullOrEmpty(err));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
         public void ScanEpc_TwoTagReportsRaiseOneEventEach_ThenStop()
         {
             DeviceStandIn device;
@@ -194,7 +245,10 @@ namespace ReaderAPI.Tests
                   Pass(1, CrpReaderTests.Frame(0x0210, "00"))
                   + Pass(1, CrpReaderTests.Frame(0x1200, "000C" + Epc1 + "3000" + "02" + "0152"))
                   + Pass(1, CrpReaderTests.Frame(0x1200, "000C" + Epc2 + "3000" + "02" + "0152"))),
-                R(Pass(1, CrpReaderTests.Frame(0x02FF)), Pass(1, CrpReaderTests.Frame(0x02FF, "00"))));
+                R(Pass(1, CrpReaderTests.Frame(0x02FF)), Pass(1, CrpReaderTests.Frame(0x02FF, "00"))),
+                // 16 口读写器: 功率表 16 项; 天线 9 走扩展天线掩码 (0A, 2 字节)
+                R(Pass(1, CrpReaderTests.Frame(0x0202)), Pass(1, CrpReaderTests.Frame(0x0202, string.Concat(Enumerable.Range(1, 16).Select(a => a.ToString("X2") + "1E"))))),
+                R(Pass(1, CrpReaderTests.Frame(0x0210, "0000" + "0A0001")), Pass(1, CrpReaderTests.Frame(0x0210, "00"))));
             using (device)
             {
                 var tags = new ConcurrentQueue<RxdTagData>();
@@ -207,6 +261,8 @@ namespace ReaderAPI.Tests
                 Assert.Equal(2, tags.Count);
                 Assert.Equal(new[] { Epc1, Epc2 }, tags.Select(t => TestEnv.Hex(t.EPC)));
                 Assert.All(tags, t => Assert.Equal(2, t.Antenna));
+                Assert.Equal(16, reader.GetPowerList(out err).Count);
+                Assert.True(reader.ScanEPC(0x100, false, out err), err);
                 reader.Disconnect(out err);
             }
         }
@@ -235,6 +291,23 @@ namespace ReaderAPI.Tests
                 Assert.True(reader.WriteTag(new WriteTagParameter { Antenna = 1, MemoryBank = MemoryBank.UserMemory, WriteData = new byte[] { 0x11, 0x22 } }, out err), err);
                 Assert.False(reader.WriteTag(new WriteTagParameter { Antenna = 1, MemoryBank = MemoryBank.UserMemory, WriteData = new byte[] { 0x33, 0x44 } }, out err));
                 Assert.False(string.IsNullOrEmpty(err));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void PassThrough_CrpSetRFCarrier_ResultByteDecides()
+        {
+            DeviceStandIn device;
+            // 载波: 天线, 频点
+            CommonReader reader = Open(out device, "CRP",
+                R(Pass(1, CrpReaderTests.Frame(0x0500, "0105")), Pass(1, CrpReaderTests.Frame(0x0500, "00"))),
+                R(Pass(1, CrpReaderTests.Frame(0x0500, "0106")), Pass(1, CrpReaderTests.Frame(0x0500, "01"))));
+            using (device)
+            {
+                string err;
+                Assert.True(reader.SetRFCarrier(1, 5, out err), err);
+                Assert.False(reader.SetRFCarrier(1, 6, out err));
                 reader.Disconnect(out err);
             }
         }

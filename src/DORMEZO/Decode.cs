@@ -107,11 +107,12 @@ namespace ReaderAPI.Protocol.DORMEZO
                         {
                             bool b = false;
                             // On a bad checksum, scanning restarts at the next sync pair inside
-                            // the rejected span; if none is found, the whole span is dropped and
-                            // skipped.
+                            // the rejected span (an 0xA5 that is the buffer's last byte counts, as
+                            // its 0x5A may come with the next read); if none is found, the whole
+                            // span is dropped and skipped.
                             for (int k = i + 1; k < temp + i; k++)
                             {
-                                if (m_buff[k] == 0xA5 && m_buff[k + 1] == 0x5A)
+                                if (m_buff[k] == 0xA5 && (k + 1 == m_buff.Length || m_buff[k + 1] == 0x5A))
                                 {
                                     b = true;
                                     byte[] temp2 = new byte[k - lastBegin];
@@ -193,6 +194,9 @@ namespace ReaderAPI.Protocol.DORMEZO
                     i++;
                 }
             }
+            // 末尾只剩下一帧的首字节 0xA5 时, 留到下次与后续数据拼接
+            if (i == m_buff.Length - 1 && m_buff[i] == 0xA5)
+                recvbuff = new byte[] { 0xA5 };
         }
 
         /// <summary>

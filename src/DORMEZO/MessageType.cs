@@ -57,9 +57,8 @@ namespace ReaderAPI.Protocol.DORMEZO {
             msgClass.Add("MsgLockTag", new MsgInfo("MsgLockTag", 0x88, 0x89));
             msgClass.Add("MsgKillTag", new MsgInfo("MsgKillTag", 0x8A, 0x8B));
 
-            // This entry has the key RXDErrMsg and the name MsgKillTag, so a lookup by code for
-            // 0xFE or 0xFF returns the name MsgKillTag.
-            msgClass.Add("RXDErrMsg", new MsgInfo("MsgKillTag", 0xFE, 0xFF));
+            // The reader's error frame: a lookup by code for 0xFE or 0xFF gives RXDErrMsg.
+            msgClass.Add("RXDErrMsg", new MsgInfo("RXDErrMsg", 0xFE, 0xFF));
 
 
             msgType = new Dictionary<byte, MsgInfo>();

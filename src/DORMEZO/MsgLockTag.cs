@@ -3,15 +3,33 @@ using System;
 
 namespace ReaderAPI.Protocol.DORMEZO {
     internal class MsgLockTag : BaseMessage {
-        public MsgLockTag(LockTagParameter param) {
-            // 12 bytes is the password, 5 zero select bytes and a 3-byte lock payload.
+        public MsgLockTag(LockTagParameter param, TagFilterParameter filter) {
+            // 12 bytes is the password, a 5-byte select header and a 3-byte lock payload; the
+            // filter data goes between the select header and the payload. With no filter the
+            // select header is 5 zero bytes.
             int msgLength = 12;
+            if(filter != null && filter.FilterData != null)
+                msgLength += filter.FilterData.Length;
             int location = 0;
             msgBody = new byte[msgLength];
             Array.Copy(param.AccessPassword, 0, msgBody, location, param.AccessPassword.Length);
             location += param.AccessPassword.Length;
 
-            location += 5;
+            if(filter != null) {
+                // The select header is the bank, a 2-byte pointer and a 2-byte length, as in MsgKillTag.
+                msgBody[location] = (byte)filter.MB;
+                msgBody[location + 1] = (byte)((filter.Ptr >> 8) & 0xFF);
+                msgBody[location + 2] = (byte)(filter.Ptr & 0xFF);
+                msgBody[location + 3] = (byte)((filter.Length >> 8) & 0xFF);
+                msgBody[location + 4] = (byte)(filter.Length & 0xFF);
+                location += 5;
+                if(filter.FilterData != null) {
+                    Array.Copy(filter.FilterData, 0, msgBody, location, filter.FilterData.Length);
+                    location += filter.FilterData.Length;
+                }
+            }
+            else
+                location += 5;
 
             int lockLoaction = 0;
             byte lockParam = 0x00;

@@ -3,10 +3,13 @@ using System;
 
 namespace ReaderAPI.Protocol.DORMEZO {
     internal class MsgWriteTag : BaseMessage {
-        public MsgWriteTag(WriteTagParameter param) {
-            // 14 bytes is the password, 5 zero select bytes, the bank, a 2-byte pointer and a
-            // 2-byte word count; the data goes after.
+        public MsgWriteTag(WriteTagParameter param, TagFilterParameter filter) {
+            // 14 bytes is the password, a 5-byte select header, the bank, a 2-byte pointer and a
+            // 2-byte word count; the filter data goes after the select header and the data after
+            // the word count. With no filter the select header is 5 zero bytes.
             int msgLength = 14;
+            if(filter != null && filter.FilterData != null)
+                msgLength += filter.FilterData.Length;
             if(param.WriteData != null)
                 msgLength += param.WriteData.Length;
             int location = 0;
@@ -14,7 +17,21 @@ namespace ReaderAPI.Protocol.DORMEZO {
             Array.Copy(param.AccessPassword, 0, msgBody, location, param.AccessPassword.Length);
             location += param.AccessPassword.Length;
 
-            location += 5;
+            if(filter != null) {
+                // The select header is the bank, a 2-byte pointer and a 2-byte length, as in MsgKillTag.
+                msgBody[location] = (byte)filter.MB;
+                msgBody[location + 1] = (byte)((filter.Ptr >> 8) & 0xFF);
+                msgBody[location + 2] = (byte)(filter.Ptr & 0xFF);
+                msgBody[location + 3] = (byte)((filter.Length >> 8) & 0xFF);
+                msgBody[location + 4] = (byte)(filter.Length & 0xFF);
+                location += 5;
+                if(filter.FilterData != null) {
+                    Array.Copy(filter.FilterData, 0, msgBody, location, filter.FilterData.Length);
+                    location += filter.FilterData.Length;
+                }
+            }
+            else
+                location += 5;
 
             msgBody[location] = (byte)param.MemoryBank;
             location += 1;

@@ -231,16 +231,19 @@ namespace ReaderAPI.Protocol.DORMEZO
             {
 
                 Param.KillPassword = param.KillPassword;
-                Param.TagFilterParame = new TagFilterParameter();
                 // SelectTagParameter layout: byte 0 is the memory bank, bytes 1 and 2 are a
                 // big-endian pointer, byte 3 is the length, and the rest is filter data. The array
                 // must hold at least 4 bytes. For example, {1, 0x00, 0x20, 96, ...} gives MB 1,
-                // Ptr 32, Length 96.
-                Param.TagFilterParame.MB = (MemoryBank)param.SelectTagParameter[0];
-                Param.TagFilterParame.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
-                Param.TagFilterParame.Length = param.SelectTagParameter[3];
-                Param.TagFilterParame.FilterData = new byte[param.SelectTagParameter.Length - 4];
-                Array.Copy(param.SelectTagParameter, 4, Param.TagFilterParame.FilterData, 0, Param.TagFilterParame.FilterData.Length);
+                // Ptr 32, Length 96. Without it no filter is sent.
+                if (param.SelectTagParameter != null)
+                {
+                    Param.TagFilterParame = new TagFilterParameter();
+                    Param.TagFilterParame.MB = (MemoryBank)param.SelectTagParameter[0];
+                    Param.TagFilterParame.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
+                    Param.TagFilterParame.Length = param.SelectTagParameter[3];
+                    Param.TagFilterParame.FilterData = new byte[param.SelectTagParameter.Length - 4];
+                    Array.Copy(param.SelectTagParameter, 4, Param.TagFilterParame.FilterData, 0, Param.TagFilterParame.FilterData.Length);
+                }
                 MsgKillTag msgK = new MsgKillTag(Param);
                 ret = Send(msgK);
                 if (!ret)
@@ -262,20 +265,23 @@ namespace ReaderAPI.Protocol.DORMEZO
             MsgAntennaConfig msgAnt = new MsgAntennaConfig((ushort)(param.Antenna & 0xff), false);
             if (Send(msgAnt))
             {
-                // The filter here is parsed from SelectTagParameter the same way as in KillTag,
-                // but it is never attached to param1, so the lock message carries only the
-                // password, memory and type.
-                TagFilterParameter Param = new TagFilterParameter();
-                Param.MB = (MemoryBank)param.SelectTagParameter[0];
-                Param.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
-                Param.Length = param.SelectTagParameter[3];
-                Param.FilterData = new byte[param.SelectTagParameter.Length - 4];
-                Array.Copy(param.SelectTagParameter, 4, Param.FilterData, 0, Param.FilterData.Length);
+                // The filter here is parsed from SelectTagParameter the same way as in KillTag and
+                // goes into the lock message's select header.
+                TagFilterParameter Param = null;
+                if (param.SelectTagParameter != null)
+                {
+                    Param = new TagFilterParameter();
+                    Param.MB = (MemoryBank)param.SelectTagParameter[0];
+                    Param.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
+                    Param.Length = param.SelectTagParameter[3];
+                    Param.FilterData = new byte[param.SelectTagParameter.Length - 4];
+                    Array.Copy(param.SelectTagParameter, 4, Param.FilterData, 0, Param.FilterData.Length);
+                }
                 ReaderAPI.EntityClass.LockTagParameter param1 = new ReaderAPI.EntityClass.LockTagParameter();
                 param1.AccessPassword = param.AccessPassword;
                 param1.LockMemory = param.LockMemory;
                 param1.LockType = param.LockType;
-                MsgLockTag msg = new MsgLockTag(param1);
+                MsgLockTag msg = new MsgLockTag(param1, Param);
                 ret = Send(msg);
                 if (!ret)
                     errStr = msg.ErrInfo;
@@ -315,9 +321,9 @@ namespace ReaderAPI.Protocol.DORMEZO
                     ret = Send(msgT);
                     if (!ret)
                         errStr = msgT.ErrInfo;
-                    // The event is raised even when the single inventory send failed. In that case
-                    // it carries whatever ReceivedMessage holds.
-                    if (OnTagDataReceived != null)
+                    // The event is raised only when the single inventory got its reply; a failed
+                    // send leaves ReceivedMessage holding the request body.
+                    if (ret && OnTagDataReceived != null)
                     {
                         RxdTagData data = new RxdTagData();
                         data.Antenna = msgT.ReceivedMessage.Antenna;
@@ -360,7 +366,7 @@ namespace ReaderAPI.Protocol.DORMEZO
                     ret = Send(msgT);
                     if (!ret)
                         errStr = msgT.ErrInfo;
-                    if (OnTagDataReceived != null)
+                    if (ret && OnTagDataReceived != null)
                     {
                         RxdTagData data = new RxdTagData();
                         data.Antenna = msgT.ReceivedMessage.Antenna;
@@ -492,7 +498,7 @@ namespace ReaderAPI.Protocol.DORMEZO
                     ret = Send(msgT);
                     if (!ret)
                         errStr = msgT.ErrInfo;
-                    if (OnTagDataReceived != null)
+                    if (ret && OnTagDataReceived != null)
                     {
                         RxdTagData data = new RxdTagData();
                         data.Antenna = msgT.ReceivedMessage.Antenna;
@@ -527,12 +533,16 @@ namespace ReaderAPI.Protocol.DORMEZO
             MsgAntennaConfig msgAnt = new MsgAntennaConfig((byte)param.Antenna, false);
             if (Send(msgAnt))
             {
-                TagFilterParameter Param = new TagFilterParameter();
-                Param.MB = (MemoryBank)param.SelectTagParameter[0];
-                Param.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
-                Param.Length = param.SelectTagParameter[3];
-                Param.FilterData = new byte[param.SelectTagParameter.Length - 4];
-                Array.Copy(param.SelectTagParameter, 4, Param.FilterData, 0, Param.FilterData.Length);
+                TagFilterParameter Param = null;
+                if (param.SelectTagParameter != null)
+                {
+                    Param = new TagFilterParameter();
+                    Param.MB = (MemoryBank)param.SelectTagParameter[0];
+                    Param.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
+                    Param.Length = param.SelectTagParameter[3];
+                    Param.FilterData = new byte[param.SelectTagParameter.Length - 4];
+                    Array.Copy(param.SelectTagParameter, 4, Param.FilterData, 0, Param.FilterData.Length);
+                }
 
                 ReaderAPI.EntityClass.WriteTagParameter paramW = new ReaderAPI.EntityClass.WriteTagParameter();
                 paramW.AccessPassword = param.AccessPassword;
@@ -543,7 +553,7 @@ namespace ReaderAPI.Protocol.DORMEZO
                 if (paramW.MemoryBank == MemoryBank.EPCMemory)
                     paramW.MemoryBankPtr += 2;
                 paramW.WriteData = param.WriteData;
-                MsgWriteTag msg = new MsgWriteTag(paramW);
+                MsgWriteTag msg = new MsgWriteTag(paramW, Param);
                 ret = Send(msg);
                 if (!ret)
                     errStr = msg.ErrInfo;

@@ -126,7 +126,10 @@ namespace ReaderAPI.Tests
                 reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
                 string err;
                 Assert.True(reader.ScanEPC(1, true, out err), err);
-                device.Send(TestEnv.Bytes(TagReport(epc1, -655, 1) + TagReport(epc2, -700, 2)));
+                // 第一次读以下一帧的首字节 A5 结尾; 第二次读以一个末字节为 A5 的坏帧结尾
+                device.Send(TestEnv.Bytes(TagReport(epc1, -655, 1) + "A5"));
+                Assert.True(TestEnv.WaitFor(() => tags.Count >= 1));
+                device.Send(TestEnv.Bytes(TagReport(epc2, -700, 2).Substring(2) + "A55A00098300000DA5"));
                 Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
                 Assert.True(reader.Stop(out err), err);
                 Assert.True(TestEnv.WaitFor(() => device.Received.Exists(c => TestEnv.Hex(c).StartsWith(Frame(0x8C)))));
@@ -138,6 +141,24 @@ namespace ReaderAPI.Tests
                 Assert.Equal(-65.5, got[0].RSSI);
                 Assert.Equal(epc2, TestEnv.Hex(got[1].EPC));
                 Assert.Equal(2, got[1].Antenna);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void SingleScanWithoutReplyRaisesNoTag()
+        {
+            // 单次盘存 (0x80) 无应答: 返回 false, 不上报标签
+            using (var device = TestEnv.Device(VersionRule, Frame(0x28, "000001") + " => " + Frame(0x29, "01")))
+            {
+                CommonReader reader = Connected(device);
+                int raised = 0;
+                reader.OnTagDataReceived += (name, tag) => raised++;
+                string err;
+                Assert.False(reader.ScanEPC(1, false, out err));
+                Assert.False(reader.ScanTID(1, false, 6, out err));
+                Assert.False(reader.TagInventory(new ScanTagParameter { IsLoop = false }, out err));
+                Assert.Equal(0, raised);
                 reader.Disconnect(out err);
             }
         }
@@ -178,6 +199,34 @@ namespace ReaderAPI.Tests
                 RxdTagData data = reader.ReadTag(param, out err);
                 Assert.NotNull(data);
                 Assert.Equal(epc, TestEnv.Hex(data.EPC));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void WriteAndLockTagCarryTheFilter()
+        {
+            string epc = "E20000000000000000000001";
+            // 选择参数: MB 01, 指针 0020, 长度 60, 数据; 帧中的选择头为 MB, 指针(2), 长度(2), 其后是数据
+            byte[] select = TestEnv.Bytes("01002060" + epc);
+            string filter = "0100200060" + epc;
+            using (var device = TestEnv.Device(VersionRule,
+                Frame(0x28, "000001") + " => " + Frame(0x29, "01"),
+                // 写: 密码(4), 选择, MB 03, 指针 0000, 字数 0001, 数据
+                Frame(0x86, "00000000" + filter + "0300000001" + "1234") + " => " + Frame(0x87, "01"),
+                Frame(0x86, "00000000" + "0000000000" + "0300000001" + "5678") + " => " + Frame(0x87, "01"),
+                // 锁: 密码(4), 选择, 锁定 EPC 区 00C020
+                Frame(0x88, "00000000" + filter + "00C020") + " => " + Frame(0x89, "01")))
+            {
+                CommonReader reader = Connected(device);
+                string err;
+                WriteTagParameter write = new WriteTagParameter { MemoryBank = MemoryBank.UserMemory, WriteData = TestEnv.Bytes("1234"), AccessPassword = new byte[4], SelectTagParameter = select };
+                Assert.True(reader.WriteTag(write, out err), err);
+                // 无选择参数: 选择头全 0
+                write.SelectTagParameter = null;
+                write.WriteData = TestEnv.Bytes("5678");
+                Assert.True(reader.WriteTag(write, out err), err);
+                Assert.True(reader.LockTag(new LockTagParameter { LockMemory = LockMemory.EPC, LockType = LockType.Lock, AccessPassword = new byte[4], SelectTagParameter = select }, out err), err);
                 reader.Disconnect(out err);
             }
         }

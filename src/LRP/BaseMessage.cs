@@ -160,13 +160,15 @@ namespace ReaderAPI.Protocol.LRP
         {
             get
             {
-                // A six-byte reply carries only a status byte at index 4, and 0x10 there counts as
-                // success. A longer reply always counts as success. For anything else statusCode
-                // stays as it was, Timeout until something sets it.
+                // A six-byte reply carries only a status byte at index 4: 0x10 there counts as
+                // success, any other code as failure. A longer reply always counts as success. For
+                // anything else statusCode stays as it was, Timeout until something sets it.
                 if (rxData != null && rxData.Length == 6)
                 {
                     if (rxData[4] == 0X10)
                         statusCode = MsgStatusCode.Success;
+                    else
+                        statusCode = MsgStatusCode.Failed;
                 }
                 else if (rxData != null && rxData.Length > 6)
                 {

@@ -60,12 +60,14 @@ namespace ReaderAPI.Protocol.LRP
         {
             get
             {
-                // Same rule as BaseMessage: a six-byte reply succeeds only with 0x10 at index 4,
-                // and any longer reply succeeds.
+                // Same rule as BaseMessage: a six-byte reply succeeds only with 0x10 at index 4 and
+                // fails with any other code, and any longer reply succeeds.
                 if (rxData != null && rxData.Length == 6)
                 {
                     if (rxData[4] == 0X10)
                         statusCode = MsgStatusCode.Success;
+                    else
+                        statusCode = MsgStatusCode.Failed;
                 }
                 else if (rxData != null && rxData.Length > 6)
                 {

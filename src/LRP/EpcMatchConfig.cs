@@ -43,7 +43,7 @@ namespace ReaderAPI.Protocol.LRP
                 }
                 else
                 {
-                    if (this.ReceivedMessage.ConfigResult == 0x10)
+                    if (this.ReceivedMessage != null && this.ReceivedMessage.ConfigResult == 0x10)
                     {
                         this.statusCode = MsgStatusCode.Success;
                     }

@@ -37,8 +37,9 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                // 0x10 in the first data byte means success; any other code is reported as Failed.
-                if (ReceivedMessage.ConfigResult == 0x10)
+                // 0x10 in the first data byte means success; any other code, or a reply with no
+                // data, is reported as Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

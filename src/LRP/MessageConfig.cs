@@ -26,7 +26,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -98,7 +98,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -193,7 +193,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -308,7 +308,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -423,7 +423,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -501,7 +501,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -643,7 +643,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -856,7 +856,7 @@ namespace ReaderAPI.Protocol.LRP
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
 
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -982,9 +982,7 @@ namespace ReaderAPI.Protocol.LRP
 
                     if (buff != null)
                     {
-                        // buff[0] is read before the length is checked, so an empty array throws
-                        // here.
-                        if (buff[0] != 0x04 && buff.Length > 1)
+                        if (buff.Length > 1 && buff[0] != 0x04)
                         {
                             result = buff[1];
                         }
@@ -1002,7 +1000,7 @@ namespace ReaderAPI.Protocol.LRP
 
                     if (buff != null)
                     {
-                        if (buff[0] != 0x04 && buff.Length > 2)
+                        if (buff.Length > 2 && buff[0] != 0x04)
                         {
                             result = buff[2];
                         }
@@ -1019,7 +1017,7 @@ namespace ReaderAPI.Protocol.LRP
 
                     if (buff != null)
                     {
-                        if (buff[0] == 0x04 && buff.Length > 1)
+                        if (buff.Length > 1 && buff[0] == 0x04)
                             result = buff[1];
                     }
                     return result;
@@ -1034,7 +1032,7 @@ namespace ReaderAPI.Protocol.LRP
 
                     if (buff != null)
                     {
-                        if (buff[0] == 0x04 && buff.Length > 2)
+                        if (buff.Length > 2 && buff[0] == 0x04)
                             result = buff[2];
                     }
                     return result;
@@ -1051,7 +1049,7 @@ namespace ReaderAPI.Protocol.LRP
                     {
                         // Rebuilds the 24-bit big-endian start frequency that the custom-band
                         // constructor wrote into bytes 3 to 5.
-                        if (buff[0] == 0x04 && buff.Length > 5)
+                        if (buff.Length > 5 && buff[0] == 0x04)
                             result = (buff[3] << 16) + (buff[4] << 8) + buff[5];
                     }
                     return result;

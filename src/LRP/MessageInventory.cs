@@ -100,9 +100,9 @@ namespace ReaderAPI.Protocol.LRP{
                 {
                     UInt16 result = 0;
 
-                    // A 3-byte reply is the rate summary: a 16-bit big-endian rate in bytes 1 and
-                    // 2.
-                    if (buff.Length == 3)
+                    // The 7-byte end-of-round summary carries a 16-bit big-endian rate in bytes 1
+                    // and 2.
+                    if (buff.Length == 7)
                     {
                         result = (UInt16)((buff[1] << 8) + buff[2]);
                     }
@@ -474,10 +474,9 @@ namespace ReaderAPI.Protocol.LRP{
                         break;
                     }
                 }
-                // Only true once the search has gone past bit 7. A loop that finds no bit stops
-                // with i equal to 8, so that slot keeps its zero bytes and is not filled with
-                // 0xFF.
-                if (i > 8)
+                // A slot whose dwell is still zero found no further set bit, so it is marked
+                // unused with 0xFF.
+                if (msgBody[2 * j + 1] == 0x00)
                 {
                     msgBody[2*j] = 0xFF;
                     msgBody[2*j+1] = 0x00;
@@ -590,8 +589,9 @@ namespace ReaderAPI.Protocol.LRP{
                 {
                     uint result = 0;
 
-                    // A 10-byte reply carries a 24-bit big-endian total in bytes 0 to 2.
-                    if (buff.Length == 10)
+                    // The 7-byte end summary carries a 24-bit big-endian total in bytes 0 to 2,
+                    // ahead of the time that ReadTime reads.
+                    if (buff.Length == 7)
                     {
                         result = (UInt32)((buff[0] << 16) + (buff[1] << 8) + (buff[2]));
                     }

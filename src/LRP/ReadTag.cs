@@ -95,7 +95,7 @@ namespace ReaderAPI.Protocol.LRP
                 {
                     // 0x10 is the success code. ConfigResult returns it for every reply that is
                     // not a single byte.
-                    if (this.ReceivedMessage.ConfigResult == 0x10)
+                    if (this.ReceivedMessage != null && this.ReceivedMessage.ConfigResult == 0x10)
                     {
                         this.statusCode = MsgStatusCode.Success;
                     }

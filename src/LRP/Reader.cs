@@ -18,7 +18,7 @@ namespace ReaderAPI.Protocol.LRP
         public Reader()
             : base()
         {
-
+            OnMessageNotificationReceived += Reader_OnMessageNotificationReceived;
         }
         public Reader(string readerName)
             : base(readerName)
@@ -136,6 +136,8 @@ namespace ReaderAPI.Protocol.LRP
             {
                 // ReadTag replies only count while Send is waiting on a registered messageInfo;
                 // replies that arrive outside that window are ignored.
+                // 只取一次: Send 超时后会在另一线程把 info 置 null
+                messageInfo info = this.info;
                 if (info != null)
                 {
                     ReadTag rt = (ReadTag)msg;
@@ -213,8 +215,7 @@ namespace ReaderAPI.Protocol.LRP
                 return base.Send(msg);
         }
         /// <summary>
-        /// Detaches the handler that the two parameterised constructors attached; the parameterless
-        /// constructor never attached it.
+        /// Detaches the handler that the constructors attached.
         /// </summary>
         ~Reader()
         {
@@ -486,8 +487,8 @@ namespace ReaderAPI.Protocol.LRP
             return ret;
         }
         /// <summary>
-        /// Same antenna cycle as scanEpc, but reading 6 words of the TID bank from word 0. There is
-        /// no try/catch here, so an empty mask throws on this worker thread.
+        /// Same antenna cycle as scanEpc, but reading 6 words of the TID bank from word 0. An empty
+        /// mask ends the thread at once.
         /// </summary>
         private void scanTid(object obj)
         {
@@ -514,6 +515,8 @@ namespace ReaderAPI.Protocol.LRP
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
             bool oneRound = isStop;
+            // 掩码为 0 时无天线可扫, 线程即止
+            if (maLst.Count == 0) return;
             byte addr = maLst[i];
             do
             {
@@ -596,6 +599,8 @@ namespace ReaderAPI.Protocol.LRP
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
             bool oneRound = isStop;
+            // 掩码为 0 时无天线可扫, 线程即止
+            if (maLst.Count == 0) return;
             byte addr = maLst[i];
             do
             {
@@ -751,6 +756,8 @@ namespace ReaderAPI.Protocol.LRP
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止 (模式 1 一条快速盘存即为一轮), 循环时直到 Stop
             bool oneRound = isStop;
+            // 掩码为 0 时无天线可扫, 线程即止
+            if (maLst.Count == 0) return;
             byte addr = maLst[i];
             do
             {

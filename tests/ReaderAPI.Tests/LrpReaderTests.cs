@@ -151,10 +151,32 @@ namespace ReaderAPI.Tests
         }
 
         [Fact]
+        public void TagInventory_FastInventoryDisablesUnusedSlots_EmptyMaskScansEndQuietly()
+        {
+            using (var device = TestEnv.Device(ConnectRule()))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                // 天线掩码 0: 扫描线程即止, 不以异常终止进程
+                Assert.True(reader.ScanTID(0, false, 6, out err), err);
+                Assert.True(reader.ScanUserData(0, false, 2, out err), err);
+                Assert.True(reader.TagInventory(new ScanTagParameter { Antenna = 0, IsLoop = false }, out err), err);
+
+                // 快速盘存 (模式 1), 天线 0 与 1: 其余六个槽为 FF 00 (不用)
+                Assert.True(reader.TagInventory(new ScanTagParameter { Antenna = 0x03, IsLoop = false }, out err), err);
+                string slots = "A020018A" + "0001" + "0101" + string.Concat(Enumerable.Repeat("FF00", 6));
+                Assert.True(TestEnv.WaitFor(() => device.Received.Any(c => TestEnv.Hex(c).StartsWith(slots))));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
         public void ReadTag()
         {
             using (var device = TestEnv.Device(ConnectRule(),
-                Frame(0x81, "010204") + " => " + TagReply(1, Epc1)))
+                Frame(0x81, "010204") + " => " + TagReply(1, Epc1),
+                Frame(0x81, "010304") + " => " + Frame(0x81)))
             {
                 CommonReader reader = TestEnv.Reader(device, "LRP");
                 string err;
@@ -163,6 +185,38 @@ namespace ReaderAPI.Tests
                 RxdTagData tag = reader.ReadTag(param, out err);
                 Assert.Equal(Epc1, TestEnv.Hex(tag.EPC));
                 Assert.Equal(1, tag.Antenna);
+
+                // 无数据的应答: 读失败, 不抛异常
+                param.MemoryBankPtr = 3;
+                Assert.Null(reader.ReadTag(param, out err));
+                Assert.False(string.IsNullOrEmpty(err));
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void FailedReplies_ReportFailure()
+        {
+            using (var device = TestEnv.Device(ConnectRule(),
+                Frame(0x60) + " => " + Frame(0x60, "11"),
+                Frame(0x71, "04") + " => " + Frame(0x71),
+                Frame(0x74, "00") + " => " + Frame(0x74, "10"),
+                Frame(0x94, "0102011122") + " => " + Frame(0x94),
+                Frame(0x85, "0100") + " => " + Frame(0x85, "10")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "LRP");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                // 设备的错误码 (0x11) 而非超时
+                Assert.Null(reader.GetGpiLevel(out err));
+                Assert.Equal("LRP11", err);
+
+                // 无数据的应答: 失败, 不抛异常
+                Assert.False(reader.SetComParameter(BaudRate.R115200, out err));
+                Assert.False(string.IsNullOrEmpty(err));
+                var write = new WriteTagParameter { WriteData = TestEnv.Bytes("1122"), SelectTagParameter = new byte[4] };
+                Assert.False(reader.WriteTag(write, out err));
+                Assert.False(string.IsNullOrEmpty(err));
                 reader.Disconnect(out err);
             }
         }

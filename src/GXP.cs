@@ -1115,7 +1115,10 @@ namespace ReaderAPI.Protocol
                     {
                         // The low 3 bits are a mantissa and the high 5 bits are an exponent: value
                         // = 2^e × (1 + p/8), reported as 20·log10(value) − 110. For example, 0x50
-                        // gives e = 10, p = 0, so 20·log10(1024) − 110 ≈ −49.8.
+                        // gives e = 10, p = 0, so 20·log10(1024) − 110 ≈ −49.8. A report without the
+                        // RSSI subfield gives 0, as a new RxdTagData holds.
+                        if (rssi == null)
+                            return 0;
                         int p = rssi[0] & 0x07;
                         int e = rssi[0] >> 3;
                         double r = 20 * Math.Log10(Math.Pow(2, e) * (1 + p / Math.Pow(2, 3))) - 110;

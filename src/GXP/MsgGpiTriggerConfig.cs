@@ -114,7 +114,7 @@ namespace ReaderAPI.Protocol.GXP
         public GpiTrigerParameter.TriggerStopCondition StopCondition;
 
         /// <summary>
-        /// The stop time is sent as one byte only.
+        /// 终止延时, 以两字节大端发送
         /// </summary>
         public UInt16 StopTime;
 
@@ -150,8 +150,9 @@ namespace ReaderAPI.Protocol.GXP
             msgBody[i] = (byte)triggerParam.StopCondition;
             i++;
 
-            // Only the low byte of StopTime is written, so values above 255 are truncated.
-            msgBody[i] = (byte)triggerParam.StopTime;
+            // StopTime goes out big-endian in the last two bytes.
+            msgBody[i] = (byte)(triggerParam.StopTime >> 8);
+            msgBody[i + 1] = (byte)triggerParam.StopTime;
         }
 
         /// <summary>
@@ -269,25 +270,23 @@ namespace ReaderAPI.Protocol.GXP
         }
 
         /// <summary>
-        /// The timestamp is two big-endian 32-bit values in bytes 0 to 7, overlapping the port and
-        /// level bytes.
+        /// The timestamp follows the port and level bytes: big-endian seconds since 1970-01-01 UTC in
+        /// bytes 2 to 5, then milliseconds in bytes 6 to 9.
         /// </summary>
         public DateTime UTC 
         {
             get
             {
                 DateTime res = DateTime.MinValue;
-                // Needs 10 bytes even though only 8 are read; a shorter body gives
-                // DateTime.MinValue.
+                // A body shorter than 10 bytes gives DateTime.MinValue.
                 if (msgBody.Length >= 10)
                 {
-                    int tSenconds = ((msgBody[0] << 24) + (msgBody[1] << 16) + (msgBody[2] << 8) + msgBody[3]);
-                    int tMilliSeconds = ((msgBody[4] << 24) + (msgBody[5] << 16) + (msgBody[6] << 8) + msgBody[7]);
-                    // The seconds are turned into 100-ns ticks, and the second value is multiplied
-                    // by 10, which treats it as microseconds. For example, 1 second and 500 gives
-                    // 10,005,000 ticks counted from 0001-01-01, not from 1970.
-                    Int64 ll = tSenconds * ((Int64)10000000) + tMilliSeconds * ((Int64)10);
-                    res = new DateTime(ll, DateTimeKind.Utc);
+                    int tSenconds = ((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
+                    int tMilliSeconds = ((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
+                    // Seconds and milliseconds are turned into 100-ns ticks counted from 1970-01-01:
+                    // 1 second and 500 ms give 15,000,000 ticks, 1970-01-01 00:00:01.5 UTC.
+                    Int64 ll = tSenconds * ((Int64)10000000) + tMilliSeconds * ((Int64)10000);
+                    res = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ll);
                 }
                 return res;
             }
@@ -349,10 +348,10 @@ namespace ReaderAPI.Protocol.GXP
                 DateTime res = DateTime.MinValue;
                 if (msgBody.Length >= 10)
                 {
-                    int tSenconds = ((msgBody[0] << 24) + (msgBody[1] << 16) + (msgBody[2] << 8) + msgBody[3]);
-                    int tMilliSeconds = ((msgBody[4] << 24) + (msgBody[5] << 16) + (msgBody[6] << 8) + msgBody[7]);
-                    Int64 ll = tSenconds * ((Int64)10000000) + tMilliSeconds * ((Int64)10);
-                    res = new DateTime(ll, DateTimeKind.Utc);
+                    int tSenconds = ((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
+                    int tMilliSeconds = ((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
+                    Int64 ll = tSenconds * ((Int64)10000000) + tMilliSeconds * ((Int64)10000);
+                    res = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ll);
                 }
                 return res;
             }
@@ -376,15 +375,13 @@ namespace ReaderAPI.Protocol.GXP
         /// <summary>
         /// 对返回信息进行解析
         /// </summary>
-        public MsgGpiQuery.ReceivedInfo ReceivedMessage
+        public ReceivedInfo ReceivedMessage
         {
-            // This returns the MsgGpiQuery parser, which reads port and level pairs; the nested
-            // GpiTriggerParam parser below is not used by it.
             get
             {
                 if (msgBody == null)
                     return null;
-                return new MsgGpiQuery.ReceivedInfo(msgBody);
+                return new ReceivedInfo(msgBody);
             }
         }
 
@@ -436,7 +433,7 @@ namespace ReaderAPI.Protocol.GXP
                     result.StopCondition = (GpiTrigerParameter.TriggerStopCondition)buff[i];
                     i++;
 
-                    // The stop time is read as two bytes here, while the config writes one.
+                    // The stop time is two bytes, big-endian, as the config writes it.
                     result.StopTime = (UInt16)((buff[i] << 8) + buff[i + 1]);
 
                     return result;

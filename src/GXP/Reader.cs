@@ -60,15 +60,18 @@ namespace ReaderAPI.Protocol.GXP
 
                 // While ReadTag is waiting, tag data goes only to the waiting call and
                 // OnTagDataReceived is not raised; a report that arrives after ev has been cleared
-                // but before stInventory is reset is dropped.
-                if (this.stInventory != null)
+                // but before stInventory is reset is dropped. ReadTag clears both fields on its own
+                // thread, so each is read once into a local.
+                SingleTagInventoryInfo st = this.stInventory;
+                if (st != null)
                 {
-                    if (this.stInventory.ev != null)
+                    AutoResetEvent ev = st.ev;
+                    if (ev != null)
                     {
                         // TagData is set before the event is signalled, so the waiting thread
                         // always reads the data of the report that woke it.
-                        this.stInventory.TagData = tagData;
-                        this.stInventory.ev.Set();
+                        st.TagData = tagData;
+                        ev.Set();
                     }
                 }
                 else if (this.OnTagDataReceived != null)
@@ -637,8 +640,8 @@ namespace ReaderAPI.Protocol.GXP
         }
 
         /// <summary>
-        /// errStr stays empty even when the query fails; the caller gets a new IpParameter with
-        /// default fields.
+        /// When the query fails errStr tells why; the caller gets a new IpParameter with default
+        /// fields.
         /// </summary>
         public IpParameter GetIpParameter(out string errStr)
         {
@@ -651,6 +654,10 @@ namespace ReaderAPI.Protocol.GXP
                 ipparam.IP = ip.IP;
                 ipparam.Subnet = ip.Subnet;
                 ipparam.Gateway = ip.Gateway;
+            }
+            else
+            {
+                errStr = msgIP.ErrInfo;
             }
 
             return ipparam;
@@ -686,13 +693,13 @@ namespace ReaderAPI.Protocol.GXP
         }
 
         /// <summary>
-        /// True only when the reply echoes the serial number that was sent. On failure the echo
-        /// stays 0, so sending serial 0 returns true even when no reply came.
+        /// True only when the reply echoes the serial number that was sent. Without a reply the
+        /// echo keeps a value that differs from every serial number sent, so false is returned.
         /// </summary>
         public bool KeepAlive(int msgSerialNumber, out string errStr)
         {
             errStr = "";            
-            int passMsgSerialNumber = 0;
+            int passMsgSerialNumber = ~msgSerialNumber;
             MsgKeepAlive msgKA = new MsgKeepAlive(msgSerialNumber);
             if (this.Send(msgKA))
             {
@@ -846,7 +853,7 @@ namespace ReaderAPI.Protocol.GXP
             lock (lockStInventory)
             {
                 this.stInventory = new SingleTagInventoryInfo();
-                this.stInventory.ev = new AutoResetEvent(false);
+                AutoResetEvent ev = this.stInventory.ev = new AutoResetEvent(false);
                 // The wait handle exists before Send, so a reply that arrives immediately is not
                 // lost. The result of Send is not checked; a failed send shows up as a timeout.
                 this.Send(msgInventory);
@@ -869,6 +876,7 @@ namespace ReaderAPI.Protocol.GXP
                     errStr = msgInventory.ErrInfo;
 
                 }
+                ev.Dispose();
             }
 
             return tagData;

@@ -117,7 +117,8 @@ namespace ReaderAPI.Tests
         [Fact]
         public void ScanEpcRaisesEachTagOnceThenStop()
         {
-            string reply = Frame(0x0210, "00") + Frame(0x1200, Tag("E20011112222", 1)) + Frame(0x1200, Tag("E20033334444", 2));
+            // 第二个上报不带 RSSI 子字段 (EPC长度, EPC, PC, 天线)
+            string reply = Frame(0x0210, "00") + Frame(0x1200, Tag("E20011112222", 1)) + Frame(0x1200, "0006E20033334444" + "3000" + "02");
             using (var device = TestEnv.Device(InfoRule(), Frame(0x0210, "0000000101") + " => " + reply))
             {
                 CommonReader reader = Connected(device);
@@ -133,6 +134,7 @@ namespace ReaderAPI.Tests
                 Assert.Equal(1, tags[0].Antenna);
                 Assert.Equal("E20033334444", TestEnv.Hex(tags[1].EPC));
                 Assert.Equal(2, tags[1].Antenna);
+                Assert.Equal(0, tags[1].RSSI);
                 reader.Disconnect(out err);
             }
         }

@@ -39,9 +39,8 @@ namespace ReaderAPI.Protocol.VALLEZO {
             get
             {
                 if (rxData == null) return MsgStatusCode.Timeout;
-                // Success is tested against 0x10 while ConfigResult returns the raw first byte, so
-                // a 0x00 reply is reported as Failed.
-                if (ReceivedMessage.ConfigResult == 0x10)
+                // Success only when the result byte is 0x00.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -65,7 +65,8 @@ namespace ReaderAPI.Protocol.VALLEZO
         /// <summary>
         /// Splits the buffered bytes and the new bytes into frames that pass the checksum. A
         /// trailing partial frame is kept for the next call. Any 0x55 byte inside a payload also
-        /// counts as a possible frame start.
+        /// counts as a possible frame start; while the frame collected so far is shorter than its
+        /// length field says, that 0x55 is kept as part of it.
         /// </summary>
         void IProcess.Parse(byte[] buff, out List<byte[]> msgAry)
         {
@@ -122,7 +123,7 @@ namespace ReaderAPI.Protocol.VALLEZO
                             {
                                 buffList.Clear();
                             }
-                            else if (buffList[1] + 2 <= buffList.Count)
+                            else if (buffList.Count > 2 && (buffList[1] << 8) + buffList[2] + 5 <= buffList.Count)//已收够长度仍校验不过
                             {
                                 buffList.Clear();
                             }
@@ -219,9 +220,8 @@ namespace ReaderAPI.Protocol.VALLEZO
         /// </summary>
         internal static byte[] getRxMessageData(byte[] msg)
         {
-            // A 7-byte frame gives null. An 8-byte frame would make the length negative, and the
-            // array allocation throws.
-            if (msg == null || msg.Length <= 7)
+            // A frame shorter than 9 bytes has no room for the checksum after the ID and gives null.
+            if (msg == null || msg.Length < 9)
                 return null;
             byte[] data = null;
             data = new byte[msg.Length - 9];

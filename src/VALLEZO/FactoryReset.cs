@@ -16,11 +16,11 @@ namespace ReaderAPI.Protocol.VALLEZO
         {
             get
             {
-                // No reply means Timeout. A null ReceivedMessage, which happens with a reply that
-                // has no payload, throws on the next line.
+                // No reply means Timeout. A reply too short to hold a payload (null ReceivedMessage)
+                // is Failed.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

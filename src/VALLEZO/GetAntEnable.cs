@@ -17,11 +17,11 @@ namespace ReaderAPI.Protocol.VALLEZO
         {
             get
             {
-                // No reply means Timeout. A reply with no payload throws on the next line, because
-                // ReceivedMessage is null.
+                // No reply means Timeout. A reply too short to hold a payload (null ReceivedMessage)
+                // is Failed.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -19,9 +19,8 @@ namespace ReaderAPI.Protocol.VALLEZO
             {
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // ReceivedMessage is null for a reply with no payload, so this line throws in that
-                // case.
-                if (ReceivedMessage.ConfigResult == 0)
+                // ReceivedMessage is null for a reply too short to hold a payload; that is Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

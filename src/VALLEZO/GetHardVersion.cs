@@ -19,8 +19,8 @@ namespace ReaderAPI.Protocol.VALLEZO
             {
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // Throws when the reply has no payload, because ReceivedMessage is null.
-                if (ReceivedMessage.ConfigResult == 0)
+                // A reply too short to hold a payload (null ReceivedMessage) is Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -13,11 +13,11 @@ namespace ReaderAPI.Protocol.VALLEZO
         {
             get
             {
-                // No reply means Timeout. A result byte of 0 means Success. A reply with no
-                // payload throws.
+                // No reply means Timeout. A result byte of 0 means Success. A reply too short to
+                // hold a payload is Failed.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -13,7 +13,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // A null rxData means no reply arrived, so Timeout is reported without parsing.
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // Any result byte other than 0x00 is reported as Failed.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

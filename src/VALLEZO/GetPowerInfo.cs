@@ -22,11 +22,11 @@ namespace ReaderAPI.Protocol.VALLEZO
         {
             get
             {
-                // No reply means Timeout. A reply with no payload makes ReceivedMessage null, and
-                // the next line throws.
+                // No reply means Timeout. A reply too short to hold a payload makes
+                // ReceivedMessage null, which is Failed.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

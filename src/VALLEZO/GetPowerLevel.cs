@@ -20,8 +20,8 @@ namespace ReaderAPI.Protocol.VALLEZO
             {
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // This throws if the reply had no payload, because ReceivedMessage is null.
-                if (ReceivedMessage.ConfigResult == 0)
+                // A reply too short to hold a payload (null ReceivedMessage) is Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -21,9 +21,9 @@ namespace ReaderAPI.Protocol.VALLEZO
                 // byte, where 0 means success.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // ReceivedMessage is null when the reply has no payload, so this line throws in
-                // that case.
-                if (ReceivedMessage.ConfigResult == 0)
+                // ReceivedMessage is null when the reply is too short to hold a payload; that is
+                // Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

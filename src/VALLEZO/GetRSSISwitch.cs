@@ -14,10 +14,10 @@ namespace ReaderAPI.Protocol.VALLEZO
             get
             {
                 // No reply means Timeout. A result byte of 0 means Success and other values mean
-                // Failed. A reply with no payload throws.
+                // Failed. A reply too short to hold a payload is Failed too.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

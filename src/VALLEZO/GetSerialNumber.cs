@@ -21,9 +21,8 @@ namespace ReaderAPI.Protocol.VALLEZO
                 // else means Failed.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // This throws when the reply payload is missing, because ReceivedMessage is then
-                // null.
-                if (ReceivedMessage.ConfigResult == 0)
+                // A reply too short to hold a payload (null ReceivedMessage) is Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

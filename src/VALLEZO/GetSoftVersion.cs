@@ -21,8 +21,8 @@ namespace ReaderAPI.Protocol.VALLEZO
                 // value means Failed.
                 if (rxData == null)
                     return MsgStatusCode.Timeout;
-                // Throws if the reply carried no payload, because ReceivedMessage is then null.
-                if (ReceivedMessage.ConfigResult == 0)
+                // A reply too short to hold a payload (null ReceivedMessage) is Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

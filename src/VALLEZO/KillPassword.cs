@@ -20,7 +20,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // No reply means Timeout, checked before the payload is read.
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // Any result byte other than 0x00 is Failed.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -55,8 +55,8 @@ namespace ReaderAPI.Protocol.VALLEZO {
             get
             {
                 if (rxData == null) return MsgStatusCode.Timeout;
-                // 0x10 means success; ConfigResult returns it for payloads of two or three bytes.
-                if (ReceivedMessage.ConfigResult == 0x10)
+                // 0x00 means success; payloads of two or three bytes give 0x10 and so are Failed.
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -99,7 +99,8 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 get
                 {
                     // A one-byte payload is a plain code, and longer payloads carry the code three
-                    // bytes from the end. For example, a 20-byte payload reads index 17.
+                    // bytes from the end. For example, a 20-byte payload reads index 17. Other
+                    // lengths give 0x10, which is not success.
                     byte v = 0x10;
                     if (buff.Length == 1)
                     {

@@ -70,7 +70,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // Success only when the result byte is 0x00; 0x01 covers unsupported or bad
                 // password, and 0x02 is a failed operation.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

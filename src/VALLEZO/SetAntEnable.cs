@@ -19,7 +19,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // No reply means Timeout, checked before ReceivedMessage is read.
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // Any nonzero result byte maps to Failed.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -18,7 +18,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // No reply means Timeout; nothing is parsed in that case.
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // A result byte of 0x00 is Success and anything else is Failed.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

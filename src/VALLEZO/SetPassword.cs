@@ -34,7 +34,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // No reply means Timeout.
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // Any nonzero result byte is reported as Failed.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -50,7 +50,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
         {
             get
             {
-                // Null when there is no payload, which would make StatusCode throw.
+                // Null when there is no payload; StatusCode then gives Failed.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
                 ReceivedInfo mRxd = new ReceivedInfo(buff);

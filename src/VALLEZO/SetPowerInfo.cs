@@ -19,7 +19,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // A null rxData means no reply arrived, so Timeout is returned before any parsing.
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // Only a result byte of 0x00 counts as Success.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -39,8 +39,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
         {
             get
             {
-                // Null when no payload could be extracted; StatusCode would then throw on
-                // ConfigResult.
+                // Null when no payload could be extracted; StatusCode then gives Failed.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
                 ReceivedInfo mRxd = new ReceivedInfo(buff);

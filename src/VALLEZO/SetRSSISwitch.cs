@@ -18,7 +18,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // A null rxData means no reply, so Timeout is returned before parsing.
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // Success only when the result byte is 0x00.
-                if (ReceivedMessage.ConfigResult == 0)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;
@@ -38,7 +38,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
         {
             get
             {
-                // Null when the reply has no payload, which would make StatusCode throw.
+                // Null when the reply has no payload; StatusCode then gives Failed.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
                 ReceivedInfo mRxd = new ReceivedInfo(buff);

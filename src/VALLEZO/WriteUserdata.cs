@@ -30,7 +30,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 if (rxData == null) return MsgStatusCode.Timeout;
                 // 0x10 is the success value here because ConfigResult gives 0x10 for any payload
                 // that is not one byte long, meaning a tag data record.
-                if (ReceivedMessage.ConfigResult == 0x10)
+                if (ReceivedMessage != null && ReceivedMessage.ConfigResult == 0x10)
                     statusCode = MsgStatusCode.Success;
                 else
                     statusCode = MsgStatusCode.Failed;

@@ -16,7 +16,6 @@ namespace ReaderAPI.Tests
     {
         /// <summary>
         /// YWG 帧: 55, 长度(2)=帧长-5, 类型 01, 版本 20, 消息ID(2), 消息体, CRC(2) (覆盖字节 1..n-3).
-        /// 读写器的分帧在每个 0x55 处断开, 故应答帧除帧头外不得含 0x55.
         /// </summary>
         internal static string Frame(ushort id, string bodyHex = "")
         {
@@ -27,8 +26,6 @@ namespace ReaderAPI.Tests
             Array.Copy(body, 0, f, 7, body.Length);
             ushort crc = ReaderAPI.Protocol.VALLEZO.CRCClass.GetCRC(f.Skip(1).Take(f.Length - 3).ToArray());
             f[f.Length - 2] = (byte)(crc >> 8); f[f.Length - 1] = (byte)crc;
-            if (f.Skip(1).Contains((byte)0x55))
-                throw new ArgumentException("0x55 inside frame " + TestEnv.Hex(f));
             return TestEnv.Hex(f);
         }
 
@@ -134,6 +131,28 @@ namespace ReaderAPI.Tests
             }
         }
 
+        /// <summary>
+        /// 帧内 (如 EPC 中) 的 0x55 不是帧头: 标签照常上报
+        /// </summary>
+        [Fact]
+        public void ScanEpc_EpcHolding55IsReported()
+        {
+            const string epc = "E20000000000000000005501";
+            using (var device = TestEnv.Device(Connect, StopRule, Frame(0x2001) + " => " + Tag(0x2001, 0, epc)))
+            {
+                CommonReader reader = TestEnv.Reader(device, "YWG");
+                var tags = new ConcurrentQueue<RxdTagData>();
+                reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                Assert.True(reader.ScanEPC(1, true, out err), err);
+                Assert.True(TestEnv.WaitFor(() => tags.Count >= 1));
+                Assert.True(reader.Stop(out err), err);
+                Assert.Equal(epc, TestEnv.Hex(Assert.Single(tags).EPC));
+                reader.Disconnect(out err);
+            }
+        }
+
         [Fact]
         public void ScanTid_TagReportRaisesEventWithTid()
         {
@@ -191,6 +210,25 @@ namespace ReaderAPI.Tests
                 param.AccessPassword = new byte[] { 0x11, 0x22, 0x33, 0x44 };
                 Assert.False(reader.LockTag(param, out err));
                 Assert.Equal("VALLEZO210701", err);
+                reader.Disconnect(out err);
+            }
+        }
+
+        [Fact]
+        public void KillTag_SuccessAndReaderError()
+        {
+            using (var device = TestEnv.Device(Connect,
+                Frame(0x2108, "00000000") + " => " + Frame(0x2108, "00"),
+                Frame(0x2108, "11223344") + " => " + Frame(0x2108, "01")))
+            {
+                CommonReader reader = TestEnv.Reader(device, "YWG");
+                string err;
+                Assert.True(reader.Connect(out err), err);
+                var param = new KillTagParameter();
+                Assert.True(reader.KillTag(param, out err), err);
+                param.KillPassword = new byte[] { 0x11, 0x22, 0x33, 0x44 };
+                Assert.False(reader.KillTag(param, out err));
+                Assert.Equal("VALLEZO210801", err);
                 reader.Disconnect(out err);
             }
         }

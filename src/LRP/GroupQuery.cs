@@ -16,6 +16,24 @@ namespace ReaderAPI.Protocol.LRP
 
         #region 发送属性
         /// <summary>
+        /// 操作状态: 应答的一个数据字节是分组, 不是状态码, 有应答即成功
+        /// </summary>
+        public override MsgStatusCode StatusCode
+        {
+            get
+            {
+                if (this.rxData == null)
+                    return MsgStatusCode.Timeout;
+                this.statusCode = MsgStatusCode.Success;
+                return statusCode;
+            }
+            set
+            {
+                this.statusCode = value;
+            }
+        }
+
+        /// <summary>
         /// 接收内容
         /// </summary>
         public ReceivedInfo ReceivedMessage

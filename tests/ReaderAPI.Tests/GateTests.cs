@@ -289,7 +289,10 @@ namespace ReaderAPI.Tests
                 Rule(0x68, "06" + Dormezo(0x80, "03E8"), "00"),
                 // LRP 读写器1: 工作读写器 (天线槽不变), TID 配置透传到地址 1
                 Rule(0x52, WorkReader, "00"),
-                Pass(2, 1, Lrp(0x8D, "00")) + " => " + Pass(2, 1, Lrp(0x8D, "10"))))
+                Pass(2, 1, Lrp(0x8D, "00")) + " => " + Pass(2, 1, Lrp(0x8D, "10")),
+                // LRP 读写器1 的触发帧: 天线取自工作读写器, TID 状态 (8D 开) 经透传查询
+                Rule(0x69, "03", "00" + "03" + Frame(0x52, "01")),
+                Pass(2, 1, Lrp(0x8E, "")) + " => " + Pass(2, 1, Lrp(0x8E, "8D"))))
             {
                 CommonGate gate = Connect(device);
                 string err;
@@ -321,6 +324,9 @@ namespace ReaderAPI.Tests
                 tid.Antenna = 3;
                 Assert.True(gate.Gate_SetTriggerFrame(new TriggerFrameParameter { Protocol = ProtocolVersion.LRP, Address = 1, ScanParam = tid }, out err), err);
                 Assert.True(Sent(device, Pass(2, 1, Lrp(0x8D, "00"))));
+                TriggerFrameParameter lrp = gate.Gate_GetTriggerFrame(3, out err);
+                Assert.Equal(new object[] { ProtocolVersion.LRP, (byte)1, 3u }, new object[] { lrp.Protocol, lrp.Address, lrp.ScanParam.Antenna });
+                Assert.Equal(new byte[] { 0, 6 }, lrp.ScanParam.TidParameter);
                 gate.Disconnect();
             }
         }

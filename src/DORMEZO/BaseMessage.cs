@@ -36,6 +36,28 @@ namespace ReaderAPI.Protocol.DORMEZO
             }
         }
 
+        /// <summary>
+        /// 在 location 处写选择头 (存储区, 指针(2), 长度(2)) 及其后的过滤数据, 返回其后的位置;
+        /// 无过滤时选择头为 5 个 0
+        /// </summary>
+        protected int CopyFilter(TagFilterParameter filter, int location)
+        {
+            if (filter == null)
+                return location + 5;
+            msgBody[location] = (byte)filter.MB;
+            msgBody[location + 1] = (byte)((filter.Ptr >> 8) & 0xFF);
+            msgBody[location + 2] = (byte)(filter.Ptr & 0xFF);
+            msgBody[location + 3] = (byte)((filter.Length >> 8) & 0xFF);
+            msgBody[location + 4] = (byte)(filter.Length & 0xFF);
+            location += 5;
+            if (filter.FilterData != null)
+            {
+                Array.Copy(filter.FilterData, 0, msgBody, location, filter.FilterData.Length);
+                location += filter.FilterData.Length;
+            }
+            return location;
+        }
+
         #region IMessage 成员
 
         /// <summary>

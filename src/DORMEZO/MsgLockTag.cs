@@ -15,21 +15,8 @@ namespace ReaderAPI.Protocol.DORMEZO {
             Array.Copy(param.AccessPassword, 0, msgBody, location, param.AccessPassword.Length);
             location += param.AccessPassword.Length;
 
-            if(filter != null) {
-                // The select header is the bank, a 2-byte pointer and a 2-byte length, as in MsgKillTag.
-                msgBody[location] = (byte)filter.MB;
-                msgBody[location + 1] = (byte)((filter.Ptr >> 8) & 0xFF);
-                msgBody[location + 2] = (byte)(filter.Ptr & 0xFF);
-                msgBody[location + 3] = (byte)((filter.Length >> 8) & 0xFF);
-                msgBody[location + 4] = (byte)(filter.Length & 0xFF);
-                location += 5;
-                if(filter.FilterData != null) {
-                    Array.Copy(filter.FilterData, 0, msgBody, location, filter.FilterData.Length);
-                    location += filter.FilterData.Length;
-                }
-            }
-            else
-                location += 5;
+            // The select header is the bank, a 2-byte pointer and a 2-byte length, as in MsgKillTag.
+            location = CopyFilter(filter, location);
 
             int lockLoaction = 0;
             byte lockParam = 0x00;

@@ -226,12 +226,15 @@ namespace ReaderAPI.Protocol.GRP
 					tagData.RSSI = crpTagData.ReceivedMessage.RSSI;
 					tagData.TID = crpTagData.ReceivedMessage.TID;
 					tagData.UserData = crpTagData.ReceivedMessage.UserData;
-					if (this.stInventory != null)
+					// ReadTag 在另一线程清空 stInventory/ev, 各取一次
+					ReaderAPI.Protocol.CRP.Reader.SingleTagInventoryInfo st = this.stInventory;
+					if (st != null)
 					{
-						if (this.stInventory.ev != null)
+						AutoResetEvent ev = st.ev;
+						if (ev != null)
 						{
-							this.stInventory.TagData = tagData;
-							this.stInventory.ev.Set();
+							st.TagData = tagData;
+							ev.Set();
 						}
 						return;
 					}

@@ -113,8 +113,10 @@ namespace ReaderAPI.Tests
         [Fact]
         public void ScanEpc_TwoTagsRaiseOneEventEach_ThenStop()
         {
+            // 第二个 EPC 中的 0x55 不是帧头
+            const string epc55 = "E20000000000000000005502";
             using (var device = TestEnv.Device(Connect, StopRule,
-                Frame(0x2001) + " => " + Tag(0x2001, 0, Epc1) + Tag(0x2001, 1, Epc2)))
+                Frame(0x2001) + " => " + Tag(0x2001, 0, Epc1) + Tag(0x2001, 1, epc55)))
             {
                 CommonReader reader = TestEnv.Reader(device, "YWG");
                 var tags = new ConcurrentQueue<RxdTagData>();
@@ -125,30 +127,8 @@ namespace ReaderAPI.Tests
                 Assert.True(TestEnv.WaitFor(() => tags.Count >= 2));
                 Assert.True(reader.Stop(out err), err);
                 Assert.True(Has(device, Frame(0x1101)));
-                Assert.Equal(new[] { Epc1, Epc2 }, tags.Select(t => TestEnv.Hex(t.EPC)));
+                Assert.Equal(new[] { Epc1, epc55 }, tags.Select(t => TestEnv.Hex(t.EPC)));
                 Assert.Equal(new byte[] { 1, 2 }, tags.Select(t => t.Antenna));
-                reader.Disconnect(out err);
-            }
-        }
-
-        /// <summary>
-        /// 帧内 (如 EPC 中) 的 0x55 不是帧头: 标签照常上报
-        /// </summary>
-        [Fact]
-        public void ScanEpc_EpcHolding55IsReported()
-        {
-            const string epc = "E20000000000000000005501";
-            using (var device = TestEnv.Device(Connect, StopRule, Frame(0x2001) + " => " + Tag(0x2001, 0, epc)))
-            {
-                CommonReader reader = TestEnv.Reader(device, "YWG");
-                var tags = new ConcurrentQueue<RxdTagData>();
-                reader.OnTagDataReceived += (name, tag) => tags.Enqueue(tag);
-                string err;
-                Assert.True(reader.Connect(out err), err);
-                Assert.True(reader.ScanEPC(1, true, out err), err);
-                Assert.True(TestEnv.WaitFor(() => tags.Count >= 1));
-                Assert.True(reader.Stop(out err), err);
-                Assert.Equal(epc, TestEnv.Hex(Assert.Single(tags).EPC));
                 reader.Disconnect(out err);
             }
         }

@@ -1077,13 +1077,13 @@ namespace ReaderAPI.Protocol.CRP
         public FrequencyParameter GetFrequency(out string errStr)
         {
             errStr = "";
-            FrequencyArea ar = FrequencyArea.FCC;
-            MsgFrequencyBandQuery msq_ar = new MsgFrequencyBandQuery();
+            FrequencyArea band = FrequencyArea.FCC;
+            MsgFrequencyBandQuery bandQuery = new MsgFrequencyBandQuery();
             // If the band query fails, the result falls back to FCC with no error text. Only a
             // failure of the frequency query sets errStr.
-            if (Send(msq_ar))
+            if (Send(bandQuery))
             {
-                ar = msq_ar.ReceivedMessage.FrequencyBand;
+                band = bandQuery.ReceivedMessage.FrequencyBand;
             }
 
             FrequencyParameter freq = null;
@@ -1093,7 +1093,7 @@ namespace ReaderAPI.Protocol.CRP
                 // The band from the first query is written onto the frequency object returned by
                 // the reply.
                 freq = msg.ReceivedMessage.FrequencyParam;
-                freq.FrequencyBand = ar;
+                freq.FrequencyBand = band;
                 
 
             }
@@ -1115,8 +1115,8 @@ namespace ReaderAPI.Protocol.CRP
             errStr = "";
             // The band is set before the frequency list, and the list is sent only if the band was
             // accepted. A band failure therefore leaves the frequencies unchanged.
-            MsgFrequencyBandConfig mssb_ar = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
-            if (Send(mssb_ar))
+            MsgFrequencyBandConfig bandConfig = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
+            if (Send(bandConfig))
             {
                 MsgFrequencyConfig msg = new MsgFrequencyConfig(freqParam);
                 if (Send(msg))
@@ -1134,10 +1134,10 @@ namespace ReaderAPI.Protocol.CRP
             }
             else
             {
-                if (mssb_ar.ReceivedMessage != null)
-                    mssb_ar.getErrInfo(mssb_ar.ReceivedMessage.ConfigResult.ToString("X2"));
+                if (bandConfig.ReceivedMessage != null)
+                    bandConfig.getErrInfo(bandConfig.ReceivedMessage.ConfigResult.ToString("X2"));
 
-                errStr = mssb_ar.ErrInfo;
+                errStr = bandConfig.ErrInfo;
             }
 
             return result;
@@ -1280,10 +1280,10 @@ namespace ReaderAPI.Protocol.CRP
 
             if (Send(msg))
             {
-                WGParameter gate_wgparam = msg.ReceivedMessage.wgparam;
-                param.isenable = (Gate_WGParameter.WGEnable)gate_wgparam.isenable;
-                param.format = (Gate_WGParameter.WGConnFormat)gate_wgparam.format;
-                param.transcontent = (Gate_WGParameter.TransContent)gate_wgparam.transcontent;
+                WGParameter wgparam = msg.ReceivedMessage.wgparam;
+                param.isenable = (Gate_WGParameter.WGEnable)wgparam.isenable;
+                param.format = (Gate_WGParameter.WGConnFormat)wgparam.format;
+                param.transcontent = (Gate_WGParameter.TransContent)wgparam.transcontent;
             }
             else
             {
@@ -1406,15 +1406,15 @@ namespace ReaderAPI.Protocol.CRP
 		/// <returns></returns>
         public SWRParameter GetSWRParameter(uint ant, byte freq, out string errStr)
         {
-            SWRParameter p = new SWRParameter();
+            SWRParameter swr = new SWRParameter();
             errStr = "";
             MsgSWRQuery msg = new MsgSWRQuery();
             if (Send(msg))
             {
                 if (msg.StatusCode == MsgStatusCode.Success)
                 {
-                    p.Forward = msg.ReceivedMessage.Forward;
-                    p.Backward = msg.ReceivedMessage.BackWord;
+                    swr.Forward = msg.ReceivedMessage.Forward;
+                    swr.Backward = msg.ReceivedMessage.BackWord;
                 }
                 else
                 {
@@ -1426,7 +1426,7 @@ namespace ReaderAPI.Protocol.CRP
                 errStr = msg.ErrInfo;
             }
 
-            return p;
+            return swr;
         }
 
         /// <summary>

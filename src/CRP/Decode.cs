@@ -111,10 +111,10 @@ namespace ReaderAPI.Protocol.CRP
 
         public ushort GetMessageType(byte[] msg)
         {
-            ushort tran = 0;
+            ushort type = 0;
             if (msg.Length >= 3)
-                tran = (ushort)(((msg[1] & 0x1F) << 8) + msg[2]);
-            return tran;
+                type = (ushort)(((msg[1] & 0x1F) << 8) + msg[2]);
+            return type;
         }
 
         public uint GetMessageID(byte[] msg)

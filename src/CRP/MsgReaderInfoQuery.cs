@@ -34,21 +34,21 @@ namespace ReaderAPI.Protocol.CRP
             {
                 get
                 {
-                    String tran = "";
+                    String version = "";
                     if (buff.Length >= 4)
                     {
                         // The first two bytes are printed as plain hex; each digit of the next two
                         // is joined with dots, e.g. 01 02 00 34 gives "102.0.0.3.4" after the
                         // trailing dot is trimmed.
-                        tran = ((buff[0] << 8) + (buff[1])).ToString("X");
-                        String tran1 = ((buff[2] << 8) + (buff[3])).ToString("X4");
-                        for (int i = 0; i < tran1.Length; i++)
+                        version = ((buff[0] << 8) + (buff[1])).ToString("X");
+                        String subVersion = ((buff[2] << 8) + (buff[3])).ToString("X4");
+                        for (int i = 0; i < subVersion.Length; i++)
 			            {
-                            tran = tran + tran1.Substring(i, 1) + ".";
+                            version = version + subVersion.Substring(i, 1) + ".";
 			            }
-                        tran = tran.Trim(new char[]{'.'});
+                        version = version.Trim(new char[]{'.'});
                     }
-                    return tran;
+                    return version;
                 }
             }
 
@@ -56,7 +56,7 @@ namespace ReaderAPI.Protocol.CRP
             {
                 get
                 {
-                    String tran = "";
+                    String name = "";
                     if (buff.Length >= 6)
                     {
                         // The name is read with a 2-byte big-endian length prefix at offset 4; if
@@ -64,12 +64,12 @@ namespace ReaderAPI.Protocol.CRP
                         int nameLen = (buff[4] << 8) + (buff[5]);
                         if ((buff.Length >= nameLen + 6))
                         {
-                            byte[] tranBytes = new byte[nameLen];
-                            Array.Copy(buff, 6, tranBytes, 0, nameLen);
-                            tran = System.Text.Encoding.ASCII.GetString(tranBytes);
+                            byte[] nameBytes = new byte[nameLen];
+                            Array.Copy(buff, 6, nameBytes, 0, nameLen);
+                            name = System.Text.Encoding.ASCII.GetString(nameBytes);
                         }
                     }
-                    return tran;
+                    return name;
                 }
             }
 
@@ -77,7 +77,7 @@ namespace ReaderAPI.Protocol.CRP
             {
                 get
                 {
-                    int tran = 0;
+                    int poweredOnTime = 0;
                     if (buff.Length >= 6)
                     {
                         int nameLen = (buff[4] << 8) + (buff[5]);
@@ -86,10 +86,10 @@ namespace ReaderAPI.Protocol.CRP
                             // Uptime is 4 big-endian bytes right after the name; values of
                             // 0x80000000 and above come out negative.
                             int startidx = nameLen + 6;
-                            tran = (buff[startidx] << 24) + (buff[startidx + 1] << 16) + (buff[startidx + 2] << 8) + (buff[startidx + 3]);
+                            poweredOnTime = (buff[startidx] << 24) + (buff[startidx + 1] << 16) + (buff[startidx + 2] << 8) + (buff[startidx + 3]);
                         }
                     }
-                    return tran;
+                    return poweredOnTime;
                 }
             }
         }

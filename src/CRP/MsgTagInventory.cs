@@ -11,8 +11,8 @@ namespace ReaderAPI.Protocol.CRP
         /// </summary>
         public MsgTagInventory()
         {
-            int ainParamLength = 2;
-            msgBody = new byte[ainParamLength];
+            int msgLen = 2;
+            msgBody = new byte[msgLen];
             
             msgBody[0] = 0x01;
             msgBody[1] = 0x01;
@@ -20,21 +20,21 @@ namespace ReaderAPI.Protocol.CRP
 
         public MsgTagInventory(ScanTagParameter param)
         {
-            int ainParamLength = 2;
+            int msgLen = 2;
             //选择标签参数（可选）
             if (param.SelectTagParameter!=null)
             {
                 // Select block is a tag byte, a 2-byte length and the data. TID adds a tag plus 2
                 // bytes; user data adds a tag plus 3 bytes.
-                ainParamLength = 5 + param.SelectTagParameter.Length;
+                msgLen = 5 + param.SelectTagParameter.Length;
             }
 
             if (param.TidParameter != null)
-                ainParamLength += 3;
+                msgLen += 3;
 
             if (param.UserDataParameter != null)
-                ainParamLength += 4;
-            msgBody = new byte[ainParamLength];
+                msgLen += 4;
+            msgBody = new byte[msgLen];
 
             msgBody[0] = (byte)param.Antenna;
             msgBody[1] = (byte)(param.IsLoop ? 1 : 0);
@@ -73,22 +73,22 @@ namespace ReaderAPI.Protocol.CRP
         {
             // The 5 covers the antenna and loop bytes plus the trailing 0x0a tag and its 2-byte
             // extended-antenna mask.
-            int ainParamLength = 5;
+            int msgLen = 5;
             //选择标签参数（可选）
             if (param.SelectTagParameter != null)
             {
-                ainParamLength += 3+ param.SelectTagParameter.Length;
+                msgLen += 3+ param.SelectTagParameter.Length;
             }
 
             //tid标签参数
             if (param.TidParameter != null)
-                ainParamLength += 3;
+                msgLen += 3;
 
             //用户区标签参数
             if (param.UserDataParameter != null)
-                ainParamLength += 4;
+                msgLen += 4;
 
-            msgBody = new byte[ainParamLength];
+            msgBody = new byte[msgLen];
 
             msgBody[0] = (byte)param.Antenna;
             msgBody[1] = (byte)(param.IsLoop ? 1 : 0);
@@ -189,11 +189,11 @@ namespace ReaderAPI.Protocol.CRP
 
         public Msg6BTagInventory(ScanTagParameter param)
         {
-            int ainParamLength = 3;
+            int msgLen = 3;
             if (param.UserDataParameter != null)
-                ainParamLength += 3;
+                msgLen += 3;
             
-            msgBody = new byte[ainParamLength];
+            msgBody = new byte[msgLen];
 
             msgBody[0] = (byte)param.Antenna;
             msgBody[1] = 0x01;

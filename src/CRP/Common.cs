@@ -32,7 +32,7 @@ namespace ReaderAPI.Protocol.CRP
             int offset = 0;
             if (msgbuff.Length >= 1)
             {
-                if (msgbuff[offset] != 0xAA)    //消息头
+                if (msgbuff[offset] != MessageFrame.MsgHeader)    //消息头
                     return false;
                 offset++;
             }

@@ -37,7 +37,7 @@ namespace ReaderAPI.Protocol.CRP
         {
             // 7 fixed bytes: header, two type bytes, two length bytes and two CRC bytes; RS485
             // adds the address byte.
-            int msglen = 7 + this.msgBody.Length;
+            int msglen = msgMinLen + this.msgBody.Length;
             if (IsRS485)
                 msglen++;
             byte[] msgbuf = new byte[msglen];

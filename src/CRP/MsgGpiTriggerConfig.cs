@@ -288,7 +288,7 @@ namespace ReaderAPI.Protocol.CRP
                     // The command is rebuilt with a leading 0xAA byte and two spare trailing
                     // bytes, mirroring the three bytes trimmed when configuring.
                     byte[] msg = new byte[len + 3];
-                    msg[0] = 0xAA;
+                    msg[0] = MessageFrame.MsgHeader;
                     Array.Copy(buff, count, msg, 1, len);
                     count += len;
                     result.Msg = parseMessage(msg);

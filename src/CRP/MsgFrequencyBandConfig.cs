@@ -155,8 +155,7 @@ namespace ReaderAPI.Protocol.CRP
                 msgBody[0] = 0x00;
                 if (freqParam.FrequencyList != null)
                 {
-                    int k = 1;
-                    Array.Copy(freqParam.FrequencyList, 0, msgBody, k, freqParam.FrequencyList.Length);
+                    Array.Copy(freqParam.FrequencyList, 0, msgBody, 1, freqParam.FrequencyList.Length);
                 }
             }
         }
@@ -237,7 +236,7 @@ namespace ReaderAPI.Protocol.CRP
                     {
                         // Any first byte other than 0x01 counts as manual; the rest of the body is
                         // taken as the list, including in auto mode.
-                        result.IsAutoSet = (this.buff[0] == 0x01) ? true : false;
+                        result.IsAutoSet = this.buff[0] == 0x01;
                     }
                     if (buff.Length > 1)
                     {

@@ -56,10 +56,10 @@ namespace ReaderAPI.Protocol.CRP
     {
         public MsgGpiTriggerConfig(GpiTrigerParameter triggerParam) 
         {
-            byte[] temp = triggerParam.Msg.TransmitterData;
+            byte[] command = triggerParam.Msg.TransmitterData;
             // Two leading bytes plus three trailing bytes plus the trimmed command (length minus
             // 3). For a 10-byte command that gives 5 + 7 = 12 bytes.
-            msgBody = new byte[5 + temp.Length - 3];
+            msgBody = new byte[5 + command.Length - 3];
             int i = 0;
             msgBody[i] = (byte)triggerParam.Port;
             i++;
@@ -67,8 +67,8 @@ namespace ReaderAPI.Protocol.CRP
             i++;
             // Drops byte 0 of the framed command and its last two bytes, keeping only the part
             // between them.
-            Array.Copy(temp, 1, msgBody, i, temp.Length - 3);
-            i += temp.Length - 3;
+            Array.Copy(command, 1, msgBody, i, command.Length - 3);
+            i += command.Length - 3;
             msgBody[i] = (byte)triggerParam.StopCondition;
             i++;
             // Stop time goes big-endian; 300 (0x012C) is sent as 0x01, 0x2C.

@@ -16,7 +16,7 @@ namespace ReaderAPI.Protocol.CRP
     {
         /// <summary>
         /// The message type is looked up by the class name without its namespace, e.g.
-        /// MsgPowerQuery gives 0x0201. A name missing from MessageType.msgClass leaves msgType
+        /// MsgPowerConfig gives 0x0201. A name missing from MessageType.msgClass leaves msgType
         /// unchanged.
         /// </summary>
         public BaseMessage()

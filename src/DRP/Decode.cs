@@ -34,12 +34,12 @@ namespace ReaderAPI.Protocol.DRP
         public uint GetMessageID(byte[] msg)
         {
             // 0xFFFFFFFF marks a frame too short to hold a type byte.
-            uint tran = 0xFFFFFFFF;
+            uint messageId = 0xFFFFFFFF;
             if (msg.Length >= 3)
             {
-                tran = msg[2] & 0xFFu;
+                messageId = msg[2] & 0xFFu;
             }
-            return tran;
+            return messageId;
         }
 
         void IProcess.Parse(byte[] recvbuff, out List<byte[]> msgAry)
@@ -62,28 +62,28 @@ namespace ReaderAPI.Protocol.DRP
                 //不足于一行，不做处理
                 return;
             }
-            int DrpOffset = 0;//算下一次偏移量起始位置
+            int frameStart = 0;//算下一次偏移量起始位置
                               //开始遍历拆包
             int i = 0;
             // Stops one short of the end because a header needs at least its length byte after it.
             for (; i < buffList.Count - 1; i++)
             {
-                byte asi = buffList[i];
-                if (asi == 0xAA)
+                byte current = buffList[i];
+                if (current == 0xAA)
                 {
-                    Console.WriteLine("找到头部：" + DrpOffset + ",数据总长：" + buffList.Count);
+                    Console.WriteLine("找到头部：" + frameStart + ",数据总长：" + buffList.Count);
                     //标记起始位置
-                    DrpOffset = i;
+                    frameStart = i;
                     //查头部
-                    if (DrpOffset >= buffList.Count - 2)
+                    if (frameStart >= buffList.Count - 2)
                     {
                         //没有足够数据了,退出循环，待接收
                         Console.WriteLine("数据不够，继续接收数据");
                         break;
                     }
                     //长度
-                    int length = buffList[DrpOffset + 1];
-                    byte mtid = buffList[DrpOffset + 2];
+                    int length = buffList[frameStart + 1];
+                    byte mtid = buffList[frameStart + 2];
                     // The && binds only to the 0x91 test, so the length range 1..100 is checked
                     // only for type 0x91; the other types accept any length byte.
                     if ((mtid == 0x01)//输入
@@ -94,17 +94,17 @@ namespace ReaderAPI.Protocol.DRP
                     {
                         //mtid合法
                         //检测长度是否足够， 足够则截取
-                        if (buffList.Count - DrpOffset >= length + 2)
+                        if (buffList.Count - frameStart >= length + 2)
                         {
                             byte[] line = new byte[length + 2];
-                            for (int j = DrpOffset; j < DrpOffset + line.Length; j++)
+                            for (int j = frameStart; j < frameStart + line.Length; j++)
                             {
-                                int p = j - DrpOffset;
+                                int p = j - frameStart;
                                 line[p] = buffList[j];
                             }
                             msgAry.Add(line);
                             //下一次偏移量
-                            i = DrpOffset + line.Length - 1;
+                            i = frameStart + line.Length - 1;
                         }
                         else
                         {
@@ -116,15 +116,15 @@ namespace ReaderAPI.Protocol.DRP
             }
 
             //始将未拆出的数据回填回集合
-            List<byte> bufflist2 = new List<byte>();
+            List<byte> remaining = new List<byte>();
             // Keeps bytes from i on for the next call; when the loop runs out i is Count - 1, so
             // only the last byte is kept.
             for (int j = i; j < buffList.Count; j++)
             {
-                bufflist2.Add(buffList[j]);
+                remaining.Add(buffList[j]);
 
             }
-            buffList = bufflist2;
+            buffList = remaining;
             #endregion
         }
 

@@ -9,9 +9,9 @@ namespace ReaderAPI.Protocol.DRP
 
         }
 
-        public ReadTag(int addr, int sum)
+        public ReadTag(int addr, int count)
         {
-            this.msgBody = new byte[] { (byte)addr, (byte)sum };
+            this.msgBody = new byte[] { (byte)addr, (byte)count };
         }
 
         public byte[] UserData

@@ -10,8 +10,7 @@ namespace ReaderAPI.Protocol.DRP
         /// </summary>
         public static int calCrc(byte[] frame, int start, int len)
         {
-            int crc = 0;
-            return crc;
+            return 0;
         }
     }
 }

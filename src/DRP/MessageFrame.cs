@@ -39,21 +39,21 @@ namespace ReaderAPI.Protocol.DRP
             msgbuf[offset] = (byte)((msgType & 0xFF) + (isRS485 ?0x20:0x00));
             offset++;
             Array.Copy (msgBody,0, msgbuf, offset, msgBody.Length);
-                return msgbuf;
+            return msgbuf;
         }
 
         static public Dictionary<byte, string> eRROR_DICTIONARY = new Dictionary<byte, string>();
         static MessageFrame()
         {
-            eRROR_DICTIONARY.Add((byte)0x00, "错误的类型号");
-            eRROR_DICTIONARY.Add((byte)0x01, "CRC校验错误");
-            eRROR_DICTIONARY.Add((byte)0x02, "错误的MID");
-            eRROR_DICTIONARY.Add((byte)0x03, "协议控制字其他错误");
-            eRROR_DICTIONARY.Add((byte)0x04, "当前状态无法执行该命令");
-            eRROR_DICTIONARY.Add((byte)0x05, "指令队列已满");
-            eRROR_DICTIONARY.Add((byte)0x06, "消息参数不完整");
-            eRROR_DICTIONARY.Add((byte)0x07, "帧长度超过限制");
-            eRROR_DICTIONARY.Add((byte)0x08, "其他错误");
+            eRROR_DICTIONARY.Add(0x00, "错误的类型号");
+            eRROR_DICTIONARY.Add(0x01, "CRC校验错误");
+            eRROR_DICTIONARY.Add(0x02, "错误的MID");
+            eRROR_DICTIONARY.Add(0x03, "协议控制字其他错误");
+            eRROR_DICTIONARY.Add(0x04, "当前状态无法执行该命令");
+            eRROR_DICTIONARY.Add(0x05, "指令队列已满");
+            eRROR_DICTIONARY.Add(0x06, "消息参数不完整");
+            eRROR_DICTIONARY.Add(0x07, "帧长度超过限制");
+            eRROR_DICTIONARY.Add(0x08, "其他错误");
         }
     }
 }

@@ -11,7 +11,7 @@ namespace ReaderAPI.Protocol.PRP
     /// </summary>
     class Decode : IProcess
     {
-        private const int USER_BIT = 8;
+        private const int MSG_ID_OFFSET = 8;
 
         private byte[] recvbuff;
 
@@ -86,34 +86,34 @@ namespace ReaderAPI.Protocol.PRP
 
                         // Byte 2 is the length. The whole frame is this plus 3 (two header bytes
                         // and the length byte), matching the bufLen - 3 written by getMsgBuff.
-                        int dateSize = buffList[startIndex + 2];
+                        int dataSize = buffList[startIndex + 2];
 
-                        byte date8 = buffList[startIndex + 8];
+                        byte msgIdLow = buffList[startIndex + MSG_ID_OFFSET];
                         // For message IDs 0x3F and 0x41, the size comes from the little-endian
                         // 16-bit field at offsets 10-11, plus 11. For example, 0x05 0x01 gives 261
                         // + 11 = 272, so the whole frame is 275 bytes.
-                        if (date8 == 0x3f || date8 == 0x41)
+                        if (msgIdLow == 0x3f || msgIdLow == 0x41)
                         {
-                            byte date10 = buffList[startIndex + 10];
-                            int ivalue8 = date10 & 0xFF;
+                            byte lowByte = buffList[startIndex + 10];
+                            int lowValue = lowByte & 0xFF;
 
-                            byte date11 = buffList[startIndex + 11];
-                            int value11 = (date11 & 0xFF) << 8;
-                            int value8_9 = ivalue8 + value11;
-                            dateSize = value8_9 + 11;
+                            byte highByte = buffList[startIndex + 11];
+                            int highValue = (highByte & 0xFF) << 8;
+                            int payloadLength = lowValue + highValue;
+                            dataSize = payloadLength + 11;
                         }
 
-                        if (dateSize > 0)
+                        if (dataSize > 0)
                         {
                             // The frame is not complete yet. j still points at its header, so the
                             // header and everything after it are carried over.
-                            if (buffList.Count - startIndex < dateSize + 3)//所有数据长小于时，不正常
+                            if (buffList.Count - startIndex < dataSize + 3)//所有数据长小于时，不正常
                             {
                                 break;
                             }
                             else
                             {
-                                byte[] bytes = new byte[dateSize + 3];
+                                byte[] bytes = new byte[dataSize + 3];
                                 for (int k = startIndex; k < startIndex + bytes.Length; k++)
                                 {
                                     int index = k - startIndex;
@@ -207,9 +207,9 @@ namespace ReaderAPI.Protocol.PRP
         {
             int msgID = -1;
             // Returns -1 when the message is too short to hold the ID bytes at offsets 8 and 9.
-            if (msg.Length >= USER_BIT + 2)
+            if (msg.Length >= MSG_ID_OFFSET + 2)
             {
-                msgID = ((msg[USER_BIT + 1] & 0xFF) << 8) + (msg[USER_BIT] & 0xFF);
+                msgID = ((msg[MSG_ID_OFFSET + 1] & 0xFF) << 8) + (msg[MSG_ID_OFFSET] & 0xFF);
             }
 
             return msgID;

@@ -14,12 +14,12 @@ namespace ReaderAPI.Protocol.PRP
             int crc = 0;
             int i = 0;
             int j = 0;
-            int using_i = 0;
+            int byteValue = 0;
             crc = PRESET_VALUE;
             for (i = 0; i < len; i++)
             {
-                using_i = frame[i + start] & 0xff;
-                crc = crc ^ using_i;
+                byteValue = frame[i + start] & 0xff;
+                crc = crc ^ byteValue;
                 for (j = 0; j < 8; j++)
                 {
                     if ((crc & 0x01) == 1)

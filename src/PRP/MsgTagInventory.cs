@@ -130,10 +130,10 @@ namespace ReaderAPI.Protocol.PRP
                 }
 
                 // This byte is the tag count. Each tag has 8 EPC bytes.
-                int totalSize = value[arrOffset];
+                int tagCount = value[arrOffset];
                 arrOffset++;
 
-                byte[] EPCData = new byte[totalSize * 8];
+                byte[] EPCData = new byte[tagCount * 8];
 
                 if (value.Length - arrOffset < EPCData.Length)
                 {
@@ -148,18 +148,18 @@ namespace ReaderAPI.Protocol.PRP
                 //每个标签返回数据前一个字节的内容为标签的用户数据长度，后续定义与EPC完全一样，
                 //该字节改为1）等于0表示不返回UII和TID任何数据；
                 //2）大于0时，所有标签返回前对应字节数的数据。
-                byte[] UserDataLength = new byte[totalSize];
+                byte[] UserDataLength = new byte[tagCount];
                 // The per-tag user-data length bytes are skipped.
-                arrOffset += totalSize;
+                arrOffset += tagCount;
 
 
-                // The TID block is totalSize * 4 * UIISize bytes. It is rejected unless it holds
+                // The TID block is tagCount * 4 * UIISize bytes. It is rejected unless it holds
                 // at least 16 bytes per tag and one antenna byte per tag follows. For example, 2
                 // tags with UIISize 4 give 32 bytes.
-                byte[] TIDData = new byte[totalSize * 4 * UIISize];
+                byte[] TIDData = new byte[tagCount * 4 * UIISize];
                 if (arrOffset > value.Length
-                    || value.Length - arrOffset < TIDData.Length + totalSize
-                    || TIDData.Length < totalSize * 16)
+                    || value.Length - arrOffset < TIDData.Length + tagCount
+                    || TIDData.Length < tagCount * 16)
                 {
                     return list;
                 }
@@ -167,12 +167,12 @@ namespace ReaderAPI.Protocol.PRP
                 arrOffset += TIDData.Length;
 
 
-                byte[] antenna = new byte[totalSize];
+                byte[] antenna = new byte[tagCount];
                 Array.Copy(value, arrOffset, antenna, 0, antenna.Length);
 
 
 
-                for (int i = 0; i < totalSize; i++)
+                for (int i = 0; i < tagCount; i++)
                 {
                     RxdTagData rxdTagData = new RxdTagData();
                     

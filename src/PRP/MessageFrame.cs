@@ -81,7 +81,7 @@ namespace ReaderAPI.Protocol.PRP
 
             //消息体
             Array.Copy(msgBody, 0, buff, index, msgBody.Length);
-            index += msgBody.Length; ;
+            index += msgBody.Length;
 
             // The CRC starts at the length byte and leaves out the two CRC bytes that close the
             // frame.

@@ -27,7 +27,7 @@ namespace ReaderAPI.Protocol.PRP
         /// </summary>
         static MessageType()
         {
-            msgClass = msgClass = new Dictionary<string, uint>();
+            msgClass = new Dictionary<string, uint>();
             msgClass.Add("MsgTagInventory", 0x003F);//高频标签盘点
             msgClass.Add("PassMessage", 0x002F);
             msgClass.Add("Buzzer", 0xF4);           

@@ -112,7 +112,7 @@ namespace ReaderAPI.Protocol.PRP
 
             //消息体
             Array.Copy(msgBody, 0, buff, index, msgBody.Length);
-            index += msgBody.Length; ;
+            index += msgBody.Length;
 
             byte[] checkBuff = new byte[bufLen - 4];
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ReaderAPI.Core;
 using ReaderAPI.EntityClass;
-using ReaderAPI.Protocol.PRP;
 
 namespace ReaderAPI.Protocol.PRP
 {
@@ -18,8 +17,8 @@ namespace ReaderAPI.Protocol.PRP
 
 
 
-        internal Reader(String connStr, IPort commPort)
-            : base(connStr, commPort)
+        internal Reader(String readerName, IPort commPort)
+            : base(readerName, commPort)
         {
             this.OnMessageNotificationReceived += new MessageNotificationReceivedHandle(Reader_OnMessageNotificationReceived);
         }
@@ -79,9 +78,7 @@ namespace ReaderAPI.Protocol.PRP
             cmd.IsReturn = true;
             if (this.IsConnected && this.Send(cmd))
             {
-                bool re = cmd.ConfigResult;
-           
-                if (re)
+                if (cmd.ConfigResult)
                 {
                     Console.WriteLine("复位射频成功...");
                 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO.Ports;
 using ReaderAPI.Core;
 namespace ReaderAPI.Protocol.PRP
 {
@@ -143,14 +142,14 @@ namespace ReaderAPI.Protocol.PRP
                 // stored errInfo.
                 if (statusCode == MsgStatusCode.Timeout)
                 {
-                    string type = "FFF00";
-                    if (ErrInfoList.ErrDictionary.ContainsKey(type))
+                    string errCode = "FFF00";
+                    if (ErrInfoList.ErrDictionary.ContainsKey(errCode))
                     {
-                        errInfo = ErrInfoList.ErrDictionary[type];
+                        errInfo = ErrInfoList.ErrDictionary[errCode];
                     }
                     else
                     {
-                        errInfo = type;
+                        errInfo = errCode;
                     }
                 }
                 return errInfo;

@@ -10,14 +10,14 @@ namespace ReaderAPI.Protocol.PRP
         }
 
         /// <summary>
-        /// open becomes the first body byte. Connect passes 0x02 to reset the RF field.
+        /// mode becomes the first body byte. Connect passes 0x02 to reset the RF field.
         /// </summary>
-        public RFControll(Byte open) : base()
+        public RFControll(Byte mode) : base()
         {
 
             msgBody = new byte[2];
 
-            msgBody[0] = open;
+            msgBody[0] = mode;
             msgBody[1] = 0x00;//设置模块地址为全局地址
             
         }

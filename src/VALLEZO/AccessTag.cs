@@ -21,7 +21,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             if (epc != null) dataLen += epc.Length;
 
             this.msgBody = new byte[dataLen];
-            msgBody[0] =(byte)mode;
+            msgBody[0] = mode;
             if (epc != null)
             {
                 // The length is stored in one byte, so an EPC longer than 255 bytes would wrap.

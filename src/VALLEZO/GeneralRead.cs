@@ -68,7 +68,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 get {
                     byte[] bts = null;
                     if (buff.Length > 4) {
-                        int len = (int)buff[2];
+                        int len = buff[2];
                         if (3 + len <= buff.Length) {
                             bts =new byte[len];
                             Array.Copy(buff, 3, bts, 0, len);
@@ -86,7 +86,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 get {
                     byte[] bts = null;
                     if (buff.Length > 3 && buff.Length > (3 + buff[2])) {
-                        int len = (int)buff[(buff[2] + 3)];
+                        int len = buff[(buff[2] + 3)];
                         if (4 + buff[2] + len <= buff.Length) {
                             bts = new byte[len];
                             Array.Copy(buff, (4 + buff[2]), bts, 0, len);
@@ -105,7 +105,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                     byte[] bts = null;
                     if (buff.Length > 3 && buff.Length > (3 + buff[2])
                         && buff.Length > (4 + buff[2] + buff[(buff[2] + 3)])) {
-                        int len = (int)buff[(4 + buff[2] + buff[(buff[2] + 3)])];
+                        int len = buff[(4 + buff[2] + buff[(buff[2] + 3)])];
                         if (5 + buff[2] + buff[(buff[2] + 3)] + len <= buff.Length) {
                             bts = new byte[len];
                             Array.Copy(buff, (5 + buff[2] + buff[(buff[2] + 3)]), bts, 0, len);

@@ -73,7 +73,7 @@ namespace ReaderAPI.Protocol.VALLEZO
                     bool value = false;
                     if (buff.Length > 1)
                     {
-                        value = buff[1] == 0x01 ? true : false;
+                        value = buff[1] == 0x01;
                     }
                     return value;
                 }

@@ -34,7 +34,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             msgBody[p] = (byte)(5 - (byte)lockParam.LockMemory);
             p++;
             // The lock type is sent as its raw enum byte.
-            msgBody[p] = (byte)(byte)lockParam.LockType;
+            msgBody[p] = (byte)lockParam.LockType;
             p++;
             // Handlers run around execution; the sender must be a Reader or the cast throws.
             OnExecuting += new EventHandler(LockTag_OnExecuting);

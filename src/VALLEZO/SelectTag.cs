@@ -76,7 +76,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 {
                     // The last byte carries RSSI in its low seven bits and the antenna high bit in
                     // bit 7, which is masked off before the lookup.
-                    byte v = ((byte)(buff[buff.Length - 1]));
+                    byte v = buff[buff.Length - 1];
                     if ((v & 0x80) > 0) v = (byte)(v & 0x7F);
                     // The 0 to 127 value indexes RSSIDictionary.List, so that table must cover
                     // every value used.

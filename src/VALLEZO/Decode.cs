@@ -223,8 +223,7 @@ namespace ReaderAPI.Protocol.VALLEZO
             // A frame shorter than 9 bytes has no room for the checksum after the ID and gives null.
             if (msg == null || msg.Length < 9)
                 return null;
-            byte[] data = null;
-            data = new byte[msg.Length - 9];
+            byte[] data = new byte[msg.Length - 9];
             Array.Copy(msg, 7, data, 0, data.Length);
             return data;
         }

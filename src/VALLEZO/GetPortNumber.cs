@@ -37,8 +37,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // check for null.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
 

@@ -38,8 +38,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // Null when the reply has no payload.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
         public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo

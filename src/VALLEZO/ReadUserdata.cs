@@ -14,8 +14,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             get {
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
         public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo {

@@ -41,8 +41,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             {
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
 

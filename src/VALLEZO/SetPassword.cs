@@ -53,8 +53,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // Null when there is no payload; StatusCode then gives Failed.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
         public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo

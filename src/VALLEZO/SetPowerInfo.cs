@@ -42,8 +42,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // Null when no payload could be extracted; StatusCode then gives Failed.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
 

@@ -49,8 +49,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
                 // Throws if readParam was never assigned.
-                ReceivedInfo mRxd = new ReceivedInfo(buff,readParam.MemoryBank);
-                return mRxd;
+                return new ReceivedInfo(buff,readParam.MemoryBank);
             }
         }
 

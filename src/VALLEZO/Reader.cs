@@ -492,7 +492,7 @@ namespace ReaderAPI.Protocol.VALLEZO
                 SetPowerInfo setPowerInfo = new SetPowerInfo(key, powerList[key]);
                 if (Send(setPowerInfo))
                 {
-                    if (setPowerInfo.StatusCode != 0)
+                    if (setPowerInfo.StatusCode != MsgStatusCode.Success)
                     {
                         errStr = setPowerInfo.ReceivedMessage.ConfigResult.ToString("X2");
                         break;

@@ -11,17 +11,17 @@ namespace ReaderAPI.Protocol.VALLEZO
         /// <summary>
         /// 获取CRC校验和
         /// </summary>
-        /// <param name="ptr"></param>
+        /// <param name="data"></param>
         /// <returns></returns>
-        public static ushort GetCRC(Byte[] ptr) {
-            // Bits are fed most significant first: ch walks the mask 0x80 down to 0x01, so each
+        public static ushort GetCRC(Byte[] data) {
+            // Bits are fed most significant first: mask walks from 0x80 down to 0x01, so each
             // byte takes eight shift steps.
-            ushort ch = 0x80;
+            ushort mask = 0x80;
             uint crcValue = 0;
-            for (int i = 0; i < ptr.Length;i++ )
+            for (int i = 0; i < data.Length;i++ )
             {
-                ch = 0x80; 
-                while (ch != 0) {
+                mask = 0x80; 
+                while (mask != 0) {
                     // The top bit is tested before the shift, because the shift pushes it out of
                     // the 16 bits that are kept in the result.
                     if(((crcValue & 0x8000)!=0))//判断最高位是不是位1
@@ -33,9 +33,9 @@ namespace ReaderAPI.Protocol.VALLEZO
                         crcValue = (crcValue << 1);
                     }
                     // The data bit is folded in after the shift, using the same 0x8005 polynomial.
-                    if ((ptr[i] & ch) != 0)
+                    if ((data[i] & mask) != 0)
                         crcValue ^= 0x8005;
-                    ch >>= 1; 
+                    mask >>= 1; 
                 }
             }
             // crcValue is a uint, so bits above 16 build up across the shifts; the cast keeps only
@@ -59,8 +59,8 @@ namespace ReaderAPI.Protocol.VALLEZO
             Array.Copy(msgBuff, 1, checkBuff, 0, checkBuff.Length);
             ushort crc = CRCClass.GetCRC(checkBuff);
             // The received checksum is big-endian, with the high byte sent first.
-            ushort crc2 = (ushort)((msgBuff[msgBuff.Length - 2] << 8) + msgBuff[msgBuff.Length - 1]);
-            return crc == crc2;
+            ushort receivedCrc = (ushort)((msgBuff[msgBuff.Length - 2] << 8) + msgBuff[msgBuff.Length - 1]);
+            return crc == receivedCrc;
         }
     }
 }

@@ -62,7 +62,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             /// Port count from the second payload byte; it reads 0 when the reply has only the
             /// result byte.
             /// </summary>
-            public int powerNum
+            public int portNum
             {
                 get
                 {

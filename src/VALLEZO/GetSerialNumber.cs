@@ -57,7 +57,7 @@ namespace ReaderAPI.Protocol.VALLEZO
             /// The serial number text is ASCII after the result byte. It is empty when no bytes
             /// follow that byte.
             /// </summary>
-            public string comStr
+            public string serialNumber
             {
                 get
                 {

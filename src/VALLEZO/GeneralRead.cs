@@ -10,7 +10,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
         public GeneralRead() { }
         /// <summary>
         /// The body is four zero bytes, then the TID length, a two-byte user address and the user
-        /// length; useaddr must hold at least two bytes.
+        /// length; useraddr must hold at least two bytes.
         /// </summary>
         public GeneralRead(byte tidlen, byte[] useraddr, byte userlen) {
             msgBody = new byte[] {

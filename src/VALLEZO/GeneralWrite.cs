@@ -43,15 +43,15 @@ namespace ReaderAPI.Protocol.VALLEZO {
             {
                 get
                 {
-                    byte[] buff2 = null;
+                    byte[] epc = null;
                     if (this.buff.Length >= 2)
                     {
                         // Skips two header bytes. A two-byte payload gives an empty array, and a
                         // shorter one gives null.
-                        buff2 = new byte[this.buff.Length - 2];
-                        Array.Copy(buff, 2, buff2, 0, buff2.Length);
+                        epc = new byte[this.buff.Length - 2];
+                        Array.Copy(buff, 2, epc, 0, epc.Length);
                     }
-                    return buff2;
+                    return epc;
                 }
             }
         }

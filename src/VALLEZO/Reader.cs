@@ -558,7 +558,7 @@ namespace ReaderAPI.Protocol.VALLEZO
         {
             string errStr = "";
             byte tidLen = 0;
-            byte[] userPtrlen = new byte[2];
+            byte[] userPtr = new byte[2];
             byte userLen = 0;
             ScanTagParameter scanTagParam = (ScanTagParameter)obj;
             if (scanTagParam.TidParameter != null)
@@ -570,13 +570,13 @@ namespace ReaderAPI.Protocol.VALLEZO
             }
             if (scanTagParam.UserDataParameter != null)
             {
-                userPtrlen[0] = scanTagParam.UserDataParameter[0];
-                userPtrlen[1] = scanTagParam.UserDataParameter[1];
+                userPtr[0] = scanTagParam.UserDataParameter[0];
+                userPtr[1] = scanTagParam.UserDataParameter[1];
                 userLen = scanTagParam.UserDataParameter[2];
             }
 
             // A zero tidLen or userLen is passed when that area was not requested.
-            GeneralRead gr = new GeneralRead(tidLen, userPtrlen, userLen);
+            GeneralRead gr = new GeneralRead(tidLen, userPtr, userLen);
             // Asynchronous like the scans: tags arrive through
             // Reader_OnMessageNotificationReceived as GeneralRead notifications.
             gr.IsReturn = false;

@@ -60,8 +60,8 @@ namespace ReaderAPI.Protocol.VALLEZO {
                         v =(byte)(buff[0]&0x03);
                     // Reads the last byte even when the payload is empty, which throws on an empty
                     // array.
-                    byte ans = buff[buff.Length - 1];
-                    if ((ans & 0x80) > 0) v += 4;
+                    byte lastByte = buff[buff.Length - 1];
+                    if ((lastByte & 0x80) > 0) v += 4;
 
                     return v;
                 }

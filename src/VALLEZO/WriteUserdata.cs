@@ -80,8 +80,8 @@ namespace ReaderAPI.Protocol.VALLEZO {
                     // The byte before the last two gives the length of the read data, which ends
                     // just before it.
                     byte len = buff[buff.Length - 3];
-                    byte[] epc = new byte[len];
-                    Array.Copy(buff, buff.Length - 3 - len, epc, 0, len);
+                    byte[] data = new byte[len];
+                    Array.Copy(buff, buff.Length - 3 - len, data, 0, len);
                     RxdTagData t = new RxdTagData();
                     // The low two bits of the second-to-last byte, plus 1, give the antenna, so it
                     // ranges from 1 to 4, or 5 to 8 with the high flag.
@@ -95,8 +95,8 @@ namespace ReaderAPI.Protocol.VALLEZO {
                     // banks leave both unset.
                     switch (memoryBank)
                     {
-                        case MemoryBank.TIDMemory: t.TID = epc; break;
-                        case MemoryBank.UserMemory: t.UserData = epc; break;
+                        case MemoryBank.TIDMemory: t.TID = data; break;
+                        case MemoryBank.UserMemory: t.UserData = data; break;
                     }
                     lst.Add(t);
                     TagData = t;

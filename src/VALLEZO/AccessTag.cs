@@ -21,7 +21,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             if (epc != null) dataLen += epc.Length;
 
             this.msgBody = new byte[dataLen];
-            msgBody[0] =(byte)mode;
+            msgBody[0] = mode;
             if (epc != null)
             {
                 // The length is stored in one byte, so an EPC longer than 255 bytes would wrap.
@@ -58,8 +58,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             {
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
         public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo

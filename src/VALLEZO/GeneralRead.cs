@@ -10,7 +10,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
         public GeneralRead() { }
         /// <summary>
         /// The body is four zero bytes, then the TID length, a two-byte user address and the user
-        /// length; useaddr must hold at least two bytes.
+        /// length; useraddr must hold at least two bytes.
         /// </summary>
         public GeneralRead(byte tidlen, byte[] useraddr, byte userlen) {
             msgBody = new byte[] {
@@ -42,8 +42,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             {
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);  
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
 
@@ -68,7 +67,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 get {
                     byte[] bts = null;
                     if (buff.Length > 4) {
-                        int len = (int)buff[2];
+                        int len = buff[2];
                         if (3 + len <= buff.Length) {
                             bts =new byte[len];
                             Array.Copy(buff, 3, bts, 0, len);
@@ -86,7 +85,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 get {
                     byte[] bts = null;
                     if (buff.Length > 3 && buff.Length > (3 + buff[2])) {
-                        int len = (int)buff[(buff[2] + 3)];
+                        int len = buff[(buff[2] + 3)];
                         if (4 + buff[2] + len <= buff.Length) {
                             bts = new byte[len];
                             Array.Copy(buff, (4 + buff[2]), bts, 0, len);
@@ -105,7 +104,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                     byte[] bts = null;
                     if (buff.Length > 3 && buff.Length > (3 + buff[2])
                         && buff.Length > (4 + buff[2] + buff[(buff[2] + 3)])) {
-                        int len = (int)buff[(4 + buff[2] + buff[(buff[2] + 3)])];
+                        int len = buff[(4 + buff[2] + buff[(buff[2] + 3)])];
                         if (5 + buff[2] + buff[(buff[2] + 3)] + len <= buff.Length) {
                             bts = new byte[len];
                             Array.Copy(buff, (5 + buff[2] + buff[(buff[2] + 3)]), bts, 0, len);

@@ -37,8 +37,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 // check for null.
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
 
@@ -63,7 +62,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             /// Port count from the second payload byte; it reads 0 when the reply has only the
             /// result byte.
             /// </summary>
-            public int powerNum
+            public int portNum
             {
                 get
                 {

@@ -18,8 +18,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
             {
                 byte[] buff = Decode.getRxMessageData(rxData);
                 if (buff == null) return null;
-                ReceivedInfo mRxd = new ReceivedInfo(buff);  
-                return mRxd;
+                return new ReceivedInfo(buff);
             }
         }
 
@@ -61,8 +60,8 @@ namespace ReaderAPI.Protocol.VALLEZO {
                         v =(byte)(buff[0]&0x03);
                     // Reads the last byte even when the payload is empty, which throws on an empty
                     // array.
-                    byte ans = buff[buff.Length - 1];
-                    if ((ans & 0x80) > 0) v += 4;
+                    byte lastByte = buff[buff.Length - 1];
+                    if ((lastByte & 0x80) > 0) v += 4;
 
                     return v;
                 }
@@ -76,7 +75,7 @@ namespace ReaderAPI.Protocol.VALLEZO {
                 {
                     // The last byte carries RSSI in its low seven bits and the antenna high bit in
                     // bit 7, which is masked off before the lookup.
-                    byte v = ((byte)(buff[buff.Length - 1]));
+                    byte v = buff[buff.Length - 1];
                     if ((v & 0x80) > 0) v = (byte)(v & 0x7F);
                     // The 0 to 127 value indexes RSSIDictionary.List, so that table must cover
                     // every value used.

@@ -805,11 +805,10 @@ namespace ReaderAPI
                         // LRP has no trigger frame of its own; the antenna choice is written into
                         // the work-reader array instead, so the current array is read first to
                         // keep the other reader's slots and the enable bytes.
-                        byte[] antenna = Gate_GetWorkReader(out errStr);
-                        if (antenna != null)
+                        byte[] workReader = Gate_GetWorkReader(out errStr);
+                        if (workReader != null)
                         {
-                            byte[] param2 = antenna;
-                            byte antenna1 = (byte)param.ScanParam.Antenna;
+                            byte antennaMask = (byte)param.ScanParam.Antenna;
                             if (param.Address == 0x01)	//读写器1
                             {
                                 // Reader 1's four antenna slots are bytes 3..6. Each set bit i of
@@ -818,12 +817,12 @@ namespace ReaderAPI
                                 byte k = 3;
                                 for (int i = 0; i < 0x04; i++)
                                 {
-                                    if ((antenna1 & (1 << i)) > 0)
+                                    if ((antennaMask & (1 << i)) > 0)
                                     {
-                                        param2[k] = (byte)i;
+                                        workReader[k] = (byte)i;
                                     }
                                     else
-                                    { param2[k] = 0xFF; }
+                                    { workReader[k] = 0xFF; }
 
                                     k++;
                                 }
@@ -835,18 +834,18 @@ namespace ReaderAPI
                                 byte k = 7;
                                 for (int i = 0; i < 0x04; i++)
                                 {
-                                    if ((antenna1 & (1 << i)) > 0)
+                                    if ((antennaMask & (1 << i)) > 0)
                                     {
-                                        param2[k] = (byte)i;
+                                        workReader[k] = (byte)i;
                                     }
                                     else
-                                    { param2[k] = 0xFF; }
+                                    { workReader[k] = 0xFF; }
                                     k++;
                                 }
                             }
                             // If reading the work-reader array fails, this write is skipped and
                             // success stays false, yet the TID step below can still set it.
-                            success = gate.Gate_SetWorkReader(param2, out errStr);
+                            success = gate.Gate_SetWorkReader(workReader, out errStr);
                             if (!success)
                                 return false;
                         }
@@ -985,10 +984,9 @@ namespace ReaderAPI
                                 parameter.Address = 0x02;
                             parameter.ScanParam = new ScanTagParameter();
                             parameter.ScanParam.Antenna = 0x00;
-                            byte[] antenna = Gate_GetWorkReader(out errStr);
-                            if (antenna != null)
+                            byte[] workReader = Gate_GetWorkReader(out errStr);
+                            if (workReader != null)
                             {
-                                byte[] param1 = antenna;
                                 if (parameter.Address == 0x01)
                                 {
                                     // Bytes 3..6 of the work-reader array hold reader 1's antenna
@@ -997,16 +995,16 @@ namespace ReaderAPI
                                     // mask 0x05.
                                     for (int i = 3; i <= 6; i++)
                                     {
-                                        if (param1[i] < 0x04)
-                                            parameter.ScanParam.Antenna += (byte)(1 << param1[i]);
+                                        if (workReader[i] < 0x04)
+                                            parameter.ScanParam.Antenna += (byte)(1 << workReader[i]);
                                     }
                                 }
                                 else if (parameter.Address == 0x02)
                                 {
                                     for (int i = 7; i <= 10; i++)
                                     {
-                                        if (param1[i] < 0x04)
-                                            parameter.ScanParam.Antenna += (byte)(1 << param1[i]);
+                                        if (workReader[i] < 0x04)
+                                            parameter.ScanParam.Antenna += (byte)(1 << workReader[i]);
                                     }
                                 }
                             }

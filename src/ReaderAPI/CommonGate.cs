@@ -166,8 +166,8 @@ namespace ReaderAPI
                     byte[] workReader = gate.Gate_GetWorkReader(out errStr);
                     if (workReader != null)
                     {
-                        gate.Reader1Enable = reader1Enable = (workReader[1] == 1) ? true : false;
-                        gate.Reader2Enable = reader2Enable = (workReader[2] == 1) ? true : false;
+                        gate.Reader1Enable = reader1Enable = workReader[1] == 1;
+                        gate.Reader2Enable = reader2Enable = workReader[2] == 1;
                     }
                     // The reader protocol decides how inventory is started and stopped; if this
                     // query throws, the previous value stays in readerProtocol.
@@ -938,7 +938,7 @@ namespace ReaderAPI
                             byte[] config = new byte[param.ConfigData.Length - 7];
                             Array.Copy(param.ConfigData, 5, config, 0, config.Length);
                             parameter.ScanParam.Antenna = config[0];
-                            parameter.ScanParam.IsLoop = ((config[1] == 1) ? true : false);
+                            parameter.ScanParam.IsLoop = config[1] == 1;
                             if (config.Length > 2)
                             {
                                 int k = 2;
@@ -1036,7 +1036,7 @@ namespace ReaderAPI
                             parameter.ScanParam = new ScanTagParameter();
                             // Byte 4 of the stored DORMEZO frame tells loop from single inventory;
                             // 0x82 is taken as loop.
-                            parameter.ScanParam.IsLoop = ((param.ConfigData[4] == 0x82) ? true : false);
+                            parameter.ScanParam.IsLoop = param.ConfigData[4] == 0x82;
 
                             ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery annQuery = new ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery();
                             Log.Debug("查询天线");

@@ -537,9 +537,9 @@ namespace ReaderAPI
             gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, tidCommand, out errStr);
 
             bool success = false;
-            ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig anntCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param2.Antenna, false);
+            ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig antennaCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param2.Antenna, false);
 
-            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, anntCommand, out errStr))
+            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, antennaCommand, out errStr))
             {
                 if (param.SelectTagParameter != null)
                 {
@@ -871,8 +871,8 @@ namespace ReaderAPI
                         // DORMEZO antenna and TID settings are sent straight to the reader before the
                         // frame is stored, because the stored frame holds only the inventory
                         // command. Any failure returns before the frame is written.
-                        ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig annCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param.ScanParam.Antenna, false);
-                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, param.Address, annCommand, out errStr);
+                        ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig antennaCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param.ScanParam.Antenna, false);
+                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, param.Address, antennaCommand, out errStr);
 
                         if (!success)
                             return false;
@@ -1038,13 +1038,13 @@ namespace ReaderAPI
                             // 0x82 is taken as loop.
                             parameter.ScanParam.IsLoop = param.ConfigData[4] == 0x82;
 
-                            ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery annQuery = new ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery();
+                            ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery antennaQuery = new ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery();
                             Log.Debug("查询天线");
-                            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, parameter.Address, annQuery, out errStr))
+                            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, parameter.Address, antennaQuery, out errStr))
                             {
                                 // Only the low byte of the reported antenna value is kept as the
                                 // antenna mask.
-                                parameter.ScanParam.Antenna = (byte)(annQuery.ReceivedMessage.Antenna & 0xFF);
+                                parameter.ScanParam.Antenna = (byte)(antennaQuery.ReceivedMessage.Antenna & 0xFF);
                                 Log.Debug("天线号：" + parameter.ScanParam.Antenna.ToString("X2"));
                             }
 

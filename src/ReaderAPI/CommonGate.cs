@@ -915,10 +915,10 @@ namespace ReaderAPI
         public TriggerFrameParameter Gate_GetTriggerFrame(byte protocolNum, out string errStr)
         {
             TriggerFrameParameter parameter = new TriggerFrameParameter();
-            Gate_TriggerFrameParameter param = gate.Gate_GetTriggerFrame(protocolNum, out errStr);
-            if (param != null)
+            Gate_TriggerFrameParameter frame = gate.Gate_GetTriggerFrame(protocolNum, out errStr);
+            if (frame != null)
             {
-                switch (param.Protocol)
+                switch (frame.Protocol)
                 {
                     // The frame's protocol byte packs protocol and reader: 0x01/0x02 are CRP
                     // reader 1/2, 0x03/0x04 LRP, 0x05/0x06 DORMEZO, matching the codes
@@ -928,15 +928,15 @@ namespace ReaderAPI
                         {
                             parameter.Protocol = ProtocolVersion.CRP;
                             parameter.Address = 0x01;
-                            if (param.Protocol == 0x02)
+                            if (frame.Protocol == 0x02)
                                 parameter.Address = 0x02;
                             parameter.ScanParam = new ScanTagParameter();
                             // The stored frame carries 5 leading bytes and 2 trailing bytes around
                             // the inventory payload; a 20-byte frame yields a 13-byte config
                             // copied from offset 5. A frame shorter than 7 bytes makes the array
                             // length negative and throws.
-                            byte[] config = new byte[param.ConfigData.Length - 7];
-                            Array.Copy(param.ConfigData, 5, config, 0, config.Length);
+                            byte[] config = new byte[frame.ConfigData.Length - 7];
+                            Array.Copy(frame.ConfigData, 5, config, 0, config.Length);
                             parameter.ScanParam.Antenna = config[0];
                             parameter.ScanParam.IsLoop = config[1] == 1;
                             if (config.Length > 2)
@@ -980,7 +980,7 @@ namespace ReaderAPI
                         {
                             parameter.Protocol = ProtocolVersion.LRP;
                             parameter.Address = 0x01;
-                            if (param.Protocol == 0x04)
+                            if (frame.Protocol == 0x04)
                                 parameter.Address = 0x02;
                             parameter.ScanParam = new ScanTagParameter();
                             parameter.ScanParam.Antenna = 0x00;
@@ -1023,7 +1023,7 @@ namespace ReaderAPI
                             // LRP frames carry no inventory command of their own; the manual-start
                             // command frame is put here instead. It is written into the local copy
                             // only and is not returned to the caller.
-                            param.ConfigData = command.TransmitterData;
+                            frame.ConfigData = command.TransmitterData;
                         }
                         break;
                     case 0x05:		//RRP协议，读写器1
@@ -1031,12 +1031,12 @@ namespace ReaderAPI
                         {
                             parameter.Protocol = ProtocolVersion.DORMEZO;
                             parameter.Address = 0x01;
-                            if (param.Protocol == 0x06)
+                            if (frame.Protocol == 0x06)
                                 parameter.Address = 0x02;
                             parameter.ScanParam = new ScanTagParameter();
                             // Byte 4 of the stored DORMEZO frame tells loop from single inventory;
                             // 0x82 is taken as loop.
-                            parameter.ScanParam.IsLoop = param.ConfigData[4] == 0x82;
+                            parameter.ScanParam.IsLoop = frame.ConfigData[4] == 0x82;
 
                             ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery antennaQuery = new ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery();
                             Log.Debug("查询天线");
@@ -1072,13 +1072,13 @@ namespace ReaderAPI
         /// <returns></returns>
         public byte[] Gate_GetTriggerFrameBuff(byte protocol, out string errStr)
         {
-            byte[] param = null;
-            Gate_TriggerFrameParameter parameter = gate.Gate_GetTriggerFrame(protocol, out errStr);
-            if (parameter != null)
+            byte[] configData = null;
+            Gate_TriggerFrameParameter frame = gate.Gate_GetTriggerFrame(protocol, out errStr);
+            if (frame != null)
             {
-                param = parameter.ConfigData;
+                configData = frame.ConfigData;
             }
-            return param;
+            return configData;
         }
         /// <summary>
         /// 查询功率表

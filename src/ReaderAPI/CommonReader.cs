@@ -735,10 +735,10 @@ namespace ReaderAPI
         public TriggerFrameParameter Gate_GetTriggerFrame(byte protocolNum,out string errStr)
         {
             TriggerFrameParameter par = new TriggerFrameParameter();
-            Gate_TriggerFrameParameter protocol = reader.Gate_GetTriggerFrame(protocolNum, out errStr);
-            if (protocol != null)
+            Gate_TriggerFrameParameter frame = reader.Gate_GetTriggerFrame(protocolNum, out errStr);
+            if (frame != null)
             {
-                switch (protocol.Protocol)
+                switch (frame.Protocol)
                 {
                     case 0x01:
                         break;
@@ -756,22 +756,22 @@ namespace ReaderAPI
                     case 0x0c:
                         par.Protocol = ProtocolVersion.GRP;
                         // 协议号11为地址1, 12为地址2 (与 Gate_SetTriggerFrame 相同)
-                        par.Address = (byte)(protocol.Protocol == 0x0c ? 0x02 : 0x01);
+                        par.Address = (byte)(frame.Protocol == 0x0c ? 0x02 : 0x01);
                         par.ScanParam = new ScanTagParameter();
-                        if (protocol.ConfigData == null)
+                        if (frame.ConfigData == null)
                         {
                             Log.Info("p.ConfigData=null");
                         }
                         else
                         {
-                            Log.Info("p.ConfigData.Length=" + protocol.ConfigData.Length);
+                            Log.Info("p.ConfigData.Length=" + frame.ConfigData.Length);
                         }
                         // The trigger frame is assumed to carry a 5-byte header and 1 trailing
                         // byte; for a 20-byte frame the payload is bytes 5..18 (14 bytes). A null
                         // or shorter-than-6 ConfigData throws here, since the null check above
                         // only logs.
-                        byte[] data = new byte[protocol.ConfigData.Length - 6];
-                        Array.Copy(protocol.ConfigData, 5, data, 0, data.Length);
+                        byte[] data = new byte[frame.ConfigData.Length - 6];
+                        Array.Copy(frame.ConfigData, 5, data, 0, data.Length);
                         if (data.Length >= 6)
                         {
                             // Byte 0 of the payload is skipped; bytes 1..4 form the antenna mask

@@ -964,8 +964,7 @@ namespace ReaderAPI
         public bool SwitchModuleGroup(byte group, out string errStr)
         {
             // Any result, including failure, is passed through unchanged.
-            bool result = reader.SwitchModuleGroup(group, out errStr);
-            return result;
+            return reader.SwitchModuleGroup(group, out errStr);
         }
         #endregion
 

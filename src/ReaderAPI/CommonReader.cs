@@ -919,7 +919,7 @@ namespace ReaderAPI
         }
         #endregion
 
-        #region WIFGANA相关命令
+        #region 韦根相关命令
 
         /// <summary>
         /// 设置WG格式

@@ -788,19 +788,19 @@ namespace ReaderAPI
 
                         // CRP trigger frames use code 0x01 for reader 1 and 0x02 for reader 2; any
                         // address other than 2 falls back to reader 1.
-                        byte protocol = 0x01;
+                        byte protocolNum = 0x01;
                         if (param.Address == 0x02)
-                            protocol = 0x02;
-                        triggerParam.Protocol = protocol;
+                            protocolNum = 0x02;
+                        triggerParam.Protocol = protocolNum;
                         triggerParam.ConfigData = command.TransmitterData;
                     }
                     break;
                 case ProtocolVersion.LRP:
                     {
-                        byte protocol = 0x03;
+                        byte protocolNum = 0x03;
                         if (param.Address == 0x02)
-                            protocol = 0x04;
-                        triggerParam.Protocol = protocol;
+                            protocolNum = 0x04;
+                        triggerParam.Protocol = protocolNum;
 
                         // LRP has no trigger frame of its own; the antenna choice is written into
                         // the work-reader array instead, so the current array is read first to
@@ -863,10 +863,10 @@ namespace ReaderAPI
                     break;
                 case ProtocolVersion.DORMEZO:
                     {
-                        byte protocol = 0x05;
+                        byte protocolNum = 0x05;
                         if (param.Address == 0x02)
-                            protocol = 0x06;
-                        triggerParam.Protocol = protocol;
+                            protocolNum = 0x06;
+                        triggerParam.Protocol = protocolNum;
 
                         // DORMEZO antenna and TID settings are sent straight to the reader before the
                         // frame is stored, because the stored frame holds only the inventory

@@ -479,7 +479,6 @@ namespace ReaderAPI
         public bool Gate_Inventory(ScanTagParameter param, byte readerAddress, out string errStr)
         {
             errStr = "";
-            bool success = true;
             // Dispatch uses the gate's reader protocol; an Unknown or other value starts nothing
             // yet still returns true.
             switch (gate.ReaderProtocolVer)
@@ -510,7 +509,7 @@ namespace ReaderAPI
                     break;
             }
 
-            return success;
+            return true;
         }
 
         //RRP执行卡盘点
@@ -601,7 +600,6 @@ namespace ReaderAPI
         public bool Gate_StopInventory(out string errStr)
         {
             errStr = "";
-            bool success = true;
             switch (gate.ReaderProtocolVer)
             {
                 case ProtocolVersion.CRP:
@@ -641,7 +639,7 @@ namespace ReaderAPI
                     }
                     break;
             }
-            return success;
+            return true;
         }
 
         /// <summary>

@@ -484,16 +484,16 @@ namespace ReaderAPI
             switch (gate.ReaderProtocolVer)
             {
                 case ProtocolVersion.CRP:
-                    ScanTagParameter param2 = new ScanTagParameter();
+                    ScanTagParameter crpParam = new ScanTagParameter();
                     // CRP takes a byte antenna mask, so wider antenna values are cut to their low
                     // byte.
-                    param2.Antenna = (byte)param.Antenna;
-                    param2.IsLoop = param.IsLoop;
-                    param2.TidParameter = param.TidParameter;
-                    param2.UserDataParameter = param.UserDataParameter;
-                    param2.SelectTagParameter = param.SelectTagParameter;
+                    crpParam.Antenna = (byte)param.Antenna;
+                    crpParam.IsLoop = param.IsLoop;
+                    crpParam.TidParameter = param.TidParameter;
+                    crpParam.UserDataParameter = param.UserDataParameter;
+                    crpParam.SelectTagParameter = param.SelectTagParameter;
 
-                    ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(param2);
+                    ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(crpParam);
 
                     if (!gate.Gate_PassingMessages(ProtocolVersion.CRP, readerAddress, command, out errStr))
                         return false;
@@ -517,18 +517,18 @@ namespace ReaderAPI
         {
             errStr = "";
 
-            ScanTagParameter param2 = new ScanTagParameter();
-            param2.Antenna = param.Antenna;
-            param2.IsLoop = param.IsLoop;
-            param2.TidParameter = param.TidParameter;
-            param2.UserDataParameter = param.UserDataParameter;
-            param2.SelectTagParameter = param.SelectTagParameter; 
+            ScanTagParameter scanParam = new ScanTagParameter();
+            scanParam.Antenna = param.Antenna;
+            scanParam.IsLoop = param.IsLoop;
+            scanParam.TidParameter = param.TidParameter;
+            scanParam.UserDataParameter = param.UserDataParameter;
+            scanParam.SelectTagParameter = param.SelectTagParameter; 
 
             
             bool tidQuery = false;
             // TidParameter[1] is treated as the TID length; a length of zero means EPC-only
             // inventory. The array must have at least two bytes when it is not null.
-            if ((param2.TidParameter != null) && (param2.TidParameter[1] > 0))
+            if ((scanParam.TidParameter != null) && (scanParam.TidParameter[1] > 0))
                 tidQuery = true;
             ReaderAPI.Protocol.DORMEZO.MsgEpcTidInventoryConfig tidCommand = new ReaderAPI.Protocol.DORMEZO.MsgEpcTidInventoryConfig(tidQuery, false);
             // The result of the TID configuration is ignored; errStr is overwritten by the antenna
@@ -536,21 +536,21 @@ namespace ReaderAPI
             gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, tidCommand, out errStr);
 
             bool success = false;
-            ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig antennaCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param2.Antenna, false);
+            ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig antennaCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)scanParam.Antenna, false);
 
             if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, antennaCommand, out errStr))
             {
                 if (param.SelectTagParameter != null)
                 {
                     ReaderAPI.Protocol.DORMEZO.TagFilterParameter filterParam = new ReaderAPI.Protocol.DORMEZO.TagFilterParameter();
-                    filterParam.MB = (ReaderAPI.EntityClass.MemoryBank)(param2.SelectTagParameter[0]);
+                    filterParam.MB = (ReaderAPI.EntityClass.MemoryBank)(scanParam.SelectTagParameter[0]);
                     // The select parameter is laid out as: memory bank, 2-byte big-endian pointer,
                     // bit length, then filter data. Bytes {1, 0x00, 0x20, 0x60, ...} give EPC
                     // bank, pointer 32, length 96. The array must be at least 4 bytes long.
-                    filterParam.Ptr = (UInt16)((param2.SelectTagParameter[1] << 8) + param2.SelectTagParameter[2]);
-                    filterParam.Length = param2.SelectTagParameter[3];
-                    filterParam.FilterData = new byte[param2.SelectTagParameter.Length - 4];
-                    Array.Copy(param2.SelectTagParameter, 4, filterParam.FilterData, 0, filterParam.FilterData.Length);
+                    filterParam.Ptr = (UInt16)((scanParam.SelectTagParameter[1] << 8) + scanParam.SelectTagParameter[2]);
+                    filterParam.Length = scanParam.SelectTagParameter[3];
+                    filterParam.FilterData = new byte[scanParam.SelectTagParameter.Length - 4];
+                    Array.Copy(scanParam.SelectTagParameter, 4, filterParam.FilterData, 0, filterParam.FilterData.Length);
 
                     ReaderAPI.Protocol.DORMEZO.MsgTagFilter filterCommand = new ReaderAPI.Protocol.DORMEZO.MsgTagFilter(false, filterParam);
                     // A failed filter step does not stop the inventory, and its error text is
@@ -559,7 +559,7 @@ namespace ReaderAPI
 
                 }
 
-                if (param2.IsLoop)
+                if (scanParam.IsLoop)
                 {
                     ReaderAPI.Protocol.DORMEZO.MsgTagInventory command = new ReaderAPI.Protocol.DORMEZO.MsgTagInventory(0);
                     success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, command, out errStr);
@@ -775,14 +775,14 @@ namespace ReaderAPI
             {
                 case ProtocolVersion.CRP:
                     {
-                        ScanTagParameter param2 = new ScanTagParameter();
-                        param2.Antenna = (byte)param.ScanParam.Antenna;
-                        param2.IsLoop = param.ScanParam.IsLoop;
-                        param2.TidParameter = param.ScanParam.TidParameter;
-                        param2.UserDataParameter = param.ScanParam.UserDataParameter;
-                        param2.SelectTagParameter = param.ScanParam.SelectTagParameter;
+                        ScanTagParameter crpParam = new ScanTagParameter();
+                        crpParam.Antenna = (byte)param.ScanParam.Antenna;
+                        crpParam.IsLoop = param.ScanParam.IsLoop;
+                        crpParam.TidParameter = param.ScanParam.TidParameter;
+                        crpParam.UserDataParameter = param.ScanParam.UserDataParameter;
+                        crpParam.SelectTagParameter = param.ScanParam.SelectTagParameter;
 
-                        ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(param2);
+                        ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(crpParam);
 
                         // CRP trigger frames use code 0x01 for reader 1 and 0x02 for reader 2; any
                         // address other than 2 falls back to reader 1.

@@ -355,12 +355,12 @@ namespace ReaderAPI.Core
                 return false;
             }
 
-            bool iSuccess = iComm.Send(msg, msg.Timeout);
+            bool isSuccess = iComm.Send(msg, msg.Timeout);
 
             // OnExecuted is raised whether or not the send succeeded.
             msg.TrigerOnExecuted(this);
 
-            return iSuccess;
+            return isSuccess;
         }
 
         /// <summary>

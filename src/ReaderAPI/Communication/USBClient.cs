@@ -106,16 +106,16 @@ namespace ReaderAPI.Communication
             {
                 // The first device that opens is kept. Each device that fails to open is closed
                 // again before the next is tried.
-                foreach (HidDevice info in hidDeviceList)
+                foreach (HidDevice device in hidDeviceList)
                 {
-                    info.OpenDevice();
-                    if (info.IsOpen)
+                    device.OpenDevice();
+                    if (device.IsOpen)
                     {
                         Console.WriteLine("打开了");
-                        targetDevice = info;
+                        targetDevice = device;
                         break;
                     }
-                    info.CloseDevice();
+                    device.CloseDevice();
                 }
                 //如果打开就开启定时读数据
                 if (targetDevice != null)

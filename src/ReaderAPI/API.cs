@@ -108,15 +108,15 @@ namespace ReaderAPI {
 			XmlNode nodeClient = root.SelectSingleNode("//Client[@Name='" + item.name + "']");
 			if (nodeClient == null) 
 			{ 
-				XmlNode nodeClient1= doc.CreateElement("Client"); 
+				XmlNode newClient= doc.CreateElement("Client"); 
 				XmlAttribute attrClientName= doc.CreateAttribute("Name"); 
 				XmlAttribute attrClientGroup = doc.CreateAttribute("Group");
 
-				nodeClient1.Attributes.Append(attrClientName); 
-				nodeClient1.Attributes.Append(attrClientGroup); 
+				newClient.Attributes.Append(attrClientName); 
+				newClient.Attributes.Append(attrClientGroup); 
 
-				nodeClient1.Attributes["Name"].Value= item.name; 
-				nodeClient1.Attributes["Group"].Value=item.group;
+				newClient.Attributes["Name"].Value= item.name; 
+				newClient.Attributes["Group"].Value=item.group;
 				
 				XmlNode nodePort= doc.CreateElement("Port"); 
 				XmlAttribute attrPortType= doc.CreateAttribute("Type"); 
@@ -145,8 +145,8 @@ namespace ReaderAPI {
 					attrAddress.Value = item.address;
 					nodePort.Attributes.Append(attrAddress);
 				}
-				nodeClient1.AppendChild(nodePort);
-    			root.AppendChild(nodeClient1); 
+				newClient.AppendChild(nodePort);
+    			root.AppendChild(newClient); 
    				doc.Save(fn); 
 			} else {
 				// A duplicate name is not overwritten; the call only logs and leaves the file

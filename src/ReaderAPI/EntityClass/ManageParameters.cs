@@ -44,20 +44,20 @@ namespace ReaderAPI.EntityClass
         /// <returns></returns>
         internal void setData(byte[] data)
         {
-            String[] temp = new string[3];
+            String[] addresses = new string[3];
             for (int i = 0; i < data.Length; i++)
             {
-                temp[i / 4] += data[i].ToString() + ".";
+                addresses[i / 4] += data[i].ToString() + ".";
                 if (i % 4 == 3)
                 {
                     // The trailing dot of a group is trimmed once its fourth octet has been
                     // appended. A short input leaves its last group untrimmed or null.
-                    temp[i / 4] = temp[i / 4].Trim(new Char[] { '.' });
+                    addresses[i / 4] = addresses[i / 4].Trim(new Char[] { '.' });
                 }
             }
-            this.IP = temp[0];
-            this.Subnet = temp[1];
-            this.Gateway = temp[2];
+            this.IP = addresses[0];
+            this.Subnet = addresses[1];
+            this.Gateway = addresses[2];
         }
 
         /// <summary>
@@ -131,18 +131,18 @@ namespace ReaderAPI.EntityClass
             // left unchanged.
             if (data.Length < 14)
                 return;
-            String[] temp = new String[3];
+            String[] addresses = new String[3];
             for (int i = 0; i < 12; i++)
             {
-                temp[i / 4] += data[i].ToString() + ".";
+                addresses[i / 4] += data[i].ToString() + ".";
                 if (i % 4 == 3)
                 {
-                    temp[i / 4] = temp[i / 4].Trim(new Char[] { '.' });
+                    addresses[i / 4] = addresses[i / 4].Trim(new Char[] { '.' });
                 }
             }
-            this.IP = temp[0];
-            this.Subnet = temp[1];
-            this.Gateway = temp[2];
+            this.IP = addresses[0];
+            this.Subnet = addresses[1];
+            this.Gateway = addresses[2];
             // The port is big-endian. For example, bytes 0x1F,0x90 give 8080.
             this.Port = (ushort)((data[12] << 8) + data[13]);
         }

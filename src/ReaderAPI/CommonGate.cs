@@ -166,8 +166,8 @@ namespace ReaderAPI
                     byte[] workReader = gate.Gate_GetWorkReader(out errStr);
                     if (workReader != null)
                     {
-                        gate.Reader1Enable = reader1Enable = (workReader[1] == 1) ? true : false;
-                        gate.Reader2Enable = reader2Enable = (workReader[2] == 1) ? true : false;
+                        gate.Reader1Enable = reader1Enable = workReader[1] == 1;
+                        gate.Reader2Enable = reader2Enable = workReader[2] == 1;
                     }
                     // The reader protocol decides how inventory is started and stopped; if this
                     // query throws, the previous value stays in readerProtocol.
@@ -479,22 +479,21 @@ namespace ReaderAPI
         public bool Gate_Inventory(ScanTagParameter param, byte readerAddress, out string errStr)
         {
             errStr = "";
-            bool success = true;
             // Dispatch uses the gate's reader protocol; an Unknown or other value starts nothing
             // yet still returns true.
             switch (gate.ReaderProtocolVer)
             {
                 case ProtocolVersion.CRP:
-                    ScanTagParameter param2 = new ScanTagParameter();
+                    ScanTagParameter crpParam = new ScanTagParameter();
                     // CRP takes a byte antenna mask, so wider antenna values are cut to their low
                     // byte.
-                    param2.Antenna = (byte)param.Antenna;
-                    param2.IsLoop = param.IsLoop;
-                    param2.TidParameter = param.TidParameter;
-                    param2.UserDataParameter = param.UserDataParameter;
-                    param2.SelectTagParameter = param.SelectTagParameter;
+                    crpParam.Antenna = (byte)param.Antenna;
+                    crpParam.IsLoop = param.IsLoop;
+                    crpParam.TidParameter = param.TidParameter;
+                    crpParam.UserDataParameter = param.UserDataParameter;
+                    crpParam.SelectTagParameter = param.SelectTagParameter;
 
-                    ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(param2);
+                    ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(crpParam);
 
                     if (!gate.Gate_PassingMessages(ProtocolVersion.CRP, readerAddress, command, out errStr))
                         return false;
@@ -510,7 +509,7 @@ namespace ReaderAPI
                     break;
             }
 
-            return success;
+            return true;
         }
 
         //RRP执行卡盘点
@@ -518,18 +517,18 @@ namespace ReaderAPI
         {
             errStr = "";
 
-            ScanTagParameter param2 = new ScanTagParameter();
-            param2.Antenna = param.Antenna;
-            param2.IsLoop = param.IsLoop;
-            param2.TidParameter = param.TidParameter;
-            param2.UserDataParameter = param.UserDataParameter;
-            param2.SelectTagParameter = param.SelectTagParameter; 
+            ScanTagParameter scanParam = new ScanTagParameter();
+            scanParam.Antenna = param.Antenna;
+            scanParam.IsLoop = param.IsLoop;
+            scanParam.TidParameter = param.TidParameter;
+            scanParam.UserDataParameter = param.UserDataParameter;
+            scanParam.SelectTagParameter = param.SelectTagParameter; 
 
             
             bool tidQuery = false;
             // TidParameter[1] is treated as the TID length; a length of zero means EPC-only
             // inventory. The array must have at least two bytes when it is not null.
-            if ((param2.TidParameter != null) && (param2.TidParameter[1] > 0))
+            if ((scanParam.TidParameter != null) && (scanParam.TidParameter[1] > 0))
                 tidQuery = true;
             ReaderAPI.Protocol.DORMEZO.MsgEpcTidInventoryConfig tidCommand = new ReaderAPI.Protocol.DORMEZO.MsgEpcTidInventoryConfig(tidQuery, false);
             // The result of the TID configuration is ignored; errStr is overwritten by the antenna
@@ -537,21 +536,21 @@ namespace ReaderAPI
             gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, tidCommand, out errStr);
 
             bool success = false;
-            ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig anntCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param2.Antenna, false);
+            ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig antennaCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)scanParam.Antenna, false);
 
-            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, anntCommand, out errStr))
+            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, antennaCommand, out errStr))
             {
                 if (param.SelectTagParameter != null)
                 {
                     ReaderAPI.Protocol.DORMEZO.TagFilterParameter filterParam = new ReaderAPI.Protocol.DORMEZO.TagFilterParameter();
-                    filterParam.MB = (ReaderAPI.EntityClass.MemoryBank)(param2.SelectTagParameter[0]);
+                    filterParam.MB = (ReaderAPI.EntityClass.MemoryBank)(scanParam.SelectTagParameter[0]);
                     // The select parameter is laid out as: memory bank, 2-byte big-endian pointer,
                     // bit length, then filter data. Bytes {1, 0x00, 0x20, 0x60, ...} give EPC
                     // bank, pointer 32, length 96. The array must be at least 4 bytes long.
-                    filterParam.Ptr = (UInt16)((param2.SelectTagParameter[1] << 8) + param2.SelectTagParameter[2]);
-                    filterParam.Length = param2.SelectTagParameter[3];
-                    filterParam.FilterData = new byte[param2.SelectTagParameter.Length - 4];
-                    Array.Copy(param2.SelectTagParameter, 4, filterParam.FilterData, 0, filterParam.FilterData.Length);
+                    filterParam.Ptr = (UInt16)((scanParam.SelectTagParameter[1] << 8) + scanParam.SelectTagParameter[2]);
+                    filterParam.Length = scanParam.SelectTagParameter[3];
+                    filterParam.FilterData = new byte[scanParam.SelectTagParameter.Length - 4];
+                    Array.Copy(scanParam.SelectTagParameter, 4, filterParam.FilterData, 0, filterParam.FilterData.Length);
 
                     ReaderAPI.Protocol.DORMEZO.MsgTagFilter filterCommand = new ReaderAPI.Protocol.DORMEZO.MsgTagFilter(false, filterParam);
                     // A failed filter step does not stop the inventory, and its error text is
@@ -560,7 +559,7 @@ namespace ReaderAPI
 
                 }
 
-                if (param2.IsLoop)
+                if (scanParam.IsLoop)
                 {
                     ReaderAPI.Protocol.DORMEZO.MsgTagInventory command = new ReaderAPI.Protocol.DORMEZO.MsgTagInventory(0);
                     success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, readerAddress, command, out errStr);
@@ -601,7 +600,6 @@ namespace ReaderAPI
         public bool Gate_StopInventory(out string errStr)
         {
             errStr = "";
-            bool success = true;
             switch (gate.ReaderProtocolVer)
             {
                 case ProtocolVersion.CRP:
@@ -641,7 +639,7 @@ namespace ReaderAPI
                     }
                     break;
             }
-            return success;
+            return true;
         }
 
         /// <summary>
@@ -777,39 +775,38 @@ namespace ReaderAPI
             {
                 case ProtocolVersion.CRP:
                     {
-                        ScanTagParameter param2 = new ScanTagParameter();
-                        param2.Antenna = (byte)param.ScanParam.Antenna;
-                        param2.IsLoop = param.ScanParam.IsLoop;
-                        param2.TidParameter = param.ScanParam.TidParameter;
-                        param2.UserDataParameter = param.ScanParam.UserDataParameter;
-                        param2.SelectTagParameter = param.ScanParam.SelectTagParameter;
+                        ScanTagParameter crpParam = new ScanTagParameter();
+                        crpParam.Antenna = (byte)param.ScanParam.Antenna;
+                        crpParam.IsLoop = param.ScanParam.IsLoop;
+                        crpParam.TidParameter = param.ScanParam.TidParameter;
+                        crpParam.UserDataParameter = param.ScanParam.UserDataParameter;
+                        crpParam.SelectTagParameter = param.ScanParam.SelectTagParameter;
 
-                        ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(param2);
+                        ReaderAPI.Protocol.CRP.MsgTagInventory command = new ReaderAPI.Protocol.CRP.MsgTagInventory(crpParam);
 
                         // CRP trigger frames use code 0x01 for reader 1 and 0x02 for reader 2; any
                         // address other than 2 falls back to reader 1.
-                        byte protocol = 0x01;
+                        byte protocolNum = 0x01;
                         if (param.Address == 0x02)
-                            protocol = 0x02;
-                        triggerParam.Protocol = protocol;
+                            protocolNum = 0x02;
+                        triggerParam.Protocol = protocolNum;
                         triggerParam.ConfigData = command.TransmitterData;
                     }
                     break;
                 case ProtocolVersion.LRP:
                     {
-                        byte protocol = 0x03;
+                        byte protocolNum = 0x03;
                         if (param.Address == 0x02)
-                            protocol = 0x04;
-                        triggerParam.Protocol = protocol;
+                            protocolNum = 0x04;
+                        triggerParam.Protocol = protocolNum;
 
                         // LRP has no trigger frame of its own; the antenna choice is written into
                         // the work-reader array instead, so the current array is read first to
                         // keep the other reader's slots and the enable bytes.
-                        byte[] antenna = Gate_GetWorkReader(out errStr);
-                        if (antenna != null)
+                        byte[] workReader = Gate_GetWorkReader(out errStr);
+                        if (workReader != null)
                         {
-                            byte[] param2 = antenna;
-                            byte antenna1 = (byte)param.ScanParam.Antenna;
+                            byte antennaMask = (byte)param.ScanParam.Antenna;
                             if (param.Address == 0x01)	//读写器1
                             {
                                 // Reader 1's four antenna slots are bytes 3..6. Each set bit i of
@@ -818,12 +815,12 @@ namespace ReaderAPI
                                 byte k = 3;
                                 for (int i = 0; i < 0x04; i++)
                                 {
-                                    if ((antenna1 & (1 << i)) > 0)
+                                    if ((antennaMask & (1 << i)) > 0)
                                     {
-                                        param2[k] = (byte)i;
+                                        workReader[k] = (byte)i;
                                     }
                                     else
-                                    { param2[k] = 0xFF; }
+                                    { workReader[k] = 0xFF; }
 
                                     k++;
                                 }
@@ -835,18 +832,18 @@ namespace ReaderAPI
                                 byte k = 7;
                                 for (int i = 0; i < 0x04; i++)
                                 {
-                                    if ((antenna1 & (1 << i)) > 0)
+                                    if ((antennaMask & (1 << i)) > 0)
                                     {
-                                        param2[k] = (byte)i;
+                                        workReader[k] = (byte)i;
                                     }
                                     else
-                                    { param2[k] = 0xFF; }
+                                    { workReader[k] = 0xFF; }
                                     k++;
                                 }
                             }
                             // If reading the work-reader array fails, this write is skipped and
                             // success stays false, yet the TID step below can still set it.
-                            success = gate.Gate_SetWorkReader(param2, out errStr);
+                            success = gate.Gate_SetWorkReader(workReader, out errStr);
                             if (!success)
                                 return false;
                         }
@@ -864,16 +861,16 @@ namespace ReaderAPI
                     break;
                 case ProtocolVersion.DORMEZO:
                     {
-                        byte protocol = 0x05;
+                        byte protocolNum = 0x05;
                         if (param.Address == 0x02)
-                            protocol = 0x06;
-                        triggerParam.Protocol = protocol;
+                            protocolNum = 0x06;
+                        triggerParam.Protocol = protocolNum;
 
                         // DORMEZO antenna and TID settings are sent straight to the reader before the
                         // frame is stored, because the stored frame holds only the inventory
                         // command. Any failure returns before the frame is written.
-                        ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig annCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param.ScanParam.Antenna, false);
-                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, param.Address, annCommand, out errStr);
+                        ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig antennaCommand = new ReaderAPI.Protocol.DORMEZO.MsgAntennaConfig((byte)param.ScanParam.Antenna, false);
+                        success = gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, param.Address, antennaCommand, out errStr);
 
                         if (!success)
                             return false;
@@ -916,10 +913,10 @@ namespace ReaderAPI
         public TriggerFrameParameter Gate_GetTriggerFrame(byte protocolNum, out string errStr)
         {
             TriggerFrameParameter parameter = new TriggerFrameParameter();
-            Gate_TriggerFrameParameter param = gate.Gate_GetTriggerFrame(protocolNum, out errStr);
-            if (param != null)
+            Gate_TriggerFrameParameter frame = gate.Gate_GetTriggerFrame(protocolNum, out errStr);
+            if (frame != null)
             {
-                switch (param.Protocol)
+                switch (frame.Protocol)
                 {
                     // The frame's protocol byte packs protocol and reader: 0x01/0x02 are CRP
                     // reader 1/2, 0x03/0x04 LRP, 0x05/0x06 DORMEZO, matching the codes
@@ -929,17 +926,17 @@ namespace ReaderAPI
                         {
                             parameter.Protocol = ProtocolVersion.CRP;
                             parameter.Address = 0x01;
-                            if (param.Protocol == 0x02)
+                            if (frame.Protocol == 0x02)
                                 parameter.Address = 0x02;
                             parameter.ScanParam = new ScanTagParameter();
                             // The stored frame carries 5 leading bytes and 2 trailing bytes around
                             // the inventory payload; a 20-byte frame yields a 13-byte config
                             // copied from offset 5. A frame shorter than 7 bytes makes the array
                             // length negative and throws.
-                            byte[] config = new byte[param.ConfigData.Length - 7];
-                            Array.Copy(param.ConfigData, 5, config, 0, config.Length);
+                            byte[] config = new byte[frame.ConfigData.Length - 7];
+                            Array.Copy(frame.ConfigData, 5, config, 0, config.Length);
                             parameter.ScanParam.Antenna = config[0];
-                            parameter.ScanParam.IsLoop = ((config[1] == 1) ? true : false);
+                            parameter.ScanParam.IsLoop = config[1] == 1;
                             if (config.Length > 2)
                             {
                                 int k = 2;
@@ -981,14 +978,13 @@ namespace ReaderAPI
                         {
                             parameter.Protocol = ProtocolVersion.LRP;
                             parameter.Address = 0x01;
-                            if (param.Protocol == 0x04)
+                            if (frame.Protocol == 0x04)
                                 parameter.Address = 0x02;
                             parameter.ScanParam = new ScanTagParameter();
                             parameter.ScanParam.Antenna = 0x00;
-                            byte[] antenna = Gate_GetWorkReader(out errStr);
-                            if (antenna != null)
+                            byte[] workReader = Gate_GetWorkReader(out errStr);
+                            if (workReader != null)
                             {
-                                byte[] param1 = antenna;
                                 if (parameter.Address == 0x01)
                                 {
                                     // Bytes 3..6 of the work-reader array hold reader 1's antenna
@@ -997,16 +993,16 @@ namespace ReaderAPI
                                     // mask 0x05.
                                     for (int i = 3; i <= 6; i++)
                                     {
-                                        if (param1[i] < 0x04)
-                                            parameter.ScanParam.Antenna += (byte)(1 << param1[i]);
+                                        if (workReader[i] < 0x04)
+                                            parameter.ScanParam.Antenna += (byte)(1 << workReader[i]);
                                     }
                                 }
                                 else if (parameter.Address == 0x02)
                                 {
                                     for (int i = 7; i <= 10; i++)
                                     {
-                                        if (param1[i] < 0x04)
-                                            parameter.ScanParam.Antenna += (byte)(1 << param1[i]);
+                                        if (workReader[i] < 0x04)
+                                            parameter.ScanParam.Antenna += (byte)(1 << workReader[i]);
                                     }
                                 }
                             }
@@ -1025,7 +1021,7 @@ namespace ReaderAPI
                             // LRP frames carry no inventory command of their own; the manual-start
                             // command frame is put here instead. It is written into the local copy
                             // only and is not returned to the caller.
-                            param.ConfigData = command.TransmitterData;
+                            frame.ConfigData = command.TransmitterData;
                         }
                         break;
                     case 0x05:		//RRP协议，读写器1
@@ -1033,20 +1029,20 @@ namespace ReaderAPI
                         {
                             parameter.Protocol = ProtocolVersion.DORMEZO;
                             parameter.Address = 0x01;
-                            if (param.Protocol == 0x06)
+                            if (frame.Protocol == 0x06)
                                 parameter.Address = 0x02;
                             parameter.ScanParam = new ScanTagParameter();
                             // Byte 4 of the stored DORMEZO frame tells loop from single inventory;
                             // 0x82 is taken as loop.
-                            parameter.ScanParam.IsLoop = ((param.ConfigData[4] == 0x82) ? true : false);
+                            parameter.ScanParam.IsLoop = frame.ConfigData[4] == 0x82;
 
-                            ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery annQuery = new ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery();
+                            ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery antennaQuery = new ReaderAPI.Protocol.DORMEZO.MsgAntennaQuery();
                             Log.Debug("查询天线");
-                            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, parameter.Address, annQuery, out errStr))
+                            if (gate.Gate_PassingMessages(ProtocolVersion.DORMEZO, parameter.Address, antennaQuery, out errStr))
                             {
                                 // Only the low byte of the reported antenna value is kept as the
                                 // antenna mask.
-                                parameter.ScanParam.Antenna = (byte)(annQuery.ReceivedMessage.Antenna & 0xFF);
+                                parameter.ScanParam.Antenna = (byte)(antennaQuery.ReceivedMessage.Antenna & 0xFF);
                                 Log.Debug("天线号：" + parameter.ScanParam.Antenna.ToString("X2"));
                             }
 
@@ -1074,13 +1070,13 @@ namespace ReaderAPI
         /// <returns></returns>
         public byte[] Gate_GetTriggerFrameBuff(byte protocol, out string errStr)
         {
-            byte[] param = null;
-            Gate_TriggerFrameParameter parameter = gate.Gate_GetTriggerFrame(protocol, out errStr);
-            if (parameter != null)
+            byte[] configData = null;
+            Gate_TriggerFrameParameter frame = gate.Gate_GetTriggerFrame(protocol, out errStr);
+            if (frame != null)
             {
-                param = parameter.ConfigData;
+                configData = frame.ConfigData;
             }
-            return param;
+            return configData;
         }
         /// <summary>
         /// 查询功率表

@@ -186,7 +186,7 @@ namespace ReaderAPI.Protocol
                 {
                     // Once any reply bytes are stored, the status becomes Success and stays there
                     // until Clone resets rxData. The reply's content is not inspected here.
-                    if ((rxData != null))
+                    if (rxData != null)
                     {
                         // 接收到响应报文
                         statusCode = MsgStatusCode.Success;
@@ -752,8 +752,8 @@ namespace ReaderAPI.Protocol
                 }
                 // The length field is 16 bits, so bodies above 65535 bytes would be truncated in
                 // the header.
-                msgBuff[offset++] = (byte)(((int)(msgBody.Length) & 0xFF00) >> 8);
-                msgBuff[offset++] = (byte)(((int)(msgBody.Length) & 0x00FF));
+                msgBuff[offset++] = (byte)((msgBody.Length & 0xFF00) >> 8);
+                msgBuff[offset++] = (byte)(msgBody.Length & 0x00FF);
                 Array.Copy(msgBody, 0, msgBuff, offset, msgBody.Length);
                 offset += msgBody.Length;
                 //CRC不包含头部字节
@@ -1430,7 +1430,7 @@ namespace ReaderAPI.Protocol
 
                 if (param.UserDataParameter != null)
                 {
-                    msgBody[offset] = (byte)0x03;
+                    msgBody[offset] = 0x03;
                     offset++;
                     // Exactly 3 user-data bytes are copied, so UserDataParameter must hold at
                     // least 3.
@@ -1478,7 +1478,7 @@ namespace ReaderAPI.Protocol
 
                 if (param.UserDataParameter != null)
                 {
-                    msgBody[offset] = (byte)0x03;
+                    msgBody[offset] = 0x03;
                     offset++;
                     Array.Copy(param.UserDataParameter, 0, msgBody, offset, 3);
                     offset += 3;

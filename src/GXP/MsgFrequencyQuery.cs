@@ -49,7 +49,7 @@ namespace ReaderAPI.Protocol.GXP
                     if (buff.Length >= 1)
                     {
                         // Only a first byte of exactly 1 means auto mode.
-                        result.IsAutoSet = buff[0] == 1 ? true : false;
+                        result.IsAutoSet = buff[0] == 1;
                     }
                     // Any reply of two or more bytes is read as length-prefixed, so it must carry
                     // the two length bytes at positions 1 and 2; a 2-byte reply would throw.

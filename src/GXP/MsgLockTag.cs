@@ -32,8 +32,8 @@ namespace ReaderAPI.Protocol.GXP
             msgBody = new byte[len];
 
             msgBody[0] = (byte)param.Antenna;
-            msgBody[1] = (byte)(byte)param.LockMemory;
-            msgBody[2] = (byte)(byte)param.LockType;
+            msgBody[1] = (byte)param.LockMemory;
+            msgBody[2] = (byte)param.LockType;
 
             iStartIndex = 3;
             if (param.SelectTagParameter != null)
@@ -78,8 +78,8 @@ namespace ReaderAPI.Protocol.GXP
             msgBody = new byte[len];
 
             msgBody[0] = (byte)param.Antenna;
-            msgBody[1] = (byte)(byte)param.LockMemory;
-            msgBody[2] = (byte)(byte)param.LockType;
+            msgBody[1] = (byte)param.LockMemory;
+            msgBody[2] = (byte)param.LockType;
 
             iStartIndex = 3;
             if (param.SelectTagParameter != null)

@@ -185,7 +185,7 @@ namespace ReaderAPI.Protocol.GXP
                 // The password is copied at its own length, while 5 bytes were reserved for it, so
                 // a password that is not 4 bytes gets the wrong space.
                 Array.Copy(param.AccessPassword, 0, msgBody, i, param.AccessPassword.Length);
-                i += param.AccessPassword.Length; ;
+                i += param.AccessPassword.Length;
             }
 
             //写模式

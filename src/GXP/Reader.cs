@@ -397,7 +397,7 @@ namespace ReaderAPI.Protocol.GXP
             errStr = "";
             ScanTagParameter param = new ScanTagParameter();
             param.Antenna = antenna;
-            param.IsLoop = isLoop; ;
+            param.IsLoop = isLoop;
             MsgTagInventory msgTI = new MsgTagInventory(param);
 
             if (!this.Send(msgTI))
@@ -952,7 +952,7 @@ namespace ReaderAPI.Protocol.GXP
             bool ret = true;            
             errStr = "";
 
-            MsgFirmwareUpgrade msg = new MsgFirmwareUpgrade((Gate_CtrbUpdataAppPackage)package);
+            MsgFirmwareUpgrade msg = new MsgFirmwareUpgrade(package);
 
             if (!this.Send(msg))
             {
@@ -970,7 +970,7 @@ namespace ReaderAPI.Protocol.GXP
             bool ret = true;            
             errStr = "";
 
-            MsgBasebandUpgrade msg = new MsgBasebandUpgrade((Gate_CtrbUpdataAppPackage)package);
+            MsgBasebandUpgrade msg = new MsgBasebandUpgrade(package);
             // IsReturn and the 1000 ms timeout are set only for the baseband upgrade; the firmware
             // upgrade uses the message's defaults.
             msg.Timeout = 1000;
@@ -1116,7 +1116,7 @@ namespace ReaderAPI.Protocol.GXP
             {
                 if (msg.StatusCode == MsgStatusCode.Success)
                 {
-                    return (msg.ReceivedMessage.Result == 0 ? true : false);
+                    return msg.ReceivedMessage.Result == 0;
                 }
             }
             else

@@ -605,7 +605,7 @@ namespace ReaderAPI.Protocol
                         // The body length is read from bytes 5 and 6, or from 6 and 7 when the
                         // RS485 flag (0x20 in byte 3) says an address byte follows the type.
                         int offset = 5 + ((buffList[3] & 0x20) > 0 ? 1 : 0);
-                        if (!(0 > (buffList.Count - MessageFrame.MsgMinLen)))
+                        if (buffList.Count >= MessageFrame.MsgMinLen)
                         {
                             len = (Convert.ToInt32(buffList[offset]) << 8) + Convert.ToInt32(buffList[offset + 1]) + offset - 5;
                         }
@@ -1121,8 +1121,7 @@ namespace ReaderAPI.Protocol
                             return 0;
                         int p = rssi[0] & 0x07;
                         int e = rssi[0] >> 3;
-                        double r = 20 * Math.Log10(Math.Pow(2, e) * (1 + p / Math.Pow(2, 3))) - 110;
-                        return r;
+                        return 20 * Math.Log10(Math.Pow(2, e) * (1 + p / Math.Pow(2, 3))) - 110;
                     }
                 }
 

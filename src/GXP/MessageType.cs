@@ -13,8 +13,6 @@ namespace ReaderAPI.Protocol.GXP
         public static readonly Dictionary<uint, string> msgType; //从参数类型获取msg
         static MessageType()
         {
-            msgClass = null;
-            msgType = null;
             msgClass = new Dictionary<string, uint>();
 
             msgClass.Add("MsgReaderInfoQuery", 0x0100);

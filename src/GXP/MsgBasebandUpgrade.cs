@@ -76,7 +76,7 @@ namespace ReaderAPI.Protocol.GXP
                 get
                 {
                     uint result = 0;
-                    if (!(buff.Length < 4))
+                    if (buff.Length >= 4)
                     {
                         // Echoed serial in the reply, rebuilt big-endian from the first four
                         // bytes.
@@ -94,7 +94,7 @@ namespace ReaderAPI.Protocol.GXP
                     byte result = 0;
                     // Status sits at offset 4 after the serial; short replies give 0 and count as
                     // success.
-                    if (!(buff.Length < 5))
+                    if (buff.Length >= 5)
                     {
                         result = buff[4];
                     }

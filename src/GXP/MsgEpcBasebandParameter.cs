@@ -80,7 +80,7 @@ namespace ReaderAPI.Protocol.GXP
                 {
                     byte result = 0;
                     // A zero-length reply yields 0 and so counts as success.
-                    if (!(buff.Length < 1))
+                    if (buff.Length >= 1)
                     {
                         result = buff[0];
                     }
@@ -127,7 +127,7 @@ namespace ReaderAPI.Protocol.GXP
                     Dictionary<EntityClass.EpcBasebandParam, byte> result = new Dictionary<EntityClass.EpcBasebandParam, byte>();
                     // Replies shorter than 4 bytes give an empty dictionary instead of a partial
                     // one.
-                    if (!(buff.Length < 4))
+                    if (buff.Length >= 4)
                     {
                        // Fixed reply order: rate, Q, session, flag.
                        result.Add(EntityClass.EpcBasebandParam.BasebandRate, buff[0]);

@@ -75,7 +75,7 @@ namespace ReaderAPI.Protocol.GXP
                 get
                 {
                     uint result = 0;
-                    if (!(buff.Length < 4))
+                    if (buff.Length >= 4)
                     {
                         // Reassembles the echoed big-endian serial so the caller can match the
                         // reply to the chunk sent.
@@ -93,7 +93,7 @@ namespace ReaderAPI.Protocol.GXP
                     byte result = 0;
                     // Result byte follows the 4-byte serial; a reply of 4 bytes or fewer yields 0,
                     // read as success.
-                    if (!(buff.Length < 5))
+                    if (buff.Length >= 5)
                     {
                         result = buff[4];
                     }

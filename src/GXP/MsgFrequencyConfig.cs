@@ -16,8 +16,7 @@ namespace ReaderAPI.Protocol.GXP
             // In auto mode the body is the single byte 1 and no frequency list is sent.
             if (freqParam.IsAutoSet)
             {
-                Byte[] msg = new Byte[] { 1 };
-                msgBody = msg;
+                msgBody = new Byte[] { 1 };
             }
             else
             {

@@ -55,14 +55,11 @@ namespace ReaderAPI.Protocol.GXP
                     // the two length bytes at positions 1 and 2; a 2-byte reply would throw.
                     if (buff.Length > 1)
                     {
-                        int len = 0;
-                        int i = 0;
                         // The big-endian count at bytes 1 and 2 gives the list size; for example
                         // 0x00 0x05 means five entries starting at byte 3.
-                        len = (buff[1] << 8) + buff[2];
-                        i = 3;
+                        int len = (buff[1] << 8) + buff[2];
                         result.FrequencyList = new byte[len];
-                        Array.Copy(buff, i, result.FrequencyList, 0, result.FrequencyList.Length);
+                        Array.Copy(buff, 3, result.FrequencyList, 0, result.FrequencyList.Length);
                     }
                     return result;
                 }

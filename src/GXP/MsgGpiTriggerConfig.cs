@@ -398,8 +398,7 @@ namespace ReaderAPI.Protocol.GXP
             private IMessage parseMessage(byte[] recvMsg)
             {
                 // Always returns null, so GpiTriggerParam.Msg is always null.
-                IMessage msg = null;
-                return msg;
+                return null;
             }
 
             /// <summary>

@@ -130,7 +130,7 @@ namespace ReaderAPI.Protocol.GXP
                 {
                     byte result = 0;
                     // An empty reply returns 0, which reads as success.
-                    if (!(buff.Length < 1))
+                    if (buff.Length >= 1)
                     {
                         result = buff[0];
                     }

@@ -161,7 +161,7 @@ namespace ReaderAPI.Protocol.GXP
                 {
                     byte result = 0;
                     // An empty reply yields 0, which the status check would read as success.
-                    if (!(buff.Length < 1))
+                    if (buff.Length >= 1)
                     {
                         result = buff[0];
                     }

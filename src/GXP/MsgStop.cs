@@ -58,7 +58,7 @@ namespace ReaderAPI.Protocol.GXP
                 {
                     byte result = 0;
                     // Missing reply byte defaults to 0, i.e. success.
-                    if (!(buff.Length < 1))
+                    if (buff.Length >= 1)
                     {
                         result = buff[0];
                     }

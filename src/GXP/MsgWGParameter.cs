@@ -110,7 +110,7 @@ namespace ReaderAPI.Protocol.GXP
                 {
                     byte result = 0;
                     // Empty reply yields 0 and so counts as success.
-                    if (!(buff.Length < 1))
+                    if (buff.Length >= 1)
                     {
                         result = buff[0];
                     }
@@ -158,7 +158,7 @@ namespace ReaderAPI.Protocol.GXP
                     WGParameter param = new WGParameter();
                     // Replies shorter than 3 bytes leave every field at its default (disable,
                     // WG_26, EPC_Tail).
-                    if (!(buff.Length < 3))
+                    if (buff.Length >= 3)
                     {                       
                         // Bytes are cast without range checks, so out-of-range values become
                         // unnamed enum values.

@@ -55,11 +55,11 @@ namespace ReaderAPI.Protocol
                 // looked up in MessageType.msgClass. Renaming a subclass breaks this lookup
                 // silently: an unknown name leaves msgType at 0, and the frame is sent with type
                 // 0.
-                string tName = this.GetMessageType();
-                tName = tName.Substring(tName.LastIndexOf('.') + 1);
-                if (MessageType.msgClass.ContainsKey(tName))
+                string className = this.GetMessageType();
+                className = className.Substring(className.LastIndexOf('.') + 1);
+                if (MessageType.msgClass.ContainsKey(className))
                 {
-                    msgType = MessageType.msgClass[tName];
+                    msgType = MessageType.msgClass[className];
                 }
             }
 
@@ -289,11 +289,11 @@ namespace ReaderAPI.Protocol
             public BaseMessageNotification()
             {
                 // Same class-name lookup as BaseMessage; an unknown name leaves msgType at 0.
-                string tName = this.GetMessageType();
-                tName = tName.Substring(tName.LastIndexOf('.') + 1);
-                if (MessageType.msgClass.ContainsKey(tName))
+                string className = this.GetMessageType();
+                className = className.Substring(className.LastIndexOf('.') + 1);
+                if (MessageType.msgClass.ContainsKey(className))
                 {
-                    msgType = MessageType.msgClass[tName];
+                    msgType = MessageType.msgClass[className];
                 }
             }
 
@@ -640,7 +640,7 @@ namespace ReaderAPI.Protocol
 
             public IMessageNotification ParseMessageNotification(byte[] recvMsg)
             {
-                IMessageNotification tNtf = null;
+                IMessageNotification notification = null;
                 // Only the 13-bit type is used here, so RS485 frames map to the same notification
                 // class as plain ones.
                 uint msgtype = (ushort)GetMessageType(recvMsg);
@@ -649,25 +649,25 @@ namespace ReaderAPI.Protocol
                 {
                     // The class name from MessageType.msgType must exist in this namespace. The
                     // true flag makes Type.GetType throw if it does not.
-                    Type tClass = Type.GetType("ReaderAPI.Protocol.GXP." + MessageType.msgType[msgtype], true);
-                    tNtf = (IMessageNotification)(Activator.CreateInstance(tClass, null));
+                    Type notificationClass = Type.GetType("ReaderAPI.Protocol.GXP." + MessageType.msgType[msgtype], true);
+                    notification = (IMessageNotification)(Activator.CreateInstance(notificationClass, null));
                     try
                     {
                         // Any exception from decoding is swallowed. The caller then gets the
                         // instance with whatever fields were set before the failure.
-                        tNtf.ReceivedData = recvMsg;
+                        notification.ReceivedData = recvMsg;
                     }
                     catch (Exception) { }
                 }
-                return tNtf;
+                return notification;
             }
 
             public uint GetMessageType(byte[] msg)
             {
-                uint msgstr = 0;
+                uint msgType = 0;
                 if (msg.Length >= 5)
-                    msgstr = (ushort)(((msg[3] & 0x1F) << 8) + msg[4]);
-                return msgstr;
+                    msgType = (ushort)(((msg[3] & 0x1F) << 8) + msg[4]);
+                return msgType;
             }
 
             public uint GetMessageID(byte[] msg)
@@ -759,10 +759,10 @@ namespace ReaderAPI.Protocol
                 //CRC不包含头部字节
                 byte[] crcBuff = new byte[size - 3];
                 Array.Copy(msgBuff, 1, crcBuff, 0, crcBuff.Length);
-                short t_crc = Checksum.CRC_XModem(crcBuff);
+                short frameCrc = Checksum.CRC_XModem(crcBuff);
 
-                msgBuff[offset++] = (byte)(((t_crc) >> 8) & 0xFF);
-                msgBuff[offset++] = (byte)((t_crc) & 0xFF);
+                msgBuff[offset++] = (byte)((frameCrc >> 8) & 0xFF);
+                msgBuff[offset++] = (byte)(frameCrc & 0xFF);
 
                 return msgBuff;
             }
@@ -799,10 +799,10 @@ namespace ReaderAPI.Protocol
                         if (buff.Length >= 4)
                         {
                             version = ((buff[0] << 8) + buff[1]).ToString("X");
-                            string v_1 = ((buff[2] << 8) + buff[3]).ToString("X4");
-                            for (int i = 0; i < v_1.Length; i++)
+                            string subVersion = ((buff[2] << 8) + buff[3]).ToString("X4");
+                            for (int i = 0; i < subVersion.Length; i++)
                             {
-                                version += v_1.Substring(i, 1) + ".";
+                                version += subVersion.Substring(i, 1) + ".";
                             }
                             version = version.Trim(new char[] { '.' });
                         }
@@ -821,9 +821,9 @@ namespace ReaderAPI.Protocol
                             int len = (buff[4] << 8) + buff[5];
                             if (buff.Length >= (len + 6))
                             {
-                                byte[] n_b = new byte[len];
-                                Array.Copy(buff, 6, n_b, 0, len);
-                                name = Encoding.ASCII.GetString(n_b);
+                                byte[] nameBytes = new byte[len];
+                                Array.Copy(buff, 6, nameBytes, 0, len);
+                                name = Encoding.ASCII.GetString(nameBytes);
                             }
                         }
                         return name;
@@ -1039,35 +1039,35 @@ namespace ReaderAPI.Protocol
                             case 0x03:
                                 if (offset + 2 > buff.Length)
                                     return;
-                                int len = (buff[offset] << 8) + buff[offset + 1];
+                                int tidLen = (buff[offset] << 8) + buff[offset + 1];
                                 offset += 2;
-                                if (len > buff.Length - offset)
+                                if (tidLen > buff.Length - offset)
                                     return;
-                                tid = new byte[len];
-                                Array.Copy(buff, offset, tid, 0, len);
-                                offset += len;
+                                tid = new byte[tidLen];
+                                Array.Copy(buff, offset, tid, 0, tidLen);
+                                offset += tidLen;
                                 break;
                             case 0x04:
                                 if (offset + 2 > buff.Length)
                                     return;
-                                int len1 = (buff[offset] << 8) + buff[offset + 1];
+                                int userLen = (buff[offset] << 8) + buff[offset + 1];
                                 offset += 2;
-                                if (len1 > buff.Length - offset)
+                                if (userLen > buff.Length - offset)
                                     return;
-                                user = new byte[len1];
-                                Array.Copy(buff, offset, user, 0, len1);
-                                offset += len1;
+                                user = new byte[userLen];
+                                Array.Copy(buff, offset, user, 0, userLen);
+                                offset += userLen;
                                 break;
                             case 0x05:
                                 if (offset + 2 > buff.Length)
                                     return;
-                                int len2 = (buff[offset] << 8) + buff[offset + 1];
+                                int reservedLen = (buff[offset] << 8) + buff[offset + 1];
                                 offset += 2;
-                                if (len2 > buff.Length - offset)
+                                if (reservedLen > buff.Length - offset)
                                     return;
-                                reserved = new byte[len2];
-                                Array.Copy(buff, offset, reserved, 0, len2);
-                                offset += len2;
+                                reserved = new byte[reservedLen];
+                                Array.Copy(buff, offset, reserved, 0, reservedLen);
+                                offset += reservedLen;
                                 break;
                         }
                     } while (offset < buff.Length);

@@ -67,9 +67,9 @@ namespace ReaderAPI.Protocol.GXP
             msgType = new Dictionary<uint, string>();
             // Reverse table for decoding; codes must be unique, since a repeated code makes Add
             // throw and the type initializer fail.
-            foreach (string serial in msgClass.Keys)
+            foreach (string className in msgClass.Keys)
             {
-                msgType.Add(msgClass[serial], serial);
+                msgType.Add(msgClass[className], className);
             }
         }
     }

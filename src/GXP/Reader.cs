@@ -465,17 +465,17 @@ namespace ReaderAPI.Protocol.GXP
         {
             bool ret = true;           
             errStr = "";
-            Dictionary<EpcBasebandParam, byte> plsit = new Dictionary<EpcBasebandParam, byte>();
+            Dictionary<EpcBasebandParam, byte> filteredList = new Dictionary<EpcBasebandParam, byte>();
 
             foreach (EpcBasebandParam key in paramList.Keys)
             {
                 if (key >= EpcBasebandParam.Q && key <= EpcBasebandParam.S)
                 {
-                    plsit.Add(key, paramList[key]);
+                    filteredList.Add(key, paramList[key]);
                 }
             }
 
-            MsgEpcBasebandParameterConfig msgEB = new MsgEpcBasebandParameterConfig(plsit);
+            MsgEpcBasebandParameterConfig msgEB = new MsgEpcBasebandParameterConfig(filteredList);
 
             if (!this.Send(msgEB))
             {
@@ -699,18 +699,18 @@ namespace ReaderAPI.Protocol.GXP
         public bool KeepAlive(int msgSerialNumber, out string errStr)
         {
             errStr = "";            
-            int passMsgSerialNumber = ~msgSerialNumber;
+            int echoedSerialNumber = ~msgSerialNumber;
             MsgKeepAlive msgKA = new MsgKeepAlive(msgSerialNumber);
             if (this.Send(msgKA))
             {
-                passMsgSerialNumber = msgKA.ReceivedMessage.MsgSerialNumber;
+                echoedSerialNumber = msgKA.ReceivedMessage.MsgSerialNumber;
             }
             else
             {
                 errStr = msgKA.ErrInfo;
             }
 
-            return ((msgSerialNumber == passMsgSerialNumber));
+            return msgSerialNumber == echoedSerialNumber;
         }
 
         public bool ResetReader(out string errStr)
@@ -891,22 +891,22 @@ namespace ReaderAPI.Protocol.GXP
         {
             errStr = "";
             FrequencyArea area = FrequencyArea.FCC;
-            MsgFrequencyBandQuery msg = new MsgFrequencyBandQuery();
-            if (this.Send(msg))
+            MsgFrequencyBandQuery bandMsg = new MsgFrequencyBandQuery();
+            if (this.Send(bandMsg))
             {
-                area = msg.ReceivedMessage.FrequencyBand;
+                area = bandMsg.ReceivedMessage.FrequencyBand;
             }
 
             FrequencyParameter freq = null;
-            MsgFrequencyQuery msg1 = new MsgFrequencyQuery();
-            if (this.Send(msg1))
+            MsgFrequencyQuery frequencyMsg = new MsgFrequencyQuery();
+            if (this.Send(frequencyMsg))
             {
-                freq = msg1.ReceivedMessage.FrequencyParam;
+                freq = frequencyMsg.ReceivedMessage.FrequencyParam;
                 freq.FrequencyBand = area;
             }
             else
             {
-                errStr = msg1.ErrInfo;
+                errStr = frequencyMsg.ErrInfo;
             }
             return freq;
         }
@@ -920,28 +920,28 @@ namespace ReaderAPI.Protocol.GXP
 
             bool ret = false;                        
             errStr = "";
-            MsgFrequencyBandConfig msg = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
-            msg.Timeout = 2000;
-            if (this.Send(msg))
+            MsgFrequencyBandConfig bandMsg = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
+            bandMsg.Timeout = 2000;
+            if (this.Send(bandMsg))
             {
-                MsgFrequencyConfig msg1 = new MsgFrequencyConfig(freqParam);
-                if (this.Send(msg1))
+                MsgFrequencyConfig frequencyMsg = new MsgFrequencyConfig(freqParam);
+                if (this.Send(frequencyMsg))
                 {
                     ret = true;
                 }
                 else
                 {
-                    if (msg1.ReceivedMessage != null)
-                        msg1.getErrInfo(msg1.ReceivedMessage.ConfigResult.ToString("X2"));
-                    errStr = msg1.ErrInfo;
+                    if (frequencyMsg.ReceivedMessage != null)
+                        frequencyMsg.getErrInfo(frequencyMsg.ReceivedMessage.ConfigResult.ToString("X2"));
+                    errStr = frequencyMsg.ErrInfo;
                     ret = false;
                 }
             }
             else
             {
-                if (msg.ReceivedMessage != null)
-                    msg.getErrInfo(msg.ReceivedMessage.ConfigResult.ToString("X2"));
-                errStr = msg.ErrInfo;
+                if (bandMsg.ReceivedMessage != null)
+                    bandMsg.getErrInfo(bandMsg.ReceivedMessage.ConfigResult.ToString("X2"));
+                errStr = bandMsg.ErrInfo;
             }
             return ret;
         }

@@ -281,12 +281,12 @@ namespace ReaderAPI.Protocol.GXP
                 // A body shorter than 10 bytes gives DateTime.MinValue.
                 if (msgBody.Length >= 10)
                 {
-                    int tSenconds = ((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
-                    int tMilliSeconds = ((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
+                    int seconds = ((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
+                    int milliseconds = ((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
                     // Seconds and milliseconds are turned into 100-ns ticks counted from 1970-01-01:
                     // 1 second and 500 ms give 15,000,000 ticks, 1970-01-01 00:00:01.5 UTC.
-                    Int64 ll = tSenconds * ((Int64)10000000) + tMilliSeconds * ((Int64)10000);
-                    res = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ll);
+                    Int64 ticks = seconds * ((Int64)10000000) + milliseconds * ((Int64)10000);
+                    res = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ticks);
                 }
                 return res;
             }
@@ -348,10 +348,10 @@ namespace ReaderAPI.Protocol.GXP
                 DateTime res = DateTime.MinValue;
                 if (msgBody.Length >= 10)
                 {
-                    int tSenconds = ((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
-                    int tMilliSeconds = ((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
-                    Int64 ll = tSenconds * ((Int64)10000000) + tMilliSeconds * ((Int64)10000);
-                    res = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ll);
+                    int seconds = ((msgBody[2] << 24) + (msgBody[3] << 16) + (msgBody[4] << 8) + msgBody[5]);
+                    int milliseconds = ((msgBody[6] << 24) + (msgBody[7] << 16) + (msgBody[8] << 8) + msgBody[9]);
+                    Int64 ticks = seconds * ((Int64)10000000) + milliseconds * ((Int64)10000);
+                    res = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ticks);
                 }
                 return res;
             }

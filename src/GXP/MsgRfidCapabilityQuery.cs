@@ -106,17 +106,17 @@ namespace ReaderAPI.Protocol.GXP
                         // The protocol list comes right after the frequency list; for example,
                         // with a frequency length of 4 its length sits at bytes 9 and 10 and its
                         // data starts at byte 11.
-                        int len = (buff[3] << 8) + buff[4];
-                        res = new byte[len];
+                        int freqLen = (buff[3] << 8) + buff[4];
+                        res = new byte[freqLen];
                         // When the reply is too short to hold the second length, this returns a
                         // zeroed array sized to the frequency list.
-                        if (buff.Length >= len + 7)
+                        if (buff.Length >= freqLen + 7)
                         {
-                            int len1 = (buff[len + 5] << 8) + buff[len + 6];
-                            res = new byte[len1];
-                            if (buff.Length >= len1 + len + 7)
+                            int protocolLen = (buff[freqLen + 5] << 8) + buff[freqLen + 6];
+                            res = new byte[protocolLen];
+                            if (buff.Length >= protocolLen + freqLen + 7)
                             {
-                                Array.Copy(buff, len + 7, res, 0, len1);
+                                Array.Copy(buff, freqLen + 7, res, 0, protocolLen);
                             }
                         }
                     }

@@ -150,10 +150,10 @@ namespace ReaderAPI.Protocol
                             // The body starts after header(1), two fixed bytes(2), type(2) and
                             // length(2), so at 7, or at 8 when an RS485 address byte follows the
                             // type. The length field is the two bytes just before the body.
-                            int l = 7 + (IsRS485 ? 1 : 0);
-                            bodyLength = (ushort)((value[l - 2] << 8) + value[l - 1]);
+                            int bodyStart = 7 + (IsRS485 ? 1 : 0);
+                            bodyLength = (ushort)((value[bodyStart - 2] << 8) + value[bodyStart - 1]);
                             msgBody = new byte[bodyLength];
-                            Array.Copy(value, l, msgBody, 0, bodyLength);
+                            Array.Copy(value, bodyStart, msgBody, 0, bodyLength);
                             // The last two bytes are the CRC, big-endian.
                             crc = (ushort)((value[value.Length - 2] << 8) + value[value.Length - 1]);
                         }
@@ -315,10 +315,10 @@ namespace ReaderAPI.Protocol
                         {
                             if (IsRS485)
                                 address = value[5];
-                            int l = 7 + (IsRS485 ? 1 : 0);
-                            bodyLength = (ushort)((value[l - 2] << 8) + value[l - 1]);
+                            int bodyStart = 7 + (IsRS485 ? 1 : 0);
+                            bodyLength = (ushort)((value[bodyStart - 2] << 8) + value[bodyStart - 1]);
                             msgBody = new byte[bodyLength];
-                            Array.Copy(value, l, msgBody, 0, bodyLength);
+                            Array.Copy(value, bodyStart, msgBody, 0, bodyLength);
                             crc = (ushort)((value[value.Length - 2] << 8) + value[value.Length - 1]);
                         }
                     }

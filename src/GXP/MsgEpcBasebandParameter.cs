@@ -23,8 +23,7 @@ namespace ReaderAPI.Protocol.GXP
             // numeric value.
             foreach (EntityClass.EpcBasebandParam param in paramList.Keys)
             {
-                byte type = (byte)param;
-                msgBody[index] = type;
+                msgBody[index] = (byte)param;
                 index++;
 
                 msgBody[index] = paramList[param];

@@ -19,21 +19,21 @@ namespace ReaderAPI.Protocol.GXP
         {
             // Nine fixed bytes, plus 2 extra for the EPC bank and 3 plus the data when a selection
             // is given.
-            int myLen = 9;
+            int len = 9;
 
             if (param.WriteData != null)
-                myLen += param.WriteData.Length;
+                len += param.WriteData.Length;
             if (param.MemoryBank == MemoryBank.EPCMemory)
             {
-                myLen += 2;
+                len += 2;
             }
             if (param.SelectTagParameter != null)
             {
-                myLen += (3 + param.SelectTagParameter.Length);
+                len += (3 + param.SelectTagParameter.Length);
             }
 
             int i = 0;
-            msgBody = new byte[myLen];
+            msgBody = new byte[len];
             //ant编号 4B
             msgBody[i++] = (byte)(param.Antenna >> 24);
             msgBody[i++] = (byte)(param.Antenna >> 16);
@@ -106,23 +106,23 @@ namespace ReaderAPI.Protocol.GXP
         {
             // Nine base bytes plus two, plus 5 for the password, and the other lengths added
             // below, before the write mode and extra-antenna fields are placed.
-            int myLen = 9;
+            int len = 9;
 
             if (param.WriteData != null)
-                myLen += param.WriteData.Length;
+                len += param.WriteData.Length;
             if (param.MemoryBank == MemoryBank.EPCMemory)
             {
-                myLen += 2;
+                len += 2;
             }
             if (param.SelectTagParameter != null)
             {
-                myLen += (3 + param.SelectTagParameter.Length);
+                len += (3 + param.SelectTagParameter.Length);
             }
             if (param.AccessPassword != null)
-                myLen += 5;
-            myLen += 2;
+                len += 5;
+            len += 2;
             int i = 0;
-            msgBody = new byte[myLen];
+            msgBody = new byte[len];
 
             //ant编号 1B
             msgBody[0] = (byte)(param.Antenna);

@@ -752,7 +752,7 @@ namespace ReaderAPI.Protocol.GXP
                     switch (gp.Port)
                     {
                         case GpioParameter.GpioPort.Port1:
-                                gpiLevel.Add(1, (byte)(gp.Level == GpioParameter.GpioLevel.High ? 1 : 0));
+                            gpiLevel.Add(1, (byte)(gp.Level == GpioParameter.GpioLevel.High ? 1 : 0));
                             break;
                         case GpioParameter.GpioPort.Port2:
                             gpiLevel.Add(2, (byte)(gp.Level == GpioParameter.GpioLevel.High ? 1 : 0));
@@ -1171,7 +1171,7 @@ namespace ReaderAPI.Protocol.GXP
 
         #endregion
 
-        #region 不支持或补齐的IReader成员
+        #region 其他IReader成员
 
         /// <summary>
         /// 查询固件版本: 读写器信息查询 (0x0100) 的应答带版本号 (Version)

@@ -32,8 +32,8 @@ namespace ReaderAPI.Protocol.GXP
             msgBody = new byte[len];
 
             msgBody[0] = (byte)param.Antenna;
-            msgBody[1] = (byte)(byte)param.LockMemory;
-            msgBody[2] = (byte)(byte)param.LockType;
+            msgBody[1] = (byte)param.LockMemory;
+            msgBody[2] = (byte)param.LockType;
 
             iStartIndex = 3;
             if (param.SelectTagParameter != null)
@@ -78,8 +78,8 @@ namespace ReaderAPI.Protocol.GXP
             msgBody = new byte[len];
 
             msgBody[0] = (byte)param.Antenna;
-            msgBody[1] = (byte)(byte)param.LockMemory;
-            msgBody[2] = (byte)(byte)param.LockType;
+            msgBody[1] = (byte)param.LockMemory;
+            msgBody[2] = (byte)param.LockType;
 
             iStartIndex = 3;
             if (param.SelectTagParameter != null)
@@ -161,7 +161,7 @@ namespace ReaderAPI.Protocol.GXP
                 {
                     byte result = 0;
                     // An empty reply yields 0, which the status check would read as success.
-                    if (!(buff.Length < 1))
+                    if (buff.Length >= 1)
                     {
                         result = buff[0];
                     }

@@ -397,7 +397,7 @@ namespace ReaderAPI.Protocol.GXP
             errStr = "";
             ScanTagParameter param = new ScanTagParameter();
             param.Antenna = antenna;
-            param.IsLoop = isLoop; ;
+            param.IsLoop = isLoop;
             MsgTagInventory msgTI = new MsgTagInventory(param);
 
             if (!this.Send(msgTI))
@@ -465,17 +465,17 @@ namespace ReaderAPI.Protocol.GXP
         {
             bool ret = true;           
             errStr = "";
-            Dictionary<EpcBasebandParam, byte> plsit = new Dictionary<EpcBasebandParam, byte>();
+            Dictionary<EpcBasebandParam, byte> filteredList = new Dictionary<EpcBasebandParam, byte>();
 
             foreach (EpcBasebandParam key in paramList.Keys)
             {
                 if (key >= EpcBasebandParam.Q && key <= EpcBasebandParam.S)
                 {
-                    plsit.Add(key, paramList[key]);
+                    filteredList.Add(key, paramList[key]);
                 }
             }
 
-            MsgEpcBasebandParameterConfig msgEB = new MsgEpcBasebandParameterConfig(plsit);
+            MsgEpcBasebandParameterConfig msgEB = new MsgEpcBasebandParameterConfig(filteredList);
 
             if (!this.Send(msgEB))
             {
@@ -699,18 +699,18 @@ namespace ReaderAPI.Protocol.GXP
         public bool KeepAlive(int msgSerialNumber, out string errStr)
         {
             errStr = "";            
-            int passMsgSerialNumber = ~msgSerialNumber;
+            int echoedSerialNumber = ~msgSerialNumber;
             MsgKeepAlive msgKA = new MsgKeepAlive(msgSerialNumber);
             if (this.Send(msgKA))
             {
-                passMsgSerialNumber = msgKA.ReceivedMessage.MsgSerialNumber;
+                echoedSerialNumber = msgKA.ReceivedMessage.MsgSerialNumber;
             }
             else
             {
                 errStr = msgKA.ErrInfo;
             }
 
-            return ((msgSerialNumber == passMsgSerialNumber));
+            return msgSerialNumber == echoedSerialNumber;
         }
 
         public bool ResetReader(out string errStr)
@@ -752,7 +752,7 @@ namespace ReaderAPI.Protocol.GXP
                     switch (gp.Port)
                     {
                         case GpioParameter.GpioPort.Port1:
-                                gpiLevel.Add(1, (byte)(gp.Level == GpioParameter.GpioLevel.High ? 1 : 0));
+                            gpiLevel.Add(1, (byte)(gp.Level == GpioParameter.GpioLevel.High ? 1 : 0));
                             break;
                         case GpioParameter.GpioPort.Port2:
                             gpiLevel.Add(2, (byte)(gp.Level == GpioParameter.GpioLevel.High ? 1 : 0));
@@ -891,22 +891,22 @@ namespace ReaderAPI.Protocol.GXP
         {
             errStr = "";
             FrequencyArea area = FrequencyArea.FCC;
-            MsgFrequencyBandQuery msg = new MsgFrequencyBandQuery();
-            if (this.Send(msg))
+            MsgFrequencyBandQuery bandMsg = new MsgFrequencyBandQuery();
+            if (this.Send(bandMsg))
             {
-                area = msg.ReceivedMessage.FrequencyBand;
+                area = bandMsg.ReceivedMessage.FrequencyBand;
             }
 
             FrequencyParameter freq = null;
-            MsgFrequencyQuery msg1 = new MsgFrequencyQuery();
-            if (this.Send(msg1))
+            MsgFrequencyQuery frequencyMsg = new MsgFrequencyQuery();
+            if (this.Send(frequencyMsg))
             {
-                freq = msg1.ReceivedMessage.FrequencyParam;
+                freq = frequencyMsg.ReceivedMessage.FrequencyParam;
                 freq.FrequencyBand = area;
             }
             else
             {
-                errStr = msg1.ErrInfo;
+                errStr = frequencyMsg.ErrInfo;
             }
             return freq;
         }
@@ -920,28 +920,28 @@ namespace ReaderAPI.Protocol.GXP
 
             bool ret = false;                        
             errStr = "";
-            MsgFrequencyBandConfig msg = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
-            msg.Timeout = 2000;
-            if (this.Send(msg))
+            MsgFrequencyBandConfig bandMsg = new MsgFrequencyBandConfig(freqParam.FrequencyBand);
+            bandMsg.Timeout = 2000;
+            if (this.Send(bandMsg))
             {
-                MsgFrequencyConfig msg1 = new MsgFrequencyConfig(freqParam);
-                if (this.Send(msg1))
+                MsgFrequencyConfig frequencyMsg = new MsgFrequencyConfig(freqParam);
+                if (this.Send(frequencyMsg))
                 {
                     ret = true;
                 }
                 else
                 {
-                    if (msg1.ReceivedMessage != null)
-                        msg1.getErrInfo(msg1.ReceivedMessage.ConfigResult.ToString("X2"));
-                    errStr = msg1.ErrInfo;
+                    if (frequencyMsg.ReceivedMessage != null)
+                        frequencyMsg.getErrInfo(frequencyMsg.ReceivedMessage.ConfigResult.ToString("X2"));
+                    errStr = frequencyMsg.ErrInfo;
                     ret = false;
                 }
             }
             else
             {
-                if (msg.ReceivedMessage != null)
-                    msg.getErrInfo(msg.ReceivedMessage.ConfigResult.ToString("X2"));
-                errStr = msg.ErrInfo;
+                if (bandMsg.ReceivedMessage != null)
+                    bandMsg.getErrInfo(bandMsg.ReceivedMessage.ConfigResult.ToString("X2"));
+                errStr = bandMsg.ErrInfo;
             }
             return ret;
         }
@@ -952,7 +952,7 @@ namespace ReaderAPI.Protocol.GXP
             bool ret = true;            
             errStr = "";
 
-            MsgFirmwareUpgrade msg = new MsgFirmwareUpgrade((Gate_CtrbUpdataAppPackage)package);
+            MsgFirmwareUpgrade msg = new MsgFirmwareUpgrade(package);
 
             if (!this.Send(msg))
             {
@@ -970,7 +970,7 @@ namespace ReaderAPI.Protocol.GXP
             bool ret = true;            
             errStr = "";
 
-            MsgBasebandUpgrade msg = new MsgBasebandUpgrade((Gate_CtrbUpdataAppPackage)package);
+            MsgBasebandUpgrade msg = new MsgBasebandUpgrade(package);
             // IsReturn and the 1000 ms timeout are set only for the baseband upgrade; the firmware
             // upgrade uses the message's defaults.
             msg.Timeout = 1000;
@@ -1116,7 +1116,7 @@ namespace ReaderAPI.Protocol.GXP
             {
                 if (msg.StatusCode == MsgStatusCode.Success)
                 {
-                    return (msg.ReceivedMessage.Result == 0 ? true : false);
+                    return msg.ReceivedMessage.Result == 0;
                 }
             }
             else
@@ -1171,7 +1171,7 @@ namespace ReaderAPI.Protocol.GXP
 
         #endregion
 
-        #region 不支持或补齐的IReader成员
+        #region 其他IReader成员
 
         /// <summary>
         /// 查询固件版本: 读写器信息查询 (0x0100) 的应答带版本号 (Version)

@@ -23,8 +23,7 @@ namespace ReaderAPI.Protocol.GXP
             // numeric value.
             foreach (EntityClass.EpcBasebandParam param in paramList.Keys)
             {
-                byte type = (byte)param;
-                msgBody[index] = type;
+                msgBody[index] = (byte)param;
                 index++;
 
                 msgBody[index] = paramList[param];
@@ -80,7 +79,7 @@ namespace ReaderAPI.Protocol.GXP
                 {
                     byte result = 0;
                     // A zero-length reply yields 0 and so counts as success.
-                    if (!(buff.Length < 1))
+                    if (buff.Length >= 1)
                     {
                         result = buff[0];
                     }
@@ -127,7 +126,7 @@ namespace ReaderAPI.Protocol.GXP
                     Dictionary<EntityClass.EpcBasebandParam, byte> result = new Dictionary<EntityClass.EpcBasebandParam, byte>();
                     // Replies shorter than 4 bytes give an empty dictionary instead of a partial
                     // one.
-                    if (!(buff.Length < 4))
+                    if (buff.Length >= 4)
                     {
                        // Fixed reply order: rate, Q, session, flag.
                        result.Add(EntityClass.EpcBasebandParam.BasebandRate, buff[0]);

@@ -55,11 +55,11 @@ namespace ReaderAPI.Protocol
                 // looked up in MessageType.msgClass. Renaming a subclass breaks this lookup
                 // silently: an unknown name leaves msgType at 0, and the frame is sent with type
                 // 0.
-                string tName = this.GetMessageType();
-                tName = tName.Substring(tName.LastIndexOf('.') + 1);
-                if (MessageType.msgClass.ContainsKey(tName))
+                string className = this.GetMessageType();
+                className = className.Substring(className.LastIndexOf('.') + 1);
+                if (MessageType.msgClass.ContainsKey(className))
                 {
-                    msgType = MessageType.msgClass[tName];
+                    msgType = MessageType.msgClass[className];
                 }
             }
 
@@ -150,10 +150,10 @@ namespace ReaderAPI.Protocol
                             // The body starts after header(1), two fixed bytes(2), type(2) and
                             // length(2), so at 7, or at 8 when an RS485 address byte follows the
                             // type. The length field is the two bytes just before the body.
-                            int l = 7 + (IsRS485 ? 1 : 0);
-                            bodyLength = (ushort)((value[l - 2] << 8) + value[l - 1]);
+                            int bodyStart = 7 + (IsRS485 ? 1 : 0);
+                            bodyLength = (ushort)((value[bodyStart - 2] << 8) + value[bodyStart - 1]);
                             msgBody = new byte[bodyLength];
-                            Array.Copy(value, l, msgBody, 0, bodyLength);
+                            Array.Copy(value, bodyStart, msgBody, 0, bodyLength);
                             // The last two bytes are the CRC, big-endian.
                             crc = (ushort)((value[value.Length - 2] << 8) + value[value.Length - 1]);
                         }
@@ -186,7 +186,7 @@ namespace ReaderAPI.Protocol
                 {
                     // Once any reply bytes are stored, the status becomes Success and stays there
                     // until Clone resets rxData. The reply's content is not inspected here.
-                    if ((rxData != null))
+                    if (rxData != null)
                     {
                         // 接收到响应报文
                         statusCode = MsgStatusCode.Success;
@@ -289,11 +289,11 @@ namespace ReaderAPI.Protocol
             public BaseMessageNotification()
             {
                 // Same class-name lookup as BaseMessage; an unknown name leaves msgType at 0.
-                string tName = this.GetMessageType();
-                tName = tName.Substring(tName.LastIndexOf('.') + 1);
-                if (MessageType.msgClass.ContainsKey(tName))
+                string className = this.GetMessageType();
+                className = className.Substring(className.LastIndexOf('.') + 1);
+                if (MessageType.msgClass.ContainsKey(className))
                 {
-                    msgType = MessageType.msgClass[tName];
+                    msgType = MessageType.msgClass[className];
                 }
             }
 
@@ -315,10 +315,10 @@ namespace ReaderAPI.Protocol
                         {
                             if (IsRS485)
                                 address = value[5];
-                            int l = 7 + (IsRS485 ? 1 : 0);
-                            bodyLength = (ushort)((value[l - 2] << 8) + value[l - 1]);
+                            int bodyStart = 7 + (IsRS485 ? 1 : 0);
+                            bodyLength = (ushort)((value[bodyStart - 2] << 8) + value[bodyStart - 1]);
                             msgBody = new byte[bodyLength];
-                            Array.Copy(value, l, msgBody, 0, bodyLength);
+                            Array.Copy(value, bodyStart, msgBody, 0, bodyLength);
                             crc = (ushort)((value[value.Length - 2] << 8) + value[value.Length - 1]);
                         }
                     }
@@ -605,7 +605,7 @@ namespace ReaderAPI.Protocol
                         // The body length is read from bytes 5 and 6, or from 6 and 7 when the
                         // RS485 flag (0x20 in byte 3) says an address byte follows the type.
                         int offset = 5 + ((buffList[3] & 0x20) > 0 ? 1 : 0);
-                        if (!(0 > (buffList.Count - MessageFrame.MsgMinLen)))
+                        if (buffList.Count >= MessageFrame.MsgMinLen)
                         {
                             len = (Convert.ToInt32(buffList[offset]) << 8) + Convert.ToInt32(buffList[offset + 1]) + offset - 5;
                         }
@@ -640,7 +640,7 @@ namespace ReaderAPI.Protocol
 
             public IMessageNotification ParseMessageNotification(byte[] recvMsg)
             {
-                IMessageNotification tNtf = null;
+                IMessageNotification notification = null;
                 // Only the 13-bit type is used here, so RS485 frames map to the same notification
                 // class as plain ones.
                 uint msgtype = (ushort)GetMessageType(recvMsg);
@@ -649,25 +649,25 @@ namespace ReaderAPI.Protocol
                 {
                     // The class name from MessageType.msgType must exist in this namespace. The
                     // true flag makes Type.GetType throw if it does not.
-                    Type tClass = Type.GetType("ReaderAPI.Protocol.GXP." + MessageType.msgType[msgtype], true);
-                    tNtf = (IMessageNotification)(Activator.CreateInstance(tClass, null));
+                    Type notificationClass = Type.GetType("ReaderAPI.Protocol.GXP." + MessageType.msgType[msgtype], true);
+                    notification = (IMessageNotification)(Activator.CreateInstance(notificationClass, null));
                     try
                     {
                         // Any exception from decoding is swallowed. The caller then gets the
                         // instance with whatever fields were set before the failure.
-                        tNtf.ReceivedData = recvMsg;
+                        notification.ReceivedData = recvMsg;
                     }
                     catch (Exception) { }
                 }
-                return tNtf;
+                return notification;
             }
 
             public uint GetMessageType(byte[] msg)
             {
-                uint msgstr = 0;
+                uint msgType = 0;
                 if (msg.Length >= 5)
-                    msgstr = (ushort)(((msg[3] & 0x1F) << 8) + msg[4]);
-                return msgstr;
+                    msgType = (ushort)(((msg[3] & 0x1F) << 8) + msg[4]);
+                return msgType;
             }
 
             public uint GetMessageID(byte[] msg)
@@ -752,17 +752,17 @@ namespace ReaderAPI.Protocol
                 }
                 // The length field is 16 bits, so bodies above 65535 bytes would be truncated in
                 // the header.
-                msgBuff[offset++] = (byte)(((int)(msgBody.Length) & 0xFF00) >> 8);
-                msgBuff[offset++] = (byte)(((int)(msgBody.Length) & 0x00FF));
+                msgBuff[offset++] = (byte)((msgBody.Length & 0xFF00) >> 8);
+                msgBuff[offset++] = (byte)(msgBody.Length & 0x00FF);
                 Array.Copy(msgBody, 0, msgBuff, offset, msgBody.Length);
                 offset += msgBody.Length;
                 //CRC不包含头部字节
                 byte[] crcBuff = new byte[size - 3];
                 Array.Copy(msgBuff, 1, crcBuff, 0, crcBuff.Length);
-                short t_crc = Checksum.CRC_XModem(crcBuff);
+                short frameCrc = Checksum.CRC_XModem(crcBuff);
 
-                msgBuff[offset++] = (byte)(((t_crc) >> 8) & 0xFF);
-                msgBuff[offset++] = (byte)((t_crc) & 0xFF);
+                msgBuff[offset++] = (byte)((frameCrc >> 8) & 0xFF);
+                msgBuff[offset++] = (byte)(frameCrc & 0xFF);
 
                 return msgBuff;
             }
@@ -799,10 +799,10 @@ namespace ReaderAPI.Protocol
                         if (buff.Length >= 4)
                         {
                             version = ((buff[0] << 8) + buff[1]).ToString("X");
-                            string v_1 = ((buff[2] << 8) + buff[3]).ToString("X4");
-                            for (int i = 0; i < v_1.Length; i++)
+                            string subVersion = ((buff[2] << 8) + buff[3]).ToString("X4");
+                            for (int i = 0; i < subVersion.Length; i++)
                             {
-                                version += v_1.Substring(i, 1) + ".";
+                                version += subVersion.Substring(i, 1) + ".";
                             }
                             version = version.Trim(new char[] { '.' });
                         }
@@ -821,9 +821,9 @@ namespace ReaderAPI.Protocol
                             int len = (buff[4] << 8) + buff[5];
                             if (buff.Length >= (len + 6))
                             {
-                                byte[] n_b = new byte[len];
-                                Array.Copy(buff, 6, n_b, 0, len);
-                                name = Encoding.ASCII.GetString(n_b);
+                                byte[] nameBytes = new byte[len];
+                                Array.Copy(buff, 6, nameBytes, 0, len);
+                                name = Encoding.ASCII.GetString(nameBytes);
                             }
                         }
                         return name;
@@ -1039,35 +1039,35 @@ namespace ReaderAPI.Protocol
                             case 0x03:
                                 if (offset + 2 > buff.Length)
                                     return;
-                                int len = (buff[offset] << 8) + buff[offset + 1];
+                                int tidLen = (buff[offset] << 8) + buff[offset + 1];
                                 offset += 2;
-                                if (len > buff.Length - offset)
+                                if (tidLen > buff.Length - offset)
                                     return;
-                                tid = new byte[len];
-                                Array.Copy(buff, offset, tid, 0, len);
-                                offset += len;
+                                tid = new byte[tidLen];
+                                Array.Copy(buff, offset, tid, 0, tidLen);
+                                offset += tidLen;
                                 break;
                             case 0x04:
                                 if (offset + 2 > buff.Length)
                                     return;
-                                int len1 = (buff[offset] << 8) + buff[offset + 1];
+                                int userLen = (buff[offset] << 8) + buff[offset + 1];
                                 offset += 2;
-                                if (len1 > buff.Length - offset)
+                                if (userLen > buff.Length - offset)
                                     return;
-                                user = new byte[len1];
-                                Array.Copy(buff, offset, user, 0, len1);
-                                offset += len1;
+                                user = new byte[userLen];
+                                Array.Copy(buff, offset, user, 0, userLen);
+                                offset += userLen;
                                 break;
                             case 0x05:
                                 if (offset + 2 > buff.Length)
                                     return;
-                                int len2 = (buff[offset] << 8) + buff[offset + 1];
+                                int reservedLen = (buff[offset] << 8) + buff[offset + 1];
                                 offset += 2;
-                                if (len2 > buff.Length - offset)
+                                if (reservedLen > buff.Length - offset)
                                     return;
-                                reserved = new byte[len2];
-                                Array.Copy(buff, offset, reserved, 0, len2);
-                                offset += len2;
+                                reserved = new byte[reservedLen];
+                                Array.Copy(buff, offset, reserved, 0, reservedLen);
+                                offset += reservedLen;
                                 break;
                         }
                     } while (offset < buff.Length);
@@ -1121,8 +1121,7 @@ namespace ReaderAPI.Protocol
                             return 0;
                         int p = rssi[0] & 0x07;
                         int e = rssi[0] >> 3;
-                        double r = 20 * Math.Log10(Math.Pow(2, e) * (1 + p / Math.Pow(2, 3))) - 110;
-                        return r;
+                        return 20 * Math.Log10(Math.Pow(2, e) * (1 + p / Math.Pow(2, 3))) - 110;
                     }
                 }
 
@@ -1430,7 +1429,7 @@ namespace ReaderAPI.Protocol
 
                 if (param.UserDataParameter != null)
                 {
-                    msgBody[offset] = (byte)0x03;
+                    msgBody[offset] = 0x03;
                     offset++;
                     // Exactly 3 user-data bytes are copied, so UserDataParameter must hold at
                     // least 3.
@@ -1478,7 +1477,7 @@ namespace ReaderAPI.Protocol
 
                 if (param.UserDataParameter != null)
                 {
-                    msgBody[offset] = (byte)0x03;
+                    msgBody[offset] = 0x03;
                     offset++;
                     Array.Copy(param.UserDataParameter, 0, msgBody, offset, 3);
                     offset += 3;

@@ -75,7 +75,7 @@ namespace ReaderAPI.Protocol.LRP
             {
                 // Drops leading bytes until a header byte is first, so junk between frames is
                 // discarded.
-                while (buffList.Count > 0 && !((byte)buffList[0] == MessageFrame.MsgHeader))
+                while (buffList.Count > 0 && !(buffList[0] == MessageFrame.MsgHeader))
                 {
                     buffList.RemoveAt(0);
                 }
@@ -85,7 +85,7 @@ namespace ReaderAPI.Protocol.LRP
                     return;
                 }
 
-                if ((byte)buffList[0] == MessageFrame.MsgHeader)
+                if (buffList[0] == MessageFrame.MsgHeader)
                 {
 
                     if (0 > buffList.Count - MessageFrame.MsgMinLen)
@@ -96,14 +96,14 @@ namespace ReaderAPI.Protocol.LRP
                     {
                         // A header byte where the length should be is taken as the start of a
                         // newer frame, so the first one is dropped.
-                        if ((byte)buffList[1] == MessageFrame.MsgHeader)
+                        if (buffList[1] == MessageFrame.MsgHeader)
                         {
                             buffList.RemoveAt(0);
                             continue;
                         }
                         // The length byte counts every byte after itself, so the whole frame is
                         // length + 2. Example: length 0x04 gives a 6-byte frame.
-                        msgLength = (byte)buffList[1];
+                        msgLength = buffList[1];
                     }
 
                     if (msgLength + 2 > buffList.Count)
@@ -144,25 +144,25 @@ namespace ReaderAPI.Protocol.LRP
         /// </summary>
         private bool checkData(byte[] msg)
         {
-            bool flag = false;
+            bool valid = false;
             if (msg != null)
             {
-                if (msg.Length >= 5)
+                if (msg.Length >= MessageFrame.MsgMinLen)
                 {
-                    if (msg[0] == 0xA0)
+                    if (msg[0] == MessageFrame.MsgHeader)
                     {
                         if (msg[1] == msg.Length - 2)
                         {
                             if (CRCClass.ValidateCRC(msg))
                             {
-                                flag = true;
+                                valid = true;
                             }
                         }
                     }
 
                 }
             }
-            return flag;
+            return valid;
         }
 
         uint IProcess.GetMessageID(byte[] rxMsg)
@@ -200,10 +200,9 @@ namespace ReaderAPI.Protocol.LRP
             {
                 // A frame with no data bytes (length 5 or less) gives null, so every
                 // ReceivedMessage below returns null for it.
-                if (msg.Length > 5)
+                if (msg.Length > MessageFrame.MsgMinLen)
                 {
-                    byte[] tempBuff = null;
-                    tempBuff = new byte[msg.Length - 5];
+                    byte[] tempBuff = new byte[msg.Length - MessageFrame.MsgMinLen];
                     Array.Copy(msg, 4, tempBuff, 0, tempBuff.Length);
                     return tempBuff;
                 }

@@ -109,7 +109,7 @@ namespace ReaderAPI.Protocol.LRP
             get
             {
                 // Fixed part of the frame: head, length, address, code and checksum.
-                int length = 5;
+                int length = msgMinLen;
                 if (msgBody != null)
                     length += msgBody.Length;
 

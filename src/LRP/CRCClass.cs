@@ -11,22 +11,22 @@ namespace ReaderAPI.Protocol.LRP
         public static byte GetCRC(byte[] buff)
         {
             uint CRCSUM = 0;
-            byte rl;
+            byte lowByte;
 
             foreach (byte item in buff)
             {
                 CRCSUM += item;
             }
-            rl = (byte)(CRCSUM & 0xFF);
+            lowByte = (byte)(CRCSUM & 0xFF);
             // Two's complement of the low sum byte, so the covered bytes plus this byte sum to
             // zero mod 256. Example: bytes 0xA0 0x03 0x01 sum to 0xA4, and the result is 0x5C.
-            return (byte)(~rl + 1);
+            return (byte)(~lowByte + 1);
         }
 
         public static bool ValidateCRC(byte[] msgBuff)
         {
             // Fewer than five bytes is rejected without computing the checksum.
-            if (msgBuff.Length < 5)
+            if (msgBuff.Length < MessageFrame.MsgMinLen)
                 return false;
 
             byte[] tempBuff = new byte[msgBuff.Length - 1];

@@ -19,7 +19,7 @@ namespace ReaderAPI.Protocol.LRP
                 length += epc.Length;
 
             msgBody = new byte[length];
-            msgBody[0] = (byte)mode;
+            msgBody[0] = mode;
             // With a null EPC the length byte stays zero, giving the two-byte body {mode, 0}.
             if (epc != null)
             {

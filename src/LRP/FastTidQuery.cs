@@ -70,7 +70,7 @@ namespace ReaderAPI.Protocol.LRP
                     if (buff.Length >= 1)
                     {
                         // Only 0x8D means on. Any other value, or an empty reply, reads as off.
-                        result = buff[0] == 0x8D ? true : false;
+                        result = buff[0] == 0x8D;
                     }
                     return result;
                 }

@@ -14,7 +14,7 @@ namespace ReaderAPI.Protocol.LRP
         /// <param name="group"></param>
         public GroupConfig(byte group)
         {
-            msgBody = new byte[] { (byte)group };
+            msgBody = new byte[] { group };
         }
 
 

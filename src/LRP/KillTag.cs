@@ -27,10 +27,9 @@ namespace ReaderAPI.Protocol.LRP
             if (killParam.KillPassword != null)
                 length += killParam.KillPassword.Length;
 
-            int index = 0;
             msgBody = new byte[length];
             if (killParam.KillPassword != null)
-                Array.Copy(killParam.KillPassword, 0, msgBody, index, killParam.KillPassword.Length);
+                Array.Copy(killParam.KillPassword, 0, msgBody, 0, killParam.KillPassword.Length);
 
             OnExecuting += new EventHandler(KillTag_OnExecuting);
             OnExecuted += new EventHandler(KillTag_OnExecuted);

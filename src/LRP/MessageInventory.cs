@@ -195,7 +195,7 @@ namespace ReaderAPI.Protocol.LRP{
                     {
                         // The EPC length comes from byte 1: (byte1 / 8) * 2. Example: 0x30 gives
                         // 12 bytes.
-                        int length = (int)((buff[1] / 8) * 2);
+                        int length = (buff[1] / 8) * 2;
                         data = new byte[length];
                         Array.Copy(buff, 3, data, 0, length);
                     }
@@ -221,7 +221,7 @@ namespace ReaderAPI.Protocol.LRP{
 
                     if (buff.Length == 7)
                     {
-                        result = (UInt16)((buff[1] << 8) + buff[2]);
+                        result = (buff[1] << 8) + buff[2];
                     }
                     return result;
                 }

@@ -20,7 +20,6 @@ namespace ReaderAPI.Protocol.LRP
         public ReadTag(ReadTagParameter param)
         {
             readParam = param;
-            readParam.MemoryBank = param.MemoryBank;
 
             // The body is three bytes (bank, pointer, length), followed by the access password
             // when one is given.

@@ -49,10 +49,10 @@ namespace ReaderAPI.Protocol.LRP
                 // The word count is half the data length, and an odd trailing byte is dropped.
                 msgBody[index] = (byte)(writeParam.WriteData.Length / 2);
                 index++;
-                int length1 = writeParam.WriteData.Length;
-                if (length1 % 2 == 1)
-                    length1--;
-                Array.Copy(writeParam.WriteData, 0, msgBody, index, length1);
+                int copyLength = writeParam.WriteData.Length;
+                if (copyLength % 2 == 1)
+                    copyLength--;
+                Array.Copy(writeParam.WriteData, 0, msgBody, index, copyLength);
             }
 
             OnExecuting += new EventHandler(WriteTag_OnExecuting);
@@ -100,8 +100,8 @@ namespace ReaderAPI.Protocol.LRP
 
                         //20131010 EPC匹配指令修改
                         Array.Copy(writeParam.SelectTagParameter, 4, epc, 0, epc.Length);
-                        EpcMatchConfig msg1 = new EpcMatchConfig(0x00, epc);
-                        if (reader.Send(msg1))
+                        EpcMatchConfig matchConfig = new EpcMatchConfig(0x00, epc);
+                        if (reader.Send(matchConfig))
                         {
                             //执行 EPC 匹配 询值
                             EpcMatchQuery matchQuery = new EpcMatchQuery();

@@ -187,7 +187,7 @@ namespace ReaderAPI.Protocol.LRP
             if (msg is ReadTag)
             {
                 ReadTag rd = (ReadTag)msg;
-                bool sss;
+                bool sent;
                 // lockEvent allows only one ReadTag wait at a time, because the notification
                 // handler matches replies to the single info slot.
                 lock (lockEvent)
@@ -199,17 +199,17 @@ namespace ReaderAPI.Protocol.LRP
                         info.msg = rd;
                         info.ev = new AutoResetEvent(false);
                     }
-                    sss = base.Send(msg);
+                    sent = base.Send(msg);
                     // The return value reflects only whether the frame was sent; a timeout
                     // here is not reported as a failure.
-                    if (sss)
+                    if (sent)
                         info.ev.WaitOne(msg.Timeout, true);
                     lock (lockinfo)
                     {
                         info = null;
                     }
                 }
-                return sss;
+                return sent;
             }
             else
                 return base.Send(msg);
@@ -676,8 +676,7 @@ namespace ReaderAPI.Protocol.LRP
             // their present power. Dictionary order follows insertion order here (keys 1..N) as
             // long as no keys were removed, and PowerConfig receives the powers in that order. A
             // key outside the current list is appended at the end.
-            Dictionary<byte, byte> pl = new Dictionary<byte, byte>();
-            pl = GetPowerList(out errStr);
+            Dictionary<byte, byte> pl = GetPowerList(out errStr);
             foreach (byte key in powerList.Keys)
             {
                 pl[key] = powerList[key];
@@ -960,8 +959,8 @@ namespace ReaderAPI.Protocol.LRP
             errStr = "";
             RfidCapabilityQueryResponse ret = new RfidCapabilityQueryResponse();
             PowerQuery8Ant q1 = new PowerQuery8Ant();
-            var flag = Send(q1);
-            if (flag)
+            var sent = Send(q1);
+            if (sent)
             {
                 var cnt = q1.ReceivedMessage.Power.Length;
                 var isR2000 = cnt == 1 || cnt == 8;
@@ -1140,26 +1139,26 @@ namespace ReaderAPI.Protocol.LRP
                     EndCh = freqParam.FrequencyList[i];
             }
             // A band not listed here is sent as band 0x01 without the FCC offset.
-            byte bd = 0x01;
+            byte band = 0x01;
             switch (freqParam.FrequencyBand)
             {
                 case FrequencyArea.FCC:
-                    bd = 0x01;
+                    band = 0x01;
                     StartCh += 7;
                     EndCh += 7;
                     break;
                 case FrequencyArea.ETSI:
-                    bd = 0x02;
+                    band = 0x02;
                     break;
                 case FrequencyArea.CN1:
-                    bd = 0x03;
+                    band = 0x03;
                     StartCh += 43;
                     EndCh += 43;
                     break;
                 default:
                     break;
             }
-            FrequencyConfig cfg = new FrequencyConfig(bd, StartCh, EndCh);
+            FrequencyConfig cfg = new FrequencyConfig(band, StartCh, EndCh);
             if (!Send(cfg))
             {
                 errStr = cfg.ErrInfo;
@@ -1299,7 +1298,7 @@ namespace ReaderAPI.Protocol.LRP
             public volatile int readCount = 0;
         }
 
-        #region 不支持或补齐的IReader成员
+        #region 不支持的IReader成员
 
         public ReaderInfo FirmwareVersionQuery(out string errStr)
         {

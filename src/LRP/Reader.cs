@@ -394,7 +394,7 @@ namespace ReaderAPI.Protocol.LRP
             try
             {
                 uint antenna = Convert.ToUInt32(obj);
-                bool maERPG = false;
+                bool hasGroup1Antenna = false;
                 List<byte> maLst = new List<byte>();
                 // Mask bits 0-7 are the antennas of group 0 and bits 8-15 those of group 1. For
                 // example, mask 0x0101 gives the list {0, 8}.
@@ -406,14 +406,14 @@ namespace ReaderAPI.Protocol.LRP
                 if ((antenna & 0x00000020) != 0) maLst.Add(5);
                 if ((antenna & 0x00000040) != 0) maLst.Add(6);
                 if ((antenna & 0x00000080) != 0) maLst.Add(7);
-                if ((antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-                if ((antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-                if ((antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-                if ((antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-                if ((antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-                if ((antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-                if ((antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-                if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+                if ((antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+                if ((antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+                if ((antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+                if ((antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+                if ((antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+                if ((antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+                if ((antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+                if ((antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
                 string errStr = "";
                 int i = 0;
                 // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
@@ -425,7 +425,7 @@ namespace ReaderAPI.Protocol.LRP
                 {
                     // Group 1 is selected only for antennas 8-15. The switch is skipped when the
                     // cached group already matches.
-                    if (addr >= 8 && maERPG && group != 1)
+                    if (addr >= 8 && hasGroup1Antenna && group != 1)
                     {
                         SwitchModuleGroup(1, out errStr);
                     }
@@ -493,7 +493,7 @@ namespace ReaderAPI.Protocol.LRP
         private void scanTid(object obj)
         {
             uint antenna = Convert.ToUInt32(obj);
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((antenna & 0x00000001) != 0) maLst.Add(0);
             if ((antenna & 0x00000002) != 0) maLst.Add(1);
@@ -503,14 +503,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((antenna & 0x00000020) != 0) maLst.Add(5);
             if ((antenna & 0x00000040) != 0) maLst.Add(6);
             if ((antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             string errStr = "";
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
@@ -520,7 +520,7 @@ namespace ReaderAPI.Protocol.LRP
             byte addr = maLst[i];
             do
             {
-                if (addr >= 8 && maERPG && group != 1)
+                if (addr >= 8 && hasGroup1Antenna && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
                 }
@@ -577,7 +577,7 @@ namespace ReaderAPI.Protocol.LRP
         private void scanUserData(object obj)
         {
             uint antenna = Convert.ToUInt32(obj);
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((antenna & 0x00000001) != 0) maLst.Add(0);
             if ((antenna & 0x00000002) != 0) maLst.Add(1);
@@ -587,14 +587,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((antenna & 0x00000020) != 0) maLst.Add(5);
             if ((antenna & 0x00000040) != 0) maLst.Add(6);
             if ((antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             string errStr = "";
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
@@ -604,7 +604,7 @@ namespace ReaderAPI.Protocol.LRP
             byte addr = maLst[i];
             do
             {
-                if (addr >= 8 && maERPG && group != 1)
+                if (addr >= 8 && hasGroup1Antenna && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
                 }
@@ -734,7 +734,7 @@ namespace ReaderAPI.Protocol.LRP
         {
             string errStr = "";
             ScanTagParameter param = (ScanTagParameter)obj;
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((param.Antenna & 0x00000001) != 0) maLst.Add(0);
             if ((param.Antenna & 0x00000002) != 0) maLst.Add(1);
@@ -744,14 +744,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((param.Antenna & 0x00000020) != 0) maLst.Add(5);
             if ((param.Antenna & 0x00000040) != 0) maLst.Add(6);
             if ((param.Antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((param.Antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((param.Antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((param.Antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((param.Antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((param.Antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((param.Antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((param.Antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((param.Antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((param.Antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((param.Antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((param.Antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((param.Antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((param.Antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((param.Antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((param.Antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((param.Antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止 (模式 1 一条快速盘存即为一轮), 循环时直到 Stop
             bool oneRound = isStop;
@@ -770,7 +770,7 @@ namespace ReaderAPI.Protocol.LRP
                     fi.IsReturn = false;
                     // When group-1 antennas are selected, both groups are inventoried once and the
                     // loop exits regardless of isLoop.
-                    if (maERPG)
+                    if (hasGroup1Antenna)
                     {
                         if ((param.Antenna & 0x00ff) != 0)
                         {
@@ -801,7 +801,7 @@ namespace ReaderAPI.Protocol.LRP
                     // Cleared before each antenna so the wait below only sees the end frame of
                     // this round.
                     inventoryEnd = false;
-                    if (addr >= 8 && maERPG && group != 1)
+                    if (addr >= 8 && hasGroup1Antenna && group != 1)
                     {
                         SwitchModuleGroup(1, out errStr);
                         Thread.Sleep(50);
@@ -856,7 +856,7 @@ namespace ReaderAPI.Protocol.LRP
         {
             string errStr = "";
             ScanTagParameter param = (ScanTagParameter)obj;
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((param.Antenna & 0x00000001) != 0) maLst.Add(0);
             if ((param.Antenna & 0x00000002) != 0) maLst.Add(1);
@@ -866,14 +866,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((param.Antenna & 0x00000020) != 0) maLst.Add(5);
             if ((param.Antenna & 0x00000040) != 0) maLst.Add(6);
             if ((param.Antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((param.Antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((param.Antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((param.Antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((param.Antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((param.Antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((param.Antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((param.Antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((param.Antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((param.Antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((param.Antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((param.Antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((param.Antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((param.Antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((param.Antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((param.Antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((param.Antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             int i = 0;
             byte addr = maLst[i];
             do
@@ -881,7 +881,7 @@ namespace ReaderAPI.Protocol.LRP
                 int t = 0;
                 if (isStop) return;
                 inventoryEnd = false;
-                if (addr >= 8 && maERPG && group != 1)
+                if (addr >= 8 && hasGroup1Antenna && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
                     Thread.Sleep(50);

@@ -109,7 +109,7 @@ namespace ReaderAPI.Protocol.LRP
 
         public string GetMessageType()
         {
-             return this.GetType().ToString();
+            return this.GetType().ToString();
         }
 
         public string ToXml()

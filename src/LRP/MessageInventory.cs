@@ -485,16 +485,16 @@ namespace ReaderAPI.Protocol.LRP{
             }
 
 
-            msgBody[2 * (8)] = 0x00;
-            msgBody[2 * (8) + 1] = 0x00;
-            msgBody[2 * (9)] = 0x00;
-            msgBody[2*(9)+1] = 0x00;
+            msgBody[2 * 8] = 0x00;
+            msgBody[2 * 8 + 1] = 0x00;
+            msgBody[2 * 9] = 0x00;
+            msgBody[2 * 9 + 1] = 0x00;
 
             // Select Ref
-            msgBody[2 * (10)] = 0x00;
-            msgBody[2 * (10) + 1] = 0x00;
-            msgBody[2 * (11)] = 0x00;
-            msgBody[2 * (11) + 1] = 0x00;
+            msgBody[2 * 10] = 0x00;
+            msgBody[2 * 10 + 1] = 0x00;
+            msgBody[2 * 11] = 0x00;
+            msgBody[2 * 11 + 1] = 0x00;
 
             // These writes come after the zeroing of indexes 20 to 23, so Session and Target are
             // the values that stay in bytes 22 and 23.

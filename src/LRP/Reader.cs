@@ -359,7 +359,7 @@ namespace ReaderAPI.Protocol.LRP
 
         /// <summary>
         /// This flag is shared by every scan thread. Stop sets it, and each start method sets it to
-        /// !isLoop, so a non-loop scan runs one antenna step and then exits after the loop check.
+        /// !isLoop, so a non-loop scan stops after one round over the antennas of its mask.
         /// </summary>
         private volatile bool isStop = false;
         public bool ScanEPC(uint antenna, bool isLoop, out string errStr)

@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using ReaderAPI.Core;
 
-namespace ReaderAPI.Protocol.LRP{
+namespace ReaderAPI.Protocol.LRP
+{
     using EntityClass;
     /// <summary>
     /// Trigger RFID to query one chip
@@ -28,10 +29,12 @@ namespace ReaderAPI.Protocol.LRP{
         /// <summary>
         /// Get RFID Chip Message
         /// </summary>
-        public ReceivedInfo ReceivedMessage{
-            get{
-                byte[] Data=Decode.getRxMessageData(rxData);
-                if(Data==null)
+        public ReceivedInfo ReceivedMessage
+        {
+            get
+            {
+                byte[] Data = Decode.getRxMessageData(rxData);
+                if (Data == null)
                     return null;
                 return new ReceivedInfo(Data);
             }
@@ -42,8 +45,8 @@ namespace ReaderAPI.Protocol.LRP{
         /// </summary>
         public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo
         {
-            public ReceivedInfo( byte[] buff )
-                : base( buff ) 
+            public ReceivedInfo(byte[] buff)
+                : base(buff)
             {
             }
 

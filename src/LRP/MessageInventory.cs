@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using ReaderAPI.Core;
 
-namespace ReaderAPI.Protocol.LRP{
+namespace ReaderAPI.Protocol.LRP
+{
     using EntityClass;
     /// <summary>
     /// Trigger RFID to query one chip
@@ -28,10 +29,12 @@ namespace ReaderAPI.Protocol.LRP{
         /// <summary>
         /// Get RFID Chip Message
         /// </summary>
-        public ReceivedInfo ReceivedMessage{
-            get{
-                byte[] Data=Decode.getRxMessageData(rxData);
-                if(Data==null)
+        public ReceivedInfo ReceivedMessage
+        {
+            get
+            {
+                byte[] Data = Decode.getRxMessageData(rxData);
+                if (Data == null)
                     return null;
                 return new ReceivedInfo(Data);
             }
@@ -42,8 +45,8 @@ namespace ReaderAPI.Protocol.LRP{
         /// </summary>
         public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo
         {
-            public ReceivedInfo( byte[] buff )
-                : base( buff ) 
+            public ReceivedInfo(byte[] buff)
+                : base(buff)
             {
             }
 
@@ -195,7 +198,7 @@ namespace ReaderAPI.Protocol.LRP{
                     {
                         // The EPC length comes from byte 1: (byte1 / 8) * 2. Example: 0x30 gives
                         // 12 bytes.
-                        int length = (int)((buff[1] / 8) * 2);
+                        int length = (buff[1] / 8) * 2;
                         data = new byte[length];
                         Array.Copy(buff, 3, data, 0, length);
                     }
@@ -221,7 +224,7 @@ namespace ReaderAPI.Protocol.LRP{
 
                     if (buff.Length == 7)
                     {
-                        result = (UInt16)((buff[1] << 8) + buff[2]);
+                        result = (buff[1] << 8) + buff[2];
                     }
                     return result;
                 }
@@ -485,16 +488,16 @@ namespace ReaderAPI.Protocol.LRP{
             }
 
 
-            msgBody[2 * (8)] = 0x00;
-            msgBody[2 * (8) + 1] = 0x00;
-            msgBody[2 * (9)] = 0x00;
-            msgBody[2*(9)+1] = 0x00;
+            msgBody[2 * 8] = 0x00;
+            msgBody[2 * 8 + 1] = 0x00;
+            msgBody[2 * 9] = 0x00;
+            msgBody[2 * 9 + 1] = 0x00;
 
             // Select Ref
-            msgBody[2 * (10)] = 0x00;
-            msgBody[2 * (10) + 1] = 0x00;
-            msgBody[2 * (11)] = 0x00;
-            msgBody[2 * (11) + 1] = 0x00;
+            msgBody[2 * 10] = 0x00;
+            msgBody[2 * 10 + 1] = 0x00;
+            msgBody[2 * 11] = 0x00;
+            msgBody[2 * 11 + 1] = 0x00;
 
             // These writes come after the zeroing of indexes 20 to 23, so Session and Target are
             // the values that stay in bytes 22 and 23.

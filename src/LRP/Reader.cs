@@ -187,7 +187,7 @@ namespace ReaderAPI.Protocol.LRP
             if (msg is ReadTag)
             {
                 ReadTag rd = (ReadTag)msg;
-                bool sss;
+                bool sent;
                 // lockEvent allows only one ReadTag wait at a time, because the notification
                 // handler matches replies to the single info slot.
                 lock (lockEvent)
@@ -199,17 +199,17 @@ namespace ReaderAPI.Protocol.LRP
                         info.msg = rd;
                         info.ev = new AutoResetEvent(false);
                     }
-                    sss = base.Send(msg);
+                    sent = base.Send(msg);
                     // The return value reflects only whether the frame was sent; a timeout
                     // here is not reported as a failure.
-                    if (sss)
+                    if (sent)
                         info.ev.WaitOne(msg.Timeout, true);
                     lock (lockinfo)
                     {
                         info = null;
                     }
                 }
-                return sss;
+                return sent;
             }
             else
                 return base.Send(msg);
@@ -359,7 +359,7 @@ namespace ReaderAPI.Protocol.LRP
 
         /// <summary>
         /// This flag is shared by every scan thread. Stop sets it, and each start method sets it to
-        /// !isLoop, so a non-loop scan runs one antenna step and then exits after the loop check.
+        /// !isLoop, so a non-loop scan stops after one round over the antennas of its mask.
         /// </summary>
         private volatile bool isStop = false;
         public bool ScanEPC(uint antenna, bool isLoop, out string errStr)
@@ -394,7 +394,7 @@ namespace ReaderAPI.Protocol.LRP
             try
             {
                 uint antenna = Convert.ToUInt32(obj);
-                bool maERPG = false;
+                bool hasGroup1Antenna = false;
                 List<byte> maLst = new List<byte>();
                 // Mask bits 0-7 are the antennas of group 0 and bits 8-15 those of group 1. For
                 // example, mask 0x0101 gives the list {0, 8}.
@@ -406,14 +406,14 @@ namespace ReaderAPI.Protocol.LRP
                 if ((antenna & 0x00000020) != 0) maLst.Add(5);
                 if ((antenna & 0x00000040) != 0) maLst.Add(6);
                 if ((antenna & 0x00000080) != 0) maLst.Add(7);
-                if ((antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-                if ((antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-                if ((antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-                if ((antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-                if ((antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-                if ((antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-                if ((antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-                if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+                if ((antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+                if ((antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+                if ((antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+                if ((antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+                if ((antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+                if ((antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+                if ((antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+                if ((antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
                 string errStr = "";
                 int i = 0;
                 // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
@@ -425,7 +425,7 @@ namespace ReaderAPI.Protocol.LRP
                 {
                     // Group 1 is selected only for antennas 8-15. The switch is skipped when the
                     // cached group already matches.
-                    if (addr >= 8 && maERPG && group != 1)
+                    if (addr >= 8 && hasGroup1Antenna && group != 1)
                     {
                         SwitchModuleGroup(1, out errStr);
                     }
@@ -493,7 +493,7 @@ namespace ReaderAPI.Protocol.LRP
         private void scanTid(object obj)
         {
             uint antenna = Convert.ToUInt32(obj);
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((antenna & 0x00000001) != 0) maLst.Add(0);
             if ((antenna & 0x00000002) != 0) maLst.Add(1);
@@ -503,14 +503,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((antenna & 0x00000020) != 0) maLst.Add(5);
             if ((antenna & 0x00000040) != 0) maLst.Add(6);
             if ((antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             string errStr = "";
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
@@ -520,7 +520,7 @@ namespace ReaderAPI.Protocol.LRP
             byte addr = maLst[i];
             do
             {
-                if (addr >= 8 && maERPG && group != 1)
+                if (addr >= 8 && hasGroup1Antenna && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
                 }
@@ -577,7 +577,7 @@ namespace ReaderAPI.Protocol.LRP
         private void scanUserData(object obj)
         {
             uint antenna = Convert.ToUInt32(obj);
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((antenna & 0x00000001) != 0) maLst.Add(0);
             if ((antenna & 0x00000002) != 0) maLst.Add(1);
@@ -587,14 +587,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((antenna & 0x00000020) != 0) maLst.Add(5);
             if ((antenna & 0x00000040) != 0) maLst.Add(6);
             if ((antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             string errStr = "";
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止, 循环时直到 Stop
@@ -604,7 +604,7 @@ namespace ReaderAPI.Protocol.LRP
             byte addr = maLst[i];
             do
             {
-                if (addr >= 8 && maERPG && group != 1)
+                if (addr >= 8 && hasGroup1Antenna && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
                 }
@@ -676,8 +676,7 @@ namespace ReaderAPI.Protocol.LRP
             // their present power. Dictionary order follows insertion order here (keys 1..N) as
             // long as no keys were removed, and PowerConfig receives the powers in that order. A
             // key outside the current list is appended at the end.
-            Dictionary<byte, byte> pl = new Dictionary<byte, byte>();
-            pl = GetPowerList(out errStr);
+            Dictionary<byte, byte> pl = GetPowerList(out errStr);
             foreach (byte key in powerList.Keys)
             {
                 pl[key] = powerList[key];
@@ -735,7 +734,7 @@ namespace ReaderAPI.Protocol.LRP
         {
             string errStr = "";
             ScanTagParameter param = (ScanTagParameter)obj;
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((param.Antenna & 0x00000001) != 0) maLst.Add(0);
             if ((param.Antenna & 0x00000002) != 0) maLst.Add(1);
@@ -745,14 +744,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((param.Antenna & 0x00000020) != 0) maLst.Add(5);
             if ((param.Antenna & 0x00000040) != 0) maLst.Add(6);
             if ((param.Antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((param.Antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((param.Antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((param.Antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((param.Antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((param.Antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((param.Antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((param.Antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((param.Antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((param.Antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((param.Antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((param.Antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((param.Antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((param.Antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((param.Antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((param.Antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((param.Antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             int i = 0;
             // 不循环 (isLoop 为 false) 时走完掩码中的天线一轮即止 (模式 1 一条快速盘存即为一轮), 循环时直到 Stop
             bool oneRound = isStop;
@@ -771,7 +770,7 @@ namespace ReaderAPI.Protocol.LRP
                     fi.IsReturn = false;
                     // When group-1 antennas are selected, both groups are inventoried once and the
                     // loop exits regardless of isLoop.
-                    if (maERPG)
+                    if (hasGroup1Antenna)
                     {
                         if ((param.Antenna & 0x00ff) != 0)
                         {
@@ -802,7 +801,7 @@ namespace ReaderAPI.Protocol.LRP
                     // Cleared before each antenna so the wait below only sees the end frame of
                     // this round.
                     inventoryEnd = false;
-                    if (addr >= 8 && maERPG && group != 1)
+                    if (addr >= 8 && hasGroup1Antenna && group != 1)
                     {
                         SwitchModuleGroup(1, out errStr);
                         Thread.Sleep(50);
@@ -857,7 +856,7 @@ namespace ReaderAPI.Protocol.LRP
         {
             string errStr = "";
             ScanTagParameter param = (ScanTagParameter)obj;
-            bool maERPG = false;
+            bool hasGroup1Antenna = false;
             List<byte> maLst = new List<byte>();
             if ((param.Antenna & 0x00000001) != 0) maLst.Add(0);
             if ((param.Antenna & 0x00000002) != 0) maLst.Add(1);
@@ -867,14 +866,14 @@ namespace ReaderAPI.Protocol.LRP
             if ((param.Antenna & 0x00000020) != 0) maLst.Add(5);
             if ((param.Antenna & 0x00000040) != 0) maLst.Add(6);
             if ((param.Antenna & 0x00000080) != 0) maLst.Add(7);
-            if ((param.Antenna & 0x00000100) != 0) { maERPG = true; maLst.Add(8); }
-            if ((param.Antenna & 0x00000200) != 0) { maERPG = true; maLst.Add(9); }
-            if ((param.Antenna & 0x00000400) != 0) { maERPG = true; maLst.Add(10); }
-            if ((param.Antenna & 0x00000800) != 0) { maERPG = true; maLst.Add(11); }
-            if ((param.Antenna & 0x00001000) != 0) { maERPG = true; maLst.Add(12); }
-            if ((param.Antenna & 0x00002000) != 0) { maERPG = true; maLst.Add(13); }
-            if ((param.Antenna & 0x00004000) != 0) { maERPG = true; maLst.Add(14); }
-            if ((param.Antenna & 0x00008000) != 0) { maERPG = true; maLst.Add(15); }
+            if ((param.Antenna & 0x00000100) != 0) { hasGroup1Antenna = true; maLst.Add(8); }
+            if ((param.Antenna & 0x00000200) != 0) { hasGroup1Antenna = true; maLst.Add(9); }
+            if ((param.Antenna & 0x00000400) != 0) { hasGroup1Antenna = true; maLst.Add(10); }
+            if ((param.Antenna & 0x00000800) != 0) { hasGroup1Antenna = true; maLst.Add(11); }
+            if ((param.Antenna & 0x00001000) != 0) { hasGroup1Antenna = true; maLst.Add(12); }
+            if ((param.Antenna & 0x00002000) != 0) { hasGroup1Antenna = true; maLst.Add(13); }
+            if ((param.Antenna & 0x00004000) != 0) { hasGroup1Antenna = true; maLst.Add(14); }
+            if ((param.Antenna & 0x00008000) != 0) { hasGroup1Antenna = true; maLst.Add(15); }
             int i = 0;
             byte addr = maLst[i];
             do
@@ -882,7 +881,7 @@ namespace ReaderAPI.Protocol.LRP
                 int t = 0;
                 if (isStop) return;
                 inventoryEnd = false;
-                if (addr >= 8 && maERPG && group != 1)
+                if (addr >= 8 && hasGroup1Antenna && group != 1)
                 {
                     SwitchModuleGroup(1, out errStr);
                     Thread.Sleep(50);
@@ -960,8 +959,8 @@ namespace ReaderAPI.Protocol.LRP
             errStr = "";
             RfidCapabilityQueryResponse ret = new RfidCapabilityQueryResponse();
             PowerQuery8Ant q1 = new PowerQuery8Ant();
-            var flag = Send(q1);
-            if (flag)
+            var sent = Send(q1);
+            if (sent)
             {
                 var cnt = q1.ReceivedMessage.Power.Length;
                 var isR2000 = cnt == 1 || cnt == 8;
@@ -1140,26 +1139,26 @@ namespace ReaderAPI.Protocol.LRP
                     EndCh = freqParam.FrequencyList[i];
             }
             // A band not listed here is sent as band 0x01 without the FCC offset.
-            byte bd = 0x01;
+            byte band = 0x01;
             switch (freqParam.FrequencyBand)
             {
                 case FrequencyArea.FCC:
-                    bd = 0x01;
+                    band = 0x01;
                     StartCh += 7;
                     EndCh += 7;
                     break;
                 case FrequencyArea.ETSI:
-                    bd = 0x02;
+                    band = 0x02;
                     break;
                 case FrequencyArea.CN1:
-                    bd = 0x03;
+                    band = 0x03;
                     StartCh += 43;
                     EndCh += 43;
                     break;
                 default:
                     break;
             }
-            FrequencyConfig cfg = new FrequencyConfig(bd, StartCh, EndCh);
+            FrequencyConfig cfg = new FrequencyConfig(band, StartCh, EndCh);
             if (!Send(cfg))
             {
                 errStr = cfg.ErrInfo;
@@ -1299,7 +1298,7 @@ namespace ReaderAPI.Protocol.LRP
             public volatile int readCount = 0;
         }
 
-        #region 不支持或补齐的IReader成员
+        #region 不支持的IReader成员
 
         public ReaderInfo FirmwareVersionQuery(out string errStr)
         {

@@ -3,7 +3,7 @@ using ReaderAPI.EntityClass;
 namespace ReaderAPI.Protocol.DORMEZO
 {
     /// <summary>
-    /// Reader 的另一部分: DORMEZO 协议不支持或另行补齐的 IReader 成员
+    /// Reader 的另一部分: 查询固件版本、设置频段, 以及 DORMEZO 协议不支持的其余 IReader 成员
     /// </summary>
     internal partial class Reader
     {

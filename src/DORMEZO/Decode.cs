@@ -64,7 +64,7 @@ namespace ReaderAPI.Protocol.DORMEZO
             recvbuff = null;
 
             int i = 0;
-            int temp = 0;
+            int frameLength = 0;
             int lastBegin = 0;
             while (i < m_buff.Length - 1)
             {
@@ -74,7 +74,7 @@ namespace ReaderAPI.Protocol.DORMEZO
                     // tail from this sync pair on is carried over.
                     if (i < m_buff.Length - 8)
                     {
-                        temp = (m_buff[i + 2] << 8) + m_buff[i + 3];
+                        frameLength = (m_buff[i + 2] << 8) + m_buff[i + 3];
                     }
                     else
                     {
@@ -82,20 +82,20 @@ namespace ReaderAPI.Protocol.DORMEZO
                         Array.Copy(m_buff, i, recvbuff, 0, recvbuff.Length);
                         if (i != lastBegin)
                         {
-                            byte[] temp2 = new byte[i - lastBegin];
-                            Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
-                            Log.Debug("丢失的数据2：" + Util.ConvertByteArrayToHexString(temp2));
+                            byte[] dropped = new byte[i - lastBegin];
+                            Array.Copy(m_buff, lastBegin, dropped, 0, dropped.Length);
+                            Log.Debug("丢失的数据2：" + Util.ConvertByteArrayToHexString(dropped));
                         }
                         return;
                     }
                     //判断最大011B
-                    if (temp > 500 || temp <= 8)
+                    if (frameLength > 500 || frameLength <= 8)
                     {
                         i++;
                     }
-                    else if (temp <= m_buff.Length - i)
+                    else if (frameLength <= m_buff.Length - i)
                     {
-                        byte[] m_msgs = new byte[temp];
+                        byte[] m_msgs = new byte[frameLength];
                         Array.Copy(m_buff, i, m_msgs, 0, m_msgs.Length);
                         if (Common.ValidateMessage(m_msgs))
                         {
@@ -105,29 +105,29 @@ namespace ReaderAPI.Protocol.DORMEZO
                         }
                         else
                         {
-                            bool b = false;
+                            bool resynced = false;
                             // On a bad checksum, scanning restarts at the next sync pair inside
                             // the rejected span (an 0xA5 that is the buffer's last byte counts, as
                             // its 0x5A may come with the next read); if none is found, the whole
                             // span is dropped and skipped.
-                            for (int k = i + 1; k < temp + i; k++)
+                            for (int k = i + 1; k < frameLength + i; k++)
                             {
                                 if (m_buff[k] == 0xA5 && (k + 1 == m_buff.Length || m_buff[k + 1] == 0x5A))
                                 {
-                                    b = true;
-                                    byte[] temp2 = new byte[k - lastBegin];
-                                    Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
-                                    Log.Debug("丢失的数据3：" + Util.ConvertByteArrayToHexString(temp2));
+                                    resynced = true;
+                                    byte[] dropped = new byte[k - lastBegin];
+                                    Array.Copy(m_buff, lastBegin, dropped, 0, dropped.Length);
+                                    Log.Debug("丢失的数据3：" + Util.ConvertByteArrayToHexString(dropped));
                                     i = k; lastBegin = k;
                                     break;
                                 }
                             }
-                            if (!b)
+                            if (!resynced)
                             {
-                                byte[] temp2 = new byte[m_buff.Length - lastBegin];
-                                Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
-                                Log.Debug("丢失的数据4：" + Util.ConvertByteArrayToHexString(temp2));
-                                lastBegin = i = temp + i;
+                                byte[] dropped = new byte[m_buff.Length - lastBegin];
+                                Array.Copy(m_buff, lastBegin, dropped, 0, dropped.Length);
+                                Log.Debug("丢失的数据4：" + Util.ConvertByteArrayToHexString(dropped));
+                                lastBegin = i = frameLength + i;
                             }
                         }
                     }
@@ -138,40 +138,40 @@ namespace ReaderAPI.Protocol.DORMEZO
                         // An incomplete frame normally waits for more data. When a long length is
                         // claimed and more than 10 bytes are buffered, a later complete frame is
                         // looked for so that a corrupt length field cannot stall the stream.
-                        if (temp > 50 && recvbuff.Length > 10)
+                        if (frameLength > 50 && recvbuff.Length > 10)
                         {
-                            bool b = false;
+                            bool resynced = false;
                             for (int j = 1; j < recvbuff.Length - 1; j++)
                             {
                                 if (recvbuff[j] == 0xA5 && recvbuff[j + 1] == 0x5A)
                                 {
-                                    int temp1 = 0;
+                                    int candidateLength = 0;
                                     if (j <= recvbuff.Length - 8)
                                     {
-                                        temp1 = (recvbuff[j + 2] << 8) + recvbuff[j + 3];
+                                        candidateLength = (recvbuff[j + 2] << 8) + recvbuff[j + 3];
                                     }
-                                    // When j is within the last 8 bytes temp1 stays 0, and the
-                                    // zero-length candidate then fails validation.
-                                    if (temp1 <= recvbuff.Length - j)
+                                    // When j is within the last 8 bytes candidateLength stays 0,
+                                    // and the zero-length candidate then fails validation.
+                                    if (candidateLength <= recvbuff.Length - j)
                                     {
-                                        byte[] m_msgs = new byte[temp1];
+                                        byte[] m_msgs = new byte[candidateLength];
                                         Array.Copy(recvbuff, j, m_msgs, 0, m_msgs.Length);
                                         if (Common.ValidateMessage(m_msgs))
                                         {
                                             msgAry.Add(m_msgs);
                                             i = i + j + m_msgs.Length;
                                             lastBegin = i;
-                                            byte[] temp2 = new byte[j];
-                                            Array.Copy(recvbuff, 0, temp2, 0, temp2.Length);
-                                            Log.Debug("丢失的数据5：" + Util.ConvertByteArrayToHexString(temp2));
-                                            b = true;
+                                            byte[] dropped = new byte[j];
+                                            Array.Copy(recvbuff, 0, dropped, 0, dropped.Length);
+                                            Log.Debug("丢失的数据5：" + Util.ConvertByteArrayToHexString(dropped));
+                                            resynced = true;
                                             recvbuff = null;
                                             break;
                                         }
                                     }
                                 }
                             }
-                            if (b)
+                            if (resynced)
                             {
                                 // After recovering a frame the carry buffer is emptied and parsing
                                 // continues from just after it.
@@ -187,9 +187,9 @@ namespace ReaderAPI.Protocol.DORMEZO
                     // good frame is discarded and only logged.
                     if (i == m_buff.Length - 1)
                     {
-                        byte[] temp2 = new byte[m_buff.Length - lastBegin];
-                        Array.Copy(m_buff, lastBegin, temp2, 0, temp2.Length);
-                        Log.Debug("丢失的数据1：" + Util.ConvertByteArrayToHexString(temp2));
+                        byte[] dropped = new byte[m_buff.Length - lastBegin];
+                        Array.Copy(m_buff, lastBegin, dropped, 0, dropped.Length);
+                        Log.Debug("丢失的数据1：" + Util.ConvertByteArrayToHexString(dropped));
                     }
                     i++;
                 }

@@ -43,7 +43,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
                     bool ret = false;
                     // An empty reply gives false, so it reads as Failed and not as an exception.
                     if(buff.Length >= 1)
-                        ret = buff[0] == 0x01 ? true : false;
+                        ret = buff[0] == 0x01;
                     return ret;
                 }
             }

@@ -24,7 +24,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
                 get {
                     bool ret = false;
                     if(buff.Length >= 1)
-                        ret = (buff[0] == 0x01) ? true : false;
+                        ret = buff[0] == 0x01;
                     return ret;
                 }
             }
@@ -37,7 +37,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
                 get {
                     bool ret = false;
                     if(buff.Length >= 2)
-                        ret = (buff[1] == 0x01) ? true : false;
+                        ret = buff[1] == 0x01;
                     return ret;
                 }
             }

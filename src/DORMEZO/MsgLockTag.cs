@@ -110,7 +110,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
                 get {
                     bool ret = false;
                     if(buff.Length >= 1)
-                        ret = (buff[0] == 0x01) ? true : false;
+                        ret = buff[0] == 0x01;
                     return ret;
                 }
             }

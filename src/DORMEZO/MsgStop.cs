@@ -40,7 +40,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
                     // Only the first byte is checked, and only 0x01 counts as success; any other
                     // value maps to Failed.
                     if(buff.Length >= 1)
-                        ret = buff[0] == 0x01 ? true : false;
+                        ret = buff[0] == 0x01;
                     return ret;
                 }
             }

@@ -655,7 +655,7 @@ namespace ReaderAPI.Protocol.DORMEZO
             foreach (byte key in gpoLevel.Keys)
             {
                 // Only a value of exactly 1 drives the output high. Any other value drives it low.
-                level.Add(key, gpoLevel[key] == 1 ? true : false);
+                level.Add(key, gpoLevel[key] == 1);
             }
             MsgGpioConfig msgG = new MsgGpioConfig(level);
             if (!Send(msgG))

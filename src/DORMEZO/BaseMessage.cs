@@ -143,7 +143,7 @@ namespace ReaderAPI.Protocol.DORMEZO
                 // plus 0D 0A, hence length minus 8; e.g. a 12-byte frame has a 4-byte body at
                 // offset 5 and the checksum at index 9.
                 msgLength = (ushort)((rxData[2] << 8) + rxData[3]);
-                msgType = (byte)(rxData[4]);
+                msgType = rxData[4];
                 msgBody = new byte[msgLength - 8];
                 Array.Copy(rxData, 5, msgBody, 0, msgBody.Length);
                 crc = rxData[rxData.Length - 3];
@@ -269,7 +269,7 @@ namespace ReaderAPI.Protocol.DORMEZO
             {
                 rxData = value;
                 msgLength = (UInt16)((rxData[2] << 8) + rxData[3]);
-                msgType = (byte)(rxData[4]);
+                msgType = rxData[4];
                 msgBody = new byte[msgLength - 8];
                 Array.Copy(rxData, 5, msgBody, 0, msgBody.Length);
                 crc = rxData[rxData.Length - 3];

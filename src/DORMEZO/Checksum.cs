@@ -14,7 +14,6 @@ namespace ReaderAPI.Protocol.DORMEZO
         public static byte ComputeCRC(byte[] data, int len)
         {
             byte crc8 = 0;
-            byte[] check = null;
             int m = 0;
             // The two sync bytes A5 5A are excluded from the XOR, so the checksum covers bytes 2
             // up to len-1.

@@ -32,7 +32,7 @@ namespace ReaderAPI.Protocol.DORMEZO
             msgBody = new byte[bodyLength];
             msgBody[0] = (byte)(isSave ? 1 : 0);
             // The memory bank is sent as its enum value in one byte.
-            msgBody[1] = (byte)((byte)param.MB);
+            msgBody[1] = (byte)param.MB;
             // Ptr and Length are each big-endian. For example, Ptr 32 (0x0020) is sent as 00 20.
             msgBody[2] = (byte)(param.Ptr >> 8);
             msgBody[3] = (byte)(param.Ptr & 0XFF);

@@ -38,9 +38,9 @@ namespace ReaderAPI.Protocol.DORMEZO {
             }
             else {
                 // With no data, a word count of zero is sent.
-                msgBody[location] = (byte)((0 >> 8) & 0xFF);
+                msgBody[location] = 0;
                 location += 1;
-                msgBody[location] = (byte)(0 & 0xFF);
+                msgBody[location] = 0;
                 location += 1;
             }
         }

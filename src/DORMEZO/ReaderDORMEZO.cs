@@ -225,26 +225,26 @@ namespace ReaderAPI.Protocol.DORMEZO
         {
             bool ret = false;
             errStr = "";
-            KillTagParameter Param = new KillTagParameter();
+            KillTagParameter killParam = new KillTagParameter();
             MsgAntennaConfig msgAnt = new MsgAntennaConfig((ushort)(param.Antenna & 0xff), false);
             if (Send(msgAnt))
             {
 
-                Param.KillPassword = param.KillPassword;
+                killParam.KillPassword = param.KillPassword;
                 // SelectTagParameter layout: byte 0 is the memory bank, bytes 1 and 2 are a
                 // big-endian pointer, byte 3 is the length, and the rest is filter data. The array
                 // must hold at least 4 bytes. For example, {1, 0x00, 0x20, 96, ...} gives MB 1,
                 // Ptr 32, Length 96. Without it no filter is sent.
                 if (param.SelectTagParameter != null)
                 {
-                    Param.TagFilterParame = new TagFilterParameter();
-                    Param.TagFilterParame.MB = (MemoryBank)param.SelectTagParameter[0];
-                    Param.TagFilterParame.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
-                    Param.TagFilterParame.Length = param.SelectTagParameter[3];
-                    Param.TagFilterParame.FilterData = new byte[param.SelectTagParameter.Length - 4];
-                    Array.Copy(param.SelectTagParameter, 4, Param.TagFilterParame.FilterData, 0, Param.TagFilterParame.FilterData.Length);
+                    killParam.TagFilterParame = new TagFilterParameter();
+                    killParam.TagFilterParame.MB = (MemoryBank)param.SelectTagParameter[0];
+                    killParam.TagFilterParame.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
+                    killParam.TagFilterParame.Length = param.SelectTagParameter[3];
+                    killParam.TagFilterParame.FilterData = new byte[param.SelectTagParameter.Length - 4];
+                    Array.Copy(param.SelectTagParameter, 4, killParam.TagFilterParame.FilterData, 0, killParam.TagFilterParame.FilterData.Length);
                 }
-                MsgKillTag msgK = new MsgKillTag(Param);
+                MsgKillTag msgK = new MsgKillTag(killParam);
                 ret = Send(msgK);
                 if (!ret)
                 {
@@ -267,21 +267,17 @@ namespace ReaderAPI.Protocol.DORMEZO
             {
                 // The filter here is parsed from SelectTagParameter the same way as in KillTag and
                 // goes into the lock message's select header.
-                TagFilterParameter Param = null;
+                TagFilterParameter filter = null;
                 if (param.SelectTagParameter != null)
                 {
-                    Param = new TagFilterParameter();
-                    Param.MB = (MemoryBank)param.SelectTagParameter[0];
-                    Param.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
-                    Param.Length = param.SelectTagParameter[3];
-                    Param.FilterData = new byte[param.SelectTagParameter.Length - 4];
-                    Array.Copy(param.SelectTagParameter, 4, Param.FilterData, 0, Param.FilterData.Length);
+                    filter = new TagFilterParameter();
+                    filter.MB = (MemoryBank)param.SelectTagParameter[0];
+                    filter.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
+                    filter.Length = param.SelectTagParameter[3];
+                    filter.FilterData = new byte[param.SelectTagParameter.Length - 4];
+                    Array.Copy(param.SelectTagParameter, 4, filter.FilterData, 0, filter.FilterData.Length);
                 }
-                ReaderAPI.EntityClass.LockTagParameter param1 = new ReaderAPI.EntityClass.LockTagParameter();
-                param1.AccessPassword = param.AccessPassword;
-                param1.LockMemory = param.LockMemory;
-                param1.LockType = param.LockType;
-                MsgLockTag msg = new MsgLockTag(param1, Param);
+                MsgLockTag msg = new MsgLockTag(param, filter);
                 ret = Send(msg);
                 if (!ret)
                     errStr = msg.ErrInfo;
@@ -468,16 +464,10 @@ namespace ReaderAPI.Protocol.DORMEZO
         public bool TagInventory(ScanTagParameter param, out string errStr)
         {
             errStr = "";
-            ScanTagParameter Param = new ScanTagParameter();
-            Param.Antenna = param.Antenna;
-            Param.IsLoop = param.IsLoop;
-            Param.TidParameter = param.TidParameter;
-            Param.UserDataParameter = param.UserDataParameter;
-            Param.SelectTagParameter = param.SelectTagParameter;
             bool isTid = false;
             // TID mode is enabled only when TidParameter is non-null and its byte 1 is greater
             // than 0. The array then needs at least 2 elements.
-            if (Param.TidParameter != null && Param.TidParameter[1] > 0)
+            if (param.TidParameter != null && param.TidParameter[1] > 0)
                 isTid = true;
             MsgEpcTidInventoryConfig msgEpcT = new MsgEpcTidInventoryConfig(isTid, false);
             Send(msgEpcT);
@@ -533,15 +523,15 @@ namespace ReaderAPI.Protocol.DORMEZO
             MsgAntennaConfig msgAnt = new MsgAntennaConfig((byte)param.Antenna, false);
             if (Send(msgAnt))
             {
-                TagFilterParameter Param = null;
+                TagFilterParameter filter = null;
                 if (param.SelectTagParameter != null)
                 {
-                    Param = new TagFilterParameter();
-                    Param.MB = (MemoryBank)param.SelectTagParameter[0];
-                    Param.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
-                    Param.Length = param.SelectTagParameter[3];
-                    Param.FilterData = new byte[param.SelectTagParameter.Length - 4];
-                    Array.Copy(param.SelectTagParameter, 4, Param.FilterData, 0, Param.FilterData.Length);
+                    filter = new TagFilterParameter();
+                    filter.MB = (MemoryBank)param.SelectTagParameter[0];
+                    filter.Ptr = (ushort)((param.SelectTagParameter[1] << 8) + param.SelectTagParameter[2]);
+                    filter.Length = param.SelectTagParameter[3];
+                    filter.FilterData = new byte[param.SelectTagParameter.Length - 4];
+                    Array.Copy(param.SelectTagParameter, 4, filter.FilterData, 0, filter.FilterData.Length);
                 }
 
                 ReaderAPI.EntityClass.WriteTagParameter paramW = new ReaderAPI.EntityClass.WriteTagParameter();
@@ -553,7 +543,7 @@ namespace ReaderAPI.Protocol.DORMEZO
                 if (paramW.MemoryBank == MemoryBank.EPCMemory)
                     paramW.MemoryBankPtr += 2;
                 paramW.WriteData = param.WriteData;
-                MsgWriteTag msg = new MsgWriteTag(paramW, Param);
+                MsgWriteTag msg = new MsgWriteTag(paramW, filter);
                 ret = Send(msg);
                 if (!ret)
                     errStr = msg.ErrInfo;

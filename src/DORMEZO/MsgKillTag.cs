@@ -6,11 +6,11 @@ namespace ReaderAPI.Protocol.DORMEZO {
         public MsgKillTag(KillTagParameter param) {
             // 9 bytes is the 4-byte kill password and a 5-byte filter header; the filter data adds
             // to this.
-            int msgLength = 9;
+            int bodyLength = 9;
             if(param.TagFilterParame != null && param.TagFilterParame.FilterData!=null)
-                msgLength += param.TagFilterParame.FilterData.Length;
+                bodyLength += param.TagFilterParame.FilterData.Length;
             int location = 0;
-            msgBody = new byte[msgLength];
+            msgBody = new byte[bodyLength];
 
             // The kill password has to be 4 bytes or the header offsets move.
             Array.Copy(param.KillPassword, 0, msgBody, location, param.KillPassword.Length);

@@ -7,11 +7,11 @@ namespace ReaderAPI.Protocol.DORMEZO {
             // 12 bytes is the password, a 5-byte select header and a 3-byte lock payload; the
             // filter data goes between the select header and the payload. With no filter the
             // select header is 5 zero bytes.
-            int msgLength = 12;
+            int bodyLength = 12;
             if(filter != null && filter.FilterData != null)
-                msgLength += filter.FilterData.Length;
+                bodyLength += filter.FilterData.Length;
             int location = 0;
-            msgBody = new byte[msgLength];
+            msgBody = new byte[bodyLength];
             Array.Copy(param.AccessPassword, 0, msgBody, location, param.AccessPassword.Length);
             location += param.AccessPassword.Length;
 

@@ -15,7 +15,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
             rmb = rtParam.MemoryBank;
             // 14 bytes is the 4-byte password, a 5-byte select header and a 5-byte read spec; the
             // select payload adds to this.
-            int msgLength = 14;
+            int bodyLength = 14;
             byte[] tempSelectParam = null;
             if(null != rtParam.SelectTagParameter) {
                 // The first four select bytes are header fields, and only the rest is payload.
@@ -27,10 +27,10 @@ namespace ReaderAPI.Protocol.DORMEZO {
             }
 
             if(null != tempSelectParam) {
-                msgLength += tempSelectParam.Length;
+                bodyLength += tempSelectParam.Length;
             }
             int location = 0;
-            msgBody = new byte[msgLength];
+            msgBody = new byte[bodyLength];
             // The access password has to be 4 bytes, or the fixed offsets below move and the frame
             // overflows.
             Array.Copy(rtParam.AccessPassword, 0, msgBody, location, rtParam.AccessPassword.Length);

@@ -7,13 +7,13 @@ namespace ReaderAPI.Protocol.DORMEZO {
             // 14 bytes is the password, a 5-byte select header, the bank, a 2-byte pointer and a
             // 2-byte word count; the filter data goes after the select header and the data after
             // the word count. With no filter the select header is 5 zero bytes.
-            int msgLength = 14;
+            int bodyLength = 14;
             if(filter != null && filter.FilterData != null)
-                msgLength += filter.FilterData.Length;
+                bodyLength += filter.FilterData.Length;
             if(param.WriteData != null)
-                msgLength += param.WriteData.Length;
+                bodyLength += param.WriteData.Length;
             int location = 0;
-            msgBody = new byte[msgLength];
+            msgBody = new byte[bodyLength];
             Array.Copy(param.AccessPassword, 0, msgBody, location, param.AccessPassword.Length);
             location += param.AccessPassword.Length;
 

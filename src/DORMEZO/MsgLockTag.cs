@@ -18,7 +18,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
             // The select header is the bank, a 2-byte pointer and a 2-byte length, as in MsgKillTag.
             location = CopyFilter(filter, location);
 
-            int lockLoaction = 0;
+            int lockPayload = 0;
             byte lockParam = 0x00;
             // This is the two-bit action: bit 1 is lock and bit 0 is permalock, so 0x03 is a
             // permanent lock.
@@ -44,25 +44,25 @@ namespace ReaderAPI.Protocol.DORMEZO {
             // its action apply, and a two-bit action field ten bits lower. The kill password uses
             // bits 19-18 for the mask and bits 9-8 for the action.
             case LockMemory.KillPassword:
-                lockLoaction += (3 << 18);
-                lockLoaction += (lockParam << 8);
+                lockPayload += (3 << 18);
+                lockPayload += (lockParam << 8);
                 break;
             case LockMemory.AccessPassword:
-                lockLoaction += (3 << 16);
-                lockLoaction += (lockParam << 6);
+                lockPayload += (3 << 16);
+                lockPayload += (lockParam << 6);
                 break;
             case LockMemory.EPC:
-                lockLoaction += (3 << 14);
-                lockLoaction += (lockParam << 4);
+                lockPayload += (3 << 14);
+                lockPayload += (lockParam << 4);
                 break;
             case LockMemory.TID:
-                lockLoaction += (3 << 12);
-                lockLoaction += (lockParam << 2);
+                lockPayload += (3 << 12);
+                lockPayload += (lockParam << 2);
                 break;
             case LockMemory.User:
-                lockLoaction += (3 << 10);
+                lockPayload += (3 << 10);
                 // For User with Lock the value is 0xC00 + 0x02 = 0x000C02.
-                lockLoaction += (lockParam << 0);
+                lockPayload += (lockParam << 0);
                 break;
             // An unknown area leaves the payload at zero, so nothing is changed.
             default:
@@ -70,11 +70,11 @@ namespace ReaderAPI.Protocol.DORMEZO {
             }
 
             // The 20-bit value is sent as 3 big-endian bytes.
-            msgBody[location] = (byte)((lockLoaction >> 16) & 0xFF);
+            msgBody[location] = (byte)((lockPayload >> 16) & 0xFF);
             location += 1;
-            msgBody[location] = (byte)((lockLoaction >> 8) & 0xFF);
+            msgBody[location] = (byte)((lockPayload >> 8) & 0xFF);
             location += 1;
-            msgBody[location] = (byte)(lockLoaction & 0xFF);
+            msgBody[location] = (byte)(lockPayload & 0xFF);
             location += 1;
         }
 

@@ -257,7 +257,7 @@ namespace ReaderAPI.Protocol.DORMEZO
             {
                 // Notifications use the response ID of the matching entry, while BaseMessage uses
                 // the request ID.
-                msgType=MessageType.msgClass[typeName].ResponeseID;
+                msgType=MessageType.msgClass[typeName].ResponseID;
             }
             
         }

@@ -13,11 +13,11 @@ namespace ReaderAPI.Protocol.DORMEZO {
         public class MsgInfo {
             public string Name;
             public byte RequestID;
-            public byte ResponeseID;
-            public MsgInfo(string Name, byte RequestID, byte ResponeseID) {
+            public byte ResponseID;
+            public MsgInfo(string Name, byte RequestID, byte ResponseID) {
                 this.Name = Name;
                 this.RequestID = RequestID;
-                this.ResponeseID = ResponeseID;
+                this.ResponseID = ResponseID;
             }
         }
 
@@ -66,7 +66,7 @@ namespace ReaderAPI.Protocol.DORMEZO {
             // type fails to initialize.
             foreach(string key in msgClass.Keys) {
                 msgType.Add(msgClass[key].RequestID, msgClass[key]);
-                msgType.Add(msgClass[key].ResponeseID, msgClass[key]);
+                msgType.Add(msgClass[key].ResponseID, msgClass[key]);
             }
 
         }

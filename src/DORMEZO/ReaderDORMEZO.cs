@@ -438,8 +438,8 @@ namespace ReaderAPI.Protocol.DORMEZO
             errStr = "";
             // The reader is always set to TCP server mode on port 20108, using the same endpoint
             // for local and remote. IP and Gateway must be parseable addresses, or Parse throws.
-            IPEndPoint localNP = new IPEndPoint(IPAddress.Parse(ipParam.IP), 20108);
-            MsgIpParamConfig msg = new MsgIpParamConfig(localNP, localNP, IPAddress.Parse(ipParam.Gateway), NetWorkMode.TcpServer);
+            IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(ipParam.IP), 20108);
+            MsgIpParamConfig msg = new MsgIpParamConfig(endPoint, endPoint, IPAddress.Parse(ipParam.Gateway), NetWorkMode.TcpServer);
             if (!Send(msg))
             {
                 errStr = msg.ErrInfo;
@@ -823,9 +823,8 @@ namespace ReaderAPI.Protocol.DORMEZO
         }
         public bool SetWGParameter(Gate_WGParameter param, out string errStr)
         {
-            bool result = false;
             errStr = "不支持该指令";
-            return result;
+            return false;
         }
         public Gate_WGParameter GetWGParameter(out string errStr)
         {

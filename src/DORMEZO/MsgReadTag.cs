@@ -6,28 +6,28 @@ namespace ReaderAPI.Protocol.DORMEZO {
         /// <summary>
         /// The bank is kept so the reply parser knows which bank was read.
         /// </summary>
-        private MemoryBank rmb = MemoryBank.EPCMemory;
+        private MemoryBank readBank = MemoryBank.EPCMemory;
 
         public MsgReadTag() {
         }
 
         public MsgReadTag(ReadTagParameter rtParam) {
-            rmb = rtParam.MemoryBank;
+            readBank = rtParam.MemoryBank;
             // 14 bytes is the 4-byte password, a 5-byte select header and a 5-byte read spec; the
             // select payload adds to this.
             int bodyLength = 14;
-            byte[] tempSelectParam = null;
+            byte[] selectData = null;
             if(null != rtParam.SelectTagParameter) {
                 // The first four select bytes are header fields, and only the rest is payload.
                 int len = rtParam.SelectTagParameter.Length - 4;
                 if(len>0) {
-                    tempSelectParam = new byte[len];
-                    Array.Copy(rtParam.SelectTagParameter, 4, tempSelectParam, 0, len);
+                    selectData = new byte[len];
+                    Array.Copy(rtParam.SelectTagParameter, 4, selectData, 0, len);
                 }
             }
 
-            if(null != tempSelectParam) {
-                bodyLength += tempSelectParam.Length;
+            if(null != selectData) {
+                bodyLength += selectData.Length;
             }
             int location = 0;
             msgBody = new byte[bodyLength];
@@ -49,23 +49,23 @@ namespace ReaderAPI.Protocol.DORMEZO {
                 location += 1;
                 msgBody[location] = rtParam.SelectTagParameter[3];
                 location += 1;
-                if(null != tempSelectParam) {
-                    Array.Copy(tempSelectParam, 0, msgBody, location, tempSelectParam.Length);
-                    location += tempSelectParam.Length;
+                if(null != selectData) {
+                    Array.Copy(selectData, 0, msgBody, location, selectData.Length);
+                    location += selectData.Length;
                 }
             }
             else
                 location += 5;
 
-            int epcOffset = rtParam.MemoryBankPtr;
+            int wordPtr = rtParam.MemoryBankPtr;
             if(rtParam.MemoryBank == MemoryBank.EPCMemory)
-                epcOffset += 2;
+                wordPtr += 2;
 
             msgBody[location] = (byte)rtParam.MemoryBank;
             location += 1;
-            msgBody[location] = (byte)((epcOffset >> 8) & 0xFF);
+            msgBody[location] = (byte)((wordPtr >> 8) & 0xFF);
             location += 1;
-            msgBody[location] = (byte)(epcOffset & 0xFF);
+            msgBody[location] = (byte)(wordPtr & 0xFF);
             location += 1;
             // The read length is sent as two bytes, and its high byte is always zero, so at most
             // 255 words.
@@ -93,15 +93,15 @@ namespace ReaderAPI.Protocol.DORMEZO {
             get {
                 if(msgBody == null)
                     return null;
-                return new ReceivedInfo(msgBody, rmb);
+                return new ReceivedInfo(msgBody, readBank);
             }
         }
 
         public class ReceivedInfo : ReaderAPI.Core.ReceivedInfo {
-            MemoryBank rmb = MemoryBank.EPCMemory;
+            MemoryBank readBank = MemoryBank.EPCMemory;
 
-            public ReceivedInfo(byte[] buff, MemoryBank rmb) : base(buff) {
-                this.rmb = rmb;
+            public ReceivedInfo(byte[] buff, MemoryBank readBank) : base(buff) {
+                this.readBank = readBank;
             }
 
             /// <summary>

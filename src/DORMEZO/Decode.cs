@@ -95,12 +95,12 @@ namespace ReaderAPI.Protocol.DORMEZO
                     }
                     else if (frameLength <= m_buff.Length - i)
                     {
-                        byte[] m_msgs = new byte[frameLength];
-                        Array.Copy(m_buff, i, m_msgs, 0, m_msgs.Length);
-                        if (Common.ValidateMessage(m_msgs))
+                        byte[] frame = new byte[frameLength];
+                        Array.Copy(m_buff, i, frame, 0, frame.Length);
+                        if (Common.ValidateMessage(frame))
                         {
-                            msgAry.Add(m_msgs);
-                            i += m_msgs.Length;
+                            msgAry.Add(frame);
+                            i += frame.Length;
                             lastBegin = i;
                         }
                         else
@@ -154,12 +154,12 @@ namespace ReaderAPI.Protocol.DORMEZO
                                     // and the zero-length candidate then fails validation.
                                     if (candidateLength <= recvbuff.Length - j)
                                     {
-                                        byte[] m_msgs = new byte[candidateLength];
-                                        Array.Copy(recvbuff, j, m_msgs, 0, m_msgs.Length);
-                                        if (Common.ValidateMessage(m_msgs))
+                                        byte[] frame = new byte[candidateLength];
+                                        Array.Copy(recvbuff, j, frame, 0, frame.Length);
+                                        if (Common.ValidateMessage(frame))
                                         {
-                                            msgAry.Add(m_msgs);
-                                            i = i + j + m_msgs.Length;
+                                            msgAry.Add(frame);
+                                            i = i + j + frame.Length;
                                             lastBegin = i;
                                             byte[] dropped = new byte[j];
                                             Array.Copy(recvbuff, 0, dropped, 0, dropped.Length);

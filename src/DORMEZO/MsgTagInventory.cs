@@ -73,15 +73,15 @@ namespace ReaderAPI.Protocol.DORMEZO {
             public double RSSI {
                 get {
                     double ret = 0;
-                    byte[] btemp = null;
+                    byte[] rssiBytes = null;
                     if(buff.Length >= 3) {
-                        btemp = new byte[2];
-                        btemp[0] = buff[buff.Length - 2];
-                        btemp[1] = buff[buff.Length - 3];
+                        rssiBytes = new byte[2];
+                        rssiBytes[0] = buff[buff.Length - 2];
+                        rssiBytes[1] = buff[buff.Length - 3];
                         // The two bytes before the antenna form a big-endian signed RSSI in tenths
                         // of a unit.
-                        short tt = BitConverter.ToInt16(btemp, 0);
-                        ret = tt / 10d;
+                        short tenths = BitConverter.ToInt16(rssiBytes, 0);
+                        ret = tenths / 10d;
                     }
                     return ret;
                 }

@@ -70,16 +70,16 @@ namespace ReaderAPI.Protocol.DORMEZO {
             public double RSSI {
                 get {
                     double ret = 0;
-                    byte[] btemp = null;
+                    byte[] rssiBytes = null;
                     if(buff.Length >= 3) {
-                        btemp = new byte[2];
+                        rssiBytes = new byte[2];
                         // RSSI is a signed 16-bit value stored big-endian just before the antenna
                         // byte; the bytes are swapped for little-endian BitConverter. 0xFF,0x38
                         // gives -200, so -20.0.
-                        btemp[0] = buff[buff.Length - 2];
-                        btemp[1] = buff[buff.Length - 3];
-                        short tt = BitConverter.ToInt16(btemp, 0);
-                        ret = tt / 10d;
+                        rssiBytes[0] = buff[buff.Length - 2];
+                        rssiBytes[1] = buff[buff.Length - 3];
+                        short tenths = BitConverter.ToInt16(rssiBytes, 0);
+                        ret = tenths / 10d;
                     }
                     return ret;
                 }

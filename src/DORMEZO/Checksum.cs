@@ -14,14 +14,14 @@ namespace ReaderAPI.Protocol.DORMEZO
         public static byte ComputeCRC(byte[] data, int len)
         {
             byte crc8 = 0;
-            int m = 0;
+            int start = 0;
             // The two sync bytes A5 5A are excluded from the XOR, so the checksum covers bytes 2
             // up to len-1.
             if(data[0]==0xA5&&data[1]==0x5A)
             {
-                m=2;
+                start=2;
             }
-            for (int i = m; i < len; i++)
+            for (int i = start; i < len; i++)
                 crc8 ^= data[i];
             return crc8;
         }

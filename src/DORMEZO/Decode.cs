@@ -202,7 +202,7 @@ namespace ReaderAPI.Protocol.DORMEZO
         /// <summary>
         /// 消息通知帧解析
         /// </summary>
-        /// <param name="buff"></param>
+        /// <param name="recvMsg"></param>
         /// <returns></returns>
         public IMessageNotification ParseMessageNotification(byte[] recvMsg)
         {

@@ -702,15 +702,15 @@ namespace ReaderAPI.Protocol.DORMEZO
                     p = new FrequencyParameter();
                     p.IsAutoSet = false;
                     p.FrequencyBand = msg.ReceivedMessage.FreqArea;
-                    int[] tmpFlist = msgQ.ReceivedMessage.FreqList;
-                    if (tmpFlist != null && tmpFlist.Length > 0)
+                    int[] freqList = msgQ.ReceivedMessage.FreqList;
+                    if (freqList != null && freqList.Length > 0)
                     {
-                        p.FrequencyList = new byte[tmpFlist.Length];
-                        for (int i = 0; i < tmpFlist.Length; i++)
+                        p.FrequencyList = new byte[freqList.Length];
+                        for (int i = 0; i < freqList.Length; i++)
                         {
                             // Each frequency is turned back into a channel index for the band. Any
                             // band not listed gives index 0.
-                            p.FrequencyList[i] = getFreqIndex(tmpFlist[i], p.FrequencyBand);
+                            p.FrequencyList[i] = getFreqIndex(freqList[i], p.FrequencyBand);
                         }
                     }
                 }

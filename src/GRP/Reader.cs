@@ -596,19 +596,19 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				KillTagParameter killTagParameter2 = new KillTagParameter();
-				killTagParameter2.Antenna = (uint)((byte)param.Antenna);
-				killTagParameter2.KillPassword = param.KillPassword;
-				killTagParameter2.SelectTagParameter = param.SelectTagParameter;
+				KillTagParameter killTagParameter = new KillTagParameter();
+				killTagParameter.Antenna = (uint)((byte)param.Antenna);
+				killTagParameter.KillPassword = param.KillPassword;
+				killTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.GXP.MsgKillTag killMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter2, wAnt2);
+					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter, wAnt);
 				}
 				else
 				{
-					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter2);
+					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, killMsg);
 				if (!this.Send(passMsg))
@@ -619,11 +619,11 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				KillTagParameter killTagParameter3 = new KillTagParameter();
-				killTagParameter3.Antenna = param.Antenna;
-				killTagParameter3.KillPassword = param.KillPassword;
-				killTagParameter3.SelectTagParameter = param.SelectTagParameter;
-				MsgKillTag killMsg = new MsgKillTag(killTagParameter3);
+				KillTagParameter killTagParameter = new KillTagParameter();
+				killTagParameter.Antenna = param.Antenna;
+				killTagParameter.KillPassword = param.KillPassword;
+				killTagParameter.SelectTagParameter = param.SelectTagParameter;
+				MsgKillTag killMsg = new MsgKillTag(killTagParameter);
 				if (this.Send(killMsg))
 				{
 					if (killMsg.ReceivedMessage != null)
@@ -689,21 +689,21 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				LockTagParameter lockTagParameter2 = new LockTagParameter();
-				lockTagParameter2.AccessPassword = param.AccessPassword;
-				lockTagParameter2.Antenna = (uint)((byte)param.Antenna);
-				lockTagParameter2.LockMemory = param.LockMemory;
-				lockTagParameter2.LockType = param.LockType;
-				lockTagParameter2.SelectTagParameter = param.SelectTagParameter;
+				LockTagParameter lockTagParameter = new LockTagParameter();
+				lockTagParameter.AccessPassword = param.AccessPassword;
+				lockTagParameter.Antenna = (uint)((byte)param.Antenna);
+				lockTagParameter.LockMemory = param.LockMemory;
+				lockTagParameter.LockType = param.LockType;
+				lockTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.GXP.MsgLockTag lockMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter2, wAnt2);
+					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter, wAnt);
 				}
 				else
 				{
-					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter2);
+					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, lockMsg);
 				if (!this.Send(passMsg))
@@ -714,13 +714,13 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				LockTagParameter lockTagParameter3 = new LockTagParameter();
-				lockTagParameter3.Antenna = param.Antenna;
-				lockTagParameter3.LockMemory = param.LockMemory;
-				lockTagParameter3.LockType = param.LockType;
-				lockTagParameter3.AccessPassword = param.AccessPassword;
-				lockTagParameter3.SelectTagParameter = param.SelectTagParameter;
-				MsgLockTag lockMsg = new MsgLockTag(lockTagParameter3);
+				LockTagParameter lockTagParameter = new LockTagParameter();
+				lockTagParameter.Antenna = param.Antenna;
+				lockTagParameter.LockMemory = param.LockMemory;
+				lockTagParameter.LockType = param.LockType;
+				lockTagParameter.AccessPassword = param.AccessPassword;
+				lockTagParameter.SelectTagParameter = param.SelectTagParameter;
+				MsgLockTag lockMsg = new MsgLockTag(lockTagParameter);
 				if (this.Send(lockMsg))
 				{
 					if (lockMsg.ReceivedMessage != null)
@@ -782,18 +782,18 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.CRP)
 			{
-				ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-				scanTagParameter2.Antenna = (uint)((byte)antenna);
-				scanTagParameter2.IsLoop = isLoop;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.IsLoop = isLoop;
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
 					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2, wAnt);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -814,18 +814,18 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				ScanTagParameter scanTagParameter3 = new ScanTagParameter();
-				scanTagParameter3.Antenna = (uint)((byte)antenna);
-				scanTagParameter3.IsLoop = isLoop;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.IsLoop = isLoop;
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3, wAnt2);
+					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3);
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -1016,20 +1016,20 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.CRP)
 			{
-				ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-				scanTagParameter2.Antenna = (uint)((byte)antenna);
-				scanTagParameter2.IsLoop = isLoop;
-				scanTagParameter2.TidParameter = new byte[2];
-				scanTagParameter2.TidParameter[1] = 6;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.IsLoop = isLoop;
+				scanTagParameter.TidParameter = new byte[2];
+				scanTagParameter.TidParameter[1] = 6;
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
 					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2, wAnt);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -1050,20 +1050,20 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				ScanTagParameter scanTagParameter3 = new ScanTagParameter();
-				scanTagParameter3.Antenna = (uint)((byte)antenna);
-				scanTagParameter3.IsLoop = isLoop;
-				scanTagParameter3.TidParameter = new byte[2];
-				scanTagParameter3.TidParameter[1] = 6;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.IsLoop = isLoop;
+				scanTagParameter.TidParameter = new byte[2];
+				scanTagParameter.TidParameter[1] = 6;
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3, wAnt2);
+					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3);
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -1532,21 +1532,21 @@ namespace ReaderAPI.Protocol.GRP
 				else if (this.SubProtocolVer == ProtocolVersion.GXP)
 				{
 					step = 4;
-					ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-					scanTagParameter2.Antenna = (uint)antenna;
-					scanTagParameter2.IsLoop = param.IsLoop;
-					scanTagParameter2.TidParameter = param.TidParameter;
-					scanTagParameter2.UserDataParameter = param.UserDataParameter;
+					ScanTagParameter scanTagParameter = new ScanTagParameter();
+					scanTagParameter.Antenna = (uint)antenna;
+					scanTagParameter.IsLoop = param.IsLoop;
+					scanTagParameter.TidParameter = param.TidParameter;
+					scanTagParameter.UserDataParameter = param.UserDataParameter;
 					ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 					if (this.is16Port)
 					{
 						step = 5;
-						ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter2, wAnt2);
+						ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 					}
 					else
 					{
-						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter2);
+						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 					}
 					Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
 					if (!this.Send(passMsg))
@@ -1671,23 +1671,23 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				WriteTagParameter writeTagParameter2 = new WriteTagParameter();
-				writeTagParameter2.Antenna = param.Antenna;
-				writeTagParameter2.MemoryBank = param.MemoryBank;
-				writeTagParameter2.MemoryBankPtr = param.MemoryBankPtr;
-				writeTagParameter2.WriteData = param.WriteData;
-				writeTagParameter2.SelectTagParameter = param.SelectTagParameter;
-				writeTagParameter2.AccessPassword = param.AccessPassword;
-				writeTagParameter2.BlockWriteParameter = param.BlockWriteParameter;
+				WriteTagParameter writeTagParameter = new WriteTagParameter();
+				writeTagParameter.Antenna = param.Antenna;
+				writeTagParameter.MemoryBank = param.MemoryBank;
+				writeTagParameter.MemoryBankPtr = param.MemoryBankPtr;
+				writeTagParameter.WriteData = param.WriteData;
+				writeTagParameter.SelectTagParameter = param.SelectTagParameter;
+				writeTagParameter.AccessPassword = param.AccessPassword;
+				writeTagParameter.BlockWriteParameter = param.BlockWriteParameter;
 				ReaderAPI.Protocol.GXP.MsgWriteTag writeMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter2, wAnt2);
+					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter, wAnt);
 				}
 				else
 				{
-					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter2);
+					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, writeMsg);
 				if (this.Send(passMsg))
@@ -1714,15 +1714,15 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				WriteTagParameter writeTagParameter3 = new WriteTagParameter();
-				writeTagParameter3.Antenna = param.Antenna;
-				writeTagParameter3.MemoryBank = param.MemoryBank;
-				writeTagParameter3.MemoryBankPtr = param.MemoryBankPtr;
-				writeTagParameter3.WriteData = param.WriteData;
-				writeTagParameter3.SelectTagParameter = param.SelectTagParameter;
-				writeTagParameter3.AccessPassword = param.AccessPassword;
-				writeTagParameter3.BlockWriteParameter = param.BlockWriteParameter;
-				MsgWriteTag writeMsg = new MsgWriteTag(writeTagParameter3);
+				WriteTagParameter writeTagParameter = new WriteTagParameter();
+				writeTagParameter.Antenna = param.Antenna;
+				writeTagParameter.MemoryBank = param.MemoryBank;
+				writeTagParameter.MemoryBankPtr = param.MemoryBankPtr;
+				writeTagParameter.WriteData = param.WriteData;
+				writeTagParameter.SelectTagParameter = param.SelectTagParameter;
+				writeTagParameter.AccessPassword = param.AccessPassword;
+				writeTagParameter.BlockWriteParameter = param.BlockWriteParameter;
+				MsgWriteTag writeMsg = new MsgWriteTag(writeTagParameter);
 				if (this.Send(writeMsg))
 				{
 					if (writeMsg.ReceivedMessage != null)
@@ -1882,24 +1882,24 @@ namespace ReaderAPI.Protocol.GRP
 					bool success = passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success;
 					if (success)
 					{
-						ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery msgRfidCapabilityQuery2 = passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery;
-						int antennaCount2 = msgRfidCapabilityQuery2.ReceivedMessage.AntennaCount;
-						if (antennaCount2 >= 16)
+						ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery msgRfidCapabilityQuery = passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery;
+						int antennaCount = msgRfidCapabilityQuery.ReceivedMessage.AntennaCount;
+						if (antennaCount >= 16)
 						{
 							this.is16Port = true;
 						}
 						else
 						{
-							if (antennaCount2 >= 8)
+							if (antennaCount >= 8)
 							{
 								this.isLrp8 = true;
 							}
 						}
-						rfidCapabilityQueryResponse.AntennaCount = msgRfidCapabilityQuery2.ReceivedMessage.AntennaCount;
-						rfidCapabilityQueryResponse.FreqList = msgRfidCapabilityQuery2.ReceivedMessage.FreqList;
-						rfidCapabilityQueryResponse.MaxPower = msgRfidCapabilityQuery2.ReceivedMessage.MaxPower;
-						rfidCapabilityQueryResponse.MinPower = msgRfidCapabilityQuery2.ReceivedMessage.MinPower;
-						rfidCapabilityQueryResponse.RfidProtocolList = msgRfidCapabilityQuery2.ReceivedMessage.RfidProtocolList;
+						rfidCapabilityQueryResponse.AntennaCount = msgRfidCapabilityQuery.ReceivedMessage.AntennaCount;
+						rfidCapabilityQueryResponse.FreqList = msgRfidCapabilityQuery.ReceivedMessage.FreqList;
+						rfidCapabilityQueryResponse.MaxPower = msgRfidCapabilityQuery.ReceivedMessage.MaxPower;
+						rfidCapabilityQueryResponse.MinPower = msgRfidCapabilityQuery.ReceivedMessage.MinPower;
+						rfidCapabilityQueryResponse.RfidProtocolList = msgRfidCapabilityQuery.ReceivedMessage.RfidProtocolList;
 						return rfidCapabilityQueryResponse;
 					}
 				}
@@ -2139,34 +2139,34 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-				scanTagParameter2.Antenna = param.Antenna;
-				scanTagParameter2.IsLoop = false;
-				scanTagParameter2.SelectTagParameter = param.SelectTagParameter;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = param.Antenna;
+				scanTagParameter.IsLoop = false;
+				scanTagParameter.SelectTagParameter = param.SelectTagParameter;
 				switch (param.MemoryBank)
 				{
 				case MemoryBank.TIDMemory:
-					scanTagParameter2.TidParameter = new byte[2];
-					scanTagParameter2.TidParameter[1] = param.MemoryBankLen;
+					scanTagParameter.TidParameter = new byte[2];
+					scanTagParameter.TidParameter[1] = param.MemoryBankLen;
 					break;
 				case MemoryBank.UserMemory:
-					scanTagParameter2.UserDataParameter = new byte[3];
-					scanTagParameter2.UserDataParameter[0] = (byte)(param.MemoryBankPtr >> 8);
-					scanTagParameter2.UserDataParameter[1] = (byte)(param.MemoryBankPtr & 255);
-					scanTagParameter2.UserDataParameter[2] = param.MemoryBankLen;
+					scanTagParameter.UserDataParameter = new byte[3];
+					scanTagParameter.UserDataParameter[0] = (byte)(param.MemoryBankPtr >> 8);
+					scanTagParameter.UserDataParameter[1] = (byte)(param.MemoryBankPtr & 255);
+					scanTagParameter.UserDataParameter[2] = param.MemoryBankLen;
 					break;
 				}
-				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter2);
+				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
-				ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo singleTagInventoryInfo2 = new ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo();
-				singleTagInventoryInfo2.ev = new AutoResetEvent(false);
+				ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo singleTagInventoryInfo = new ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo();
+				singleTagInventoryInfo.ev = new AutoResetEvent(false);
 				this.Send(passMsg);
-				if (singleTagInventoryInfo2.ev.WaitOne(1000, true))
+				if (singleTagInventoryInfo.ev.WaitOne(1000, true))
 				{
-					rxdTagData = singleTagInventoryInfo2.TagData;
-					singleTagInventoryInfo2.ev = null;
+					rxdTagData = singleTagInventoryInfo.TagData;
+					singleTagInventoryInfo.ev = null;
 					Thread.Sleep(200);
-					singleTagInventoryInfo2 = null;
+					singleTagInventoryInfo = null;
 				}
 				else
 				{
@@ -2288,14 +2288,14 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				FrequencyArea frequencyArea2 = FrequencyArea.FCC;
+				FrequencyArea frequencyArea = FrequencyArea.FCC;
 				ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery bandQuery = new ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery();
 				Gate_PassingMessages bandPassMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, bandQuery);
 				if (this.Send(bandPassMsg))
 				{
 					if (bandPassMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery)
 					{
-						frequencyArea2 = (bandPassMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery).ReceivedMessage.FrequencyBand;
+						frequencyArea = (bandPassMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery).ReceivedMessage.FrequencyBand;
 					}
 				}
 				ReaderAPI.Protocol.GXP.MsgFrequencyQuery frequencyQuery = new ReaderAPI.Protocol.GXP.MsgFrequencyQuery();
@@ -2305,7 +2305,7 @@ namespace ReaderAPI.Protocol.GRP
 					if (freqPassMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgFrequencyQuery)
 					{
 						frequencyParameter = (freqPassMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgFrequencyQuery).ReceivedMessage.FrequencyParam;
-						frequencyParameter.FrequencyBand = frequencyArea2;
+						frequencyParameter.FrequencyBand = frequencyArea;
 					}
 				}
 				else
@@ -2805,37 +2805,37 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				bool success2 = true;
+				bool success = true;
 				errStr = "";
 				ReaderAPI.Protocol.GXP.MsgBasebandUpgrade upgradeMsg = new ReaderAPI.Protocol.GXP.MsgBasebandUpgrade(package);
 				upgradeMsg.Timeout = 1000;
 				upgradeMsg.IsReturn = true;
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, upgradeMsg);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, upgradeMsg);
+				if (this.Send(gate_PassingMessages))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgBasebandUpgrade)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgBasebandUpgrade)
 					{
-						if (gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
-							success2 = true;
+							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
-							success2 = false;
+							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							success = false;
 						}
 					}
 					else
 					{
-						success2 = false;
+						success = false;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
-					success2 = false;
+					errStr = gate_PassingMessages.ErrInfo;
+					success = false;
 				}
-				return success2;
+				return success;
 			}
 			return false;
 		}
@@ -2956,48 +2956,48 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				bool success2 = true;
+				bool success = true;
 				ReaderAPI.Protocol.GXP.MsgTagReportParamConfig reportMsg = new ReaderAPI.Protocol.GXP.MsgTagReportParamConfig(repeatTime, rssi);
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportMsg);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportMsg);
+				if (this.Send(gate_PassingMessages))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamConfig)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamConfig)
 					{
-						if (gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
-							success2 = true;
+							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
-							success2 = false;
+							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							success = false;
 						}
 					}
 					else
 					{
-						success2 = false;
+						success = false;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
-					success2 = false;
+					errStr = gate_PassingMessages.ErrInfo;
+					success = false;
 				}
-				result = success2;
+				result = success;
 			}
 			else if (this.subprotocolver == ProtocolVersion.GRP)
 			{
-				bool success3 = true;
+				bool success = true;
 				FilterParameter filterParameter = new FilterParameter();
 				filterParameter.interval = repeatTime;
 				filterParameter.rssi = rssi;
 				CMD_EPCFilterConfig filterMsg = new CMD_EPCFilterConfig(filterParameter);
 				if (!this.Send(filterMsg))
 				{
-					success3 = false;
+					success = false;
 					errStr = filterMsg.ErrInfo;
 				}
-				result = success3;
+				result = success;
 			}
 			else
 			{
@@ -3032,26 +3032,26 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				TagReportParameter tagReportParameter2 = new TagReportParameter();
+				TagReportParameter tagReportParameter = new TagReportParameter();
 				ReaderAPI.Protocol.GXP.MsgTagReportParamQuery reportQuery = new ReaderAPI.Protocol.GXP.MsgTagReportParamQuery();
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportQuery);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportQuery);
+				if (this.Send(gate_PassingMessages))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamQuery)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamQuery)
 					{
-						tagReportParameter2.repeatTime = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
-						tagReportParameter2.rssi = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.rssi;
+						tagReportParameter.repeatTime = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
+						tagReportParameter.rssi = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.rssi;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
+					errStr = gate_PassingMessages.ErrInfo;
 				}
-				result = tagReportParameter2;
+				result = tagReportParameter;
 			}
 			else if (this.subprotocolver == ProtocolVersion.GRP)
 			{
-				TagReportParameter tagReportParameter3 = new TagReportParameter();
+				TagReportParameter tagReportParameter = new TagReportParameter();
 				CMD_EPCFilterQuery filterQuery = new CMD_EPCFilterQuery();
 				if (this.Send(filterQuery))
 				{
@@ -3059,9 +3059,9 @@ namespace ReaderAPI.Protocol.GRP
 					{
 						// Filter RSSI and interval are narrowed to byte and ushort. A failure
 						// while reading the reply returns null.
-						tagReportParameter3.rssi = (byte)filterQuery.ReceivedMessage.FilterRSSI;
-						tagReportParameter3.repeatTime = (ushort)filterQuery.ReceivedMessage.FilterInterval;
-						return tagReportParameter3;
+						tagReportParameter.rssi = (byte)filterQuery.ReceivedMessage.FilterRSSI;
+						tagReportParameter.repeatTime = (ushort)filterQuery.ReceivedMessage.FilterInterval;
+						return tagReportParameter;
 					}
 					catch (Exception)
 					{
@@ -3119,22 +3119,22 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				Dictionary<EpcBasebandParam, byte> dictionary2 = new Dictionary<EpcBasebandParam, byte>();
-				dictionary2.Add(EpcBasebandParam.Session, param.Session);
-				dictionary2.Add(EpcBasebandParam.Flag, param.Target);
-				ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig basebandMsg = new ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig(dictionary2);
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, basebandMsg);
-				if (this.Send(gate_PassingMessages2))
+				Dictionary<EpcBasebandParam, byte> dictionary = new Dictionary<EpcBasebandParam, byte>();
+				dictionary.Add(EpcBasebandParam.Session, param.Session);
+				dictionary.Add(EpcBasebandParam.Flag, param.Target);
+				ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig basebandMsg = new ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig(dictionary);
+				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, basebandMsg);
+				if (this.Send(gate_PassingMessages))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig)
 					{
-						if (gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							result = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
 							result = false;
 						}
 					}
@@ -3145,7 +3145,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
+					errStr = gate_PassingMessages.ErrInfo;
 					result = false;
 				}
 			}
@@ -3215,16 +3215,16 @@ namespace ReaderAPI.Protocol.GRP
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
 				ReaderAPI.Protocol.GXP.MsgCarrierWave carrierMsg = new ReaderAPI.Protocol.GXP.MsgCarrierWave(ant, freq);
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, carrierMsg);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, carrierMsg);
+				if (this.Send(gate_PassingMessages))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgCarrierWave && (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgCarrierWave).ReceivedMessage.Result == 0)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgCarrierWave && (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgCarrierWave).ReceivedMessage.Result == 0)
 					{
 						result = true;
 					}
 					else
 					{
-						errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 			}
@@ -3274,22 +3274,22 @@ namespace ReaderAPI.Protocol.GRP
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
 				ReaderAPI.Protocol.GXP.MsgSWRQuery swrQuery = new ReaderAPI.Protocol.GXP.MsgSWRQuery();
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, swrQuery);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, swrQuery);
+				if (this.Send(gate_PassingMessages))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						sWRParameter.Forward = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
-						sWRParameter.Backward = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
+						sWRParameter.Forward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
+						sWRParameter.Backward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
 					}
 					else
 					{
-						errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
+					errStr = gate_PassingMessages.ErrInfo;
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GRP)

@@ -1212,31 +1212,31 @@ namespace ReaderAPI.Protocol.GRP
 				gateInventoryModeParameter.Address = 1;
 				// ParamType is never sent, and Address is always fixed to 1. Keys that are absent
 				// keep the defaults of GateInventoryModeParameter.
-				foreach (EpcBasebandParam current in paramList.Keys)
+				foreach (EpcBasebandParam key in paramList.Keys)
 				{
-					if (current != EpcBasebandParam.ParamType)
+					if (key != EpcBasebandParam.ParamType)
 					{
-						if (current == EpcBasebandParam.BasebandRate)
+						if (key == EpcBasebandParam.BasebandRate)
 						{
 							gateInventoryModeParameter.BandRate = paramList[EpcBasebandParam.BasebandRate];
 						}
-						else if (current == EpcBasebandParam.Session)
+						else if (key == EpcBasebandParam.Session)
 						{
 							gateInventoryModeParameter.Session = paramList[EpcBasebandParam.Session];
 						}
-						else if (current == EpcBasebandParam.Flag)
+						else if (key == EpcBasebandParam.Flag)
 						{
 							gateInventoryModeParameter.Target = paramList[EpcBasebandParam.Flag];
 						}
-						else if (current == EpcBasebandParam.Q)
+						else if (key == EpcBasebandParam.Q)
 						{
 							gateInventoryModeParameter.Q = paramList[EpcBasebandParam.Q];
 						}
-						else if (current == EpcBasebandParam.Mode)
+						else if (key == EpcBasebandParam.Mode)
 						{
 							gateInventoryModeParameter.Mode = paramList[EpcBasebandParam.Mode];
 						}
-						else if (current == EpcBasebandParam.Repeat)
+						else if (key == EpcBasebandParam.Repeat)
 						{
 							gateInventoryModeParameter.Repeat = paramList[EpcBasebandParam.Repeat];
 						}
@@ -1282,7 +1282,7 @@ namespace ReaderAPI.Protocol.GRP
 		{
 			bool result = false;
 			errStr = "";
-			byte[] array = new byte[19];
+			byte[] workReaderFlags = new byte[19];
 			Dictionary<byte, byte> dictionary = new Dictionary<byte, byte>();
 			// Any list other than exactly 8 entries is merged over the powers currently reported
 			// by the reader, so antennas not given keep their value. If that query fails, only the
@@ -1295,50 +1295,50 @@ namespace ReaderAPI.Protocol.GRP
 					dictionary[key] = powerList[key];
 					if (key <= 8)
 					{
-						// Flagged as in the full-list branch below: keys 1-4 at array[k + 2], keys
-						// 5-8 at array[k + 6]. Keys above 8 change power but set no flag.
-						array[(int)(key > 4 ? key + 6 : key + 2)] = 1;
+						// Flagged as in the full-list branch below: keys 1-4 at flag k + 2, keys 5-8 at
+						// flag k + 6. Keys above 8 change power but set no flag.
+						workReaderFlags[key > 4 ? key + 6 : key + 2] = 1;
 					}
 				}
 			}
 			else
 			{
-				foreach (byte current in powerList.Keys)
+				foreach (byte key in powerList.Keys)
 				{
-					dictionary.Add(current, powerList[current]);
-					// With a full 8-entry list, keys 1-4 flag array[k + 2] and keys 5-8 flag
-					// array[k + 6]. Key 1 sets array[3] and key 5 sets array[11]. Keys above 12
-					// would index past the 19-byte array.
-					if (current > 4)
+					dictionary.Add(key, powerList[key]);
+					// With a full 8-entry list, keys 1-4 set flag k + 2 and keys 5-8 set flag k + 6.
+					// Key 1 sets workReaderFlags[3] and key 5 sets workReaderFlags[11]. Keys above
+					// 12 would index past the 19-byte array.
+					if (key > 4)
 					{
-						array[(int)(current + 6)] = 1;
+						workReaderFlags[key + 6] = 1;
 					}
 					else
 					{
-						array[(int)(current + 2)] = 1;
+						workReaderFlags[key + 2] = 1;
 					}
 				}
 			}
-			byte[] array2 = new byte[dictionary.Count];
+			byte[] powers = new byte[dictionary.Count];
 			int count = 0;
 			// Bytes 1 and 2 are always set, whatever the caller passed.
-			array[1] = 1;
-			array[2] = 1;
-			foreach (byte current2 in dictionary.Keys)
+			workReaderFlags[1] = 1;
+			workReaderFlags[2] = 1;
+			foreach (byte key in dictionary.Keys)
 			{
 				// Power bytes are sent in the dictionary's enumeration order, not sorted by
 				// antenna. Callers relying on position must insert keys in ascending order.
-				array2[count++] = dictionary[current2];
+				powers[count++] = dictionary[key];
 			}
 			if (this.SubProtocolVer == ProtocolVersion.LRP)
 			{
-				ReaderAPI.Protocol.LRP.PowerConfig powerMsg = new ReaderAPI.Protocol.LRP.PowerConfig(array2);
+				ReaderAPI.Protocol.LRP.PowerConfig powerMsg = new ReaderAPI.Protocol.LRP.PowerConfig(powers);
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 1, powerMsg);
 				if (this.Send(passMsg))
 				{
 					// The work-reader flags are sent only after the LRP power set succeeds. Their
 					// result is ignored and does not affect the return value.
-					Gate_WorkReaderConfig workReaderMsg = new Gate_WorkReaderConfig(array);
+					Gate_WorkReaderConfig workReaderMsg = new Gate_WorkReaderConfig(workReaderFlags);
 					this.Send(workReaderMsg);
 					result = true;
 				}
@@ -1375,7 +1375,7 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				Gate_PowerListConfig powerMsg = new Gate_PowerListConfig(array2);
+				Gate_PowerListConfig powerMsg = new Gate_PowerListConfig(powers);
 				if (this.Send(powerMsg))
 				{
 					result = true;
@@ -1982,9 +1982,9 @@ namespace ReaderAPI.Protocol.GRP
 			errStr = "";
 			// Every GPO is attempted even after one fails. The result is false if any failed, and
 			// errStr holds the last error.
-			foreach (byte current in gpoLevel.Keys)
+			foreach (byte port in gpoLevel.Keys)
 			{
-				Gate_GpoConfig gpoMsg = new Gate_GpoConfig(current, gpoLevel[current]);
+				Gate_GpoConfig gpoMsg = new Gate_GpoConfig(port, gpoLevel[port]);
 				if (!this.Send(gpoMsg))
 				{
 					result = false;

@@ -1814,17 +1814,14 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				ReaderAPI.Protocol.LRP.PowerQuery8Ant powerQuery = new ReaderAPI.Protocol.LRP.PowerQuery8Ant();
 				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.LRP, 1, powerQuery);
-				bool sent = this.Send(gate_PassingMessages);
-				if (sent)
+				if (this.Send(gate_PassingMessages))
 				{
-					bool success = gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success;
-					if (success)
+					if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
 						int powerCount = ((ReaderAPI.Protocol.LRP.PowerQuery8Ant)gate_PassingMessages.ReceivedMessage.SubMessage).ReceivedMessage.Power.Length;
 						// A reply with 1 or 8 power values marks the reader as 8-antenna. Any
 						// other count returns null and leaves isLrp8 unchanged.
-						bool isEightAntenna = powerCount == 1 || powerCount == 8;
-						if (isEightAntenna)
+						if (powerCount == 1 || powerCount == 8)
 						{
 							this.isLrp8 = true;
 							rfidCapabilityQueryResponse.AntennaCount = 8;
@@ -1839,11 +1836,9 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery capabilityQuery = new ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery();
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, capabilityQuery);
 				passMsg.IsReturn = true;
-				bool sent = this.Send(passMsg);
-				if (sent)
+				if (this.Send(passMsg))
 				{
-					bool success = passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success;
-					if (success)
+					if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
 						ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery msgRfidCapabilityQuery = passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery;
 						int antennaCount = msgRfidCapabilityQuery.ReceivedMessage.AntennaCount;
@@ -1876,11 +1871,9 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery capabilityQuery = new ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery();
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, capabilityQuery);
 				passMsg.IsReturn = true;
-				bool sent = this.Send(passMsg);
-				if (sent)
+				if (this.Send(passMsg))
 				{
-					bool success = passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success;
-					if (success)
+					if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
 						ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery msgRfidCapabilityQuery = passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery;
 						int antennaCount = msgRfidCapabilityQuery.ReceivedMessage.AntennaCount;
@@ -2037,8 +2030,7 @@ namespace ReaderAPI.Protocol.GRP
 			bool result = true;
 			errStr = "";
 			Gate_TriggerFrameConfig frameMsg = new Gate_TriggerFrameConfig(param);
-			bool failed = !this.Send(frameMsg);
-			if (failed)
+			if (!this.Send(frameMsg))
 			{
 				errStr = frameMsg.ErrInfo;
 				result = false;
@@ -2051,8 +2043,7 @@ namespace ReaderAPI.Protocol.GRP
 			errStr = "";
 			Gate_TriggerFrameParameter result = null;
 			Gate_TriggerFrameQuery frameQuery = new Gate_TriggerFrameQuery(protocol);
-			bool sent = this.Send(frameQuery);
-			if (sent)
+			if (this.Send(frameQuery))
 			{
 				result = frameQuery.ReceivedMessage.Gate_TriggerFrameParam;
 			}
@@ -2739,17 +2730,14 @@ namespace ReaderAPI.Protocol.GRP
 			errStr = "";
 			bool result = false;
 			Gate_CtrbUpdataApp upgradeMsg = new Gate_CtrbUpdataApp(package);
-			bool sent = this.Send(upgradeMsg);
-			if (sent)
+			if (this.Send(upgradeMsg))
 			{
-				bool isSuccessded = upgradeMsg.ReceivedMessage.IsSuccessded;
-				if (isSuccessded)
+				if (upgradeMsg.ReceivedMessage.IsSuccessded)
 				{
 					// Success needs both the success flag and a serial number equal to the
 					// package's. When the flag is set but the serial differs, false is returned
 					// with an empty errStr.
-					bool serialMatches = package.SerialNumber == upgradeMsg.ReceivedMessage.SerialNumber;
-					if (serialMatches)
+					if (package.SerialNumber == upgradeMsg.ReceivedMessage.SerialNumber)
 					{
 						result = true;
 					}

@@ -337,7 +337,7 @@ namespace ReaderAPI.Protocol.GRP
             Gate_CtrbUpdataApp upgradeMsg = new Gate_CtrbUpdataApp(package);
             if (this.Send(upgradeMsg))
             {
-                if (upgradeMsg.ReceivedMessage.IsSuccessded)
+                if (upgradeMsg.ReceivedMessage.IsSucceeded)
                 {
                     if (package.SerialNumber == upgradeMsg.ReceivedMessage.SerialNumber)
                         result = true;

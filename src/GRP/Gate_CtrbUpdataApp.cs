@@ -87,7 +87,7 @@ namespace ReaderAPI.Protocol.GRP
             /// <summary>
             /// 3	应用程序分块升级结果	0成功,非0失败	0x00 -- 0xff
             /// </summary>
-            public bool IsSuccessded
+            public bool IsSucceeded
             {
                 get
                 {

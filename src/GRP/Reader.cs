@@ -2732,7 +2732,7 @@ namespace ReaderAPI.Protocol.GRP
 			Gate_CtrbUpdataApp upgradeMsg = new Gate_CtrbUpdataApp(package);
 			if (this.Send(upgradeMsg))
 			{
-				if (upgradeMsg.ReceivedMessage.IsSuccessded)
+				if (upgradeMsg.ReceivedMessage.IsSucceeded)
 				{
 					// Success needs both the success flag and a serial number equal to the
 					// package's. When the flag is set but the serial differs, false is returned

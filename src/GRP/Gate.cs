@@ -627,7 +627,7 @@ namespace ReaderAPI.Protocol.GRP
             Gate_GpiTriggerParameter result = null;
             Gate_GpiTriggerQuery triggerQuery = new Gate_GpiTriggerQuery(port);
             if (this.Send(triggerQuery))
-                result = triggerQuery.ReceivedMessage.Gate_GpoTriggerParam;
+                result = triggerQuery.ReceivedMessage.Gate_GpiTriggerParam;
             else
                 errStr = triggerQuery.ErrInfo;
             return result;

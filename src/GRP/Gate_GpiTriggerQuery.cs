@@ -31,7 +31,7 @@ namespace ReaderAPI.Protocol.GRP
                 : base(buff)
             {
             }
-            public ReaderAPI.EntityClass.Gate_GpiTriggerParameter Gate_GpoTriggerParam
+            public ReaderAPI.EntityClass.Gate_GpiTriggerParameter Gate_GpiTriggerParam
             {
                 get
                 {

@@ -2013,7 +2013,7 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					if (triggerQuery.StatusCode == MsgStatusCode.Success)
 					{
-						return triggerQuery.ReceivedMessage.Gate_GpoTriggerParam;
+						return triggerQuery.ReceivedMessage.Gate_GpiTriggerParam;
 					}
 					errStr = triggerQuery.ErrInfo;
 				}

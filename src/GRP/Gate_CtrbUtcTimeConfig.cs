@@ -14,14 +14,14 @@ namespace ReaderAPI.Protocol.GRP
 
             // The epoch is built with Kind Unspecified, so the Kind of utc is not taken into
             // account.
-            DateTime dtMag = new DateTime(1970, 1, 1);
-            TimeSpan ts = utc.Subtract(dtMag);
-            double mag = ts.TotalMilliseconds;
+            DateTime epoch = new DateTime(1970, 1, 1);
+            TimeSpan ts = utc.Subtract(epoch);
+            double totalMs = ts.TotalMilliseconds;
 
             // For 1.5 s after the epoch, sec is 1 and usec is 500000, since only whole
             // milliseconds survive. A value outside the int range does not fit the 4-byte field.
-            int sec = (int)(mag / 1000);
-            int usec = (int)(mag % 1000) * 1000;
+            int sec = (int)(totalMs / 1000);
+            int usec = (int)(totalMs % 1000) * 1000;
 
             msgBody[0] = (byte)((sec >> 24) & 0xFF);
             msgBody[1] = (byte)((sec >> 16) & 0xFF);

@@ -50,10 +50,10 @@ namespace ReaderAPI.Protocol.GRP
             msgBody[3] = (byte)(param.Antenna >> 8);
             msgBody[4] = (byte)(param.Antenna);
             //销毁密码
-            msgBody[5] = (byte)param.KillPassword[0];
-            msgBody[6] = (byte)param.KillPassword[1];
-            msgBody[7] = (byte)param.KillPassword[2];
-            msgBody[8] = (byte)param.KillPassword[3];
+            msgBody[5] = param.KillPassword[0];
+            msgBody[6] = param.KillPassword[1];
+            msgBody[7] = param.KillPassword[2];
+            msgBody[8] = param.KillPassword[3];
 
             index = 9;
             //选标签数据

@@ -571,7 +571,7 @@ namespace ReaderAPI.Protocol.GRP
 				KillTagParameter killTagParameter = new KillTagParameter();
 				// The cast to byte drops everything above bit 7 of the caller's antenna mask. Only
 				// the 16-port path sends the upper bits, through wAnt.
-				killTagParameter.Antenna = (uint)((byte)param.Antenna);
+				killTagParameter.Antenna = (byte)param.Antenna;
 				killTagParameter.KillPassword = param.KillPassword;
 				killTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.CRP.MsgKillTag killMsg;
@@ -580,7 +580,7 @@ namespace ReaderAPI.Protocol.GRP
 					// On 16-port readers the antenna value is split in two. Bits 0-7 become
 					// Antenna and bits 8-23 become wAnt. Example: 0x00010203 gives Antenna 0x03
 					// and wAnt 0x0102. Readers with fewer ports keep only the low byte.
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					killMsg = new ReaderAPI.Protocol.CRP.MsgKillTag(killTagParameter, wAnt);
 				}
 				else
@@ -597,13 +597,13 @@ namespace ReaderAPI.Protocol.GRP
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
 				KillTagParameter killTagParameter = new KillTagParameter();
-				killTagParameter.Antenna = (uint)((byte)param.Antenna);
+				killTagParameter.Antenna = (byte)param.Antenna;
 				killTagParameter.KillPassword = param.KillPassword;
 				killTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.GXP.MsgKillTag killMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter, wAnt);
 				}
 				else
@@ -666,14 +666,14 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				LockTagParameter lockTagParameter = new LockTagParameter();
 				lockTagParameter.AccessPassword = param.AccessPassword;
-				lockTagParameter.Antenna = (uint)((byte)param.Antenna);
+				lockTagParameter.Antenna = (byte)param.Antenna;
 				lockTagParameter.LockMemory = param.LockMemory;
 				lockTagParameter.LockType = param.LockType;
 				lockTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.CRP.MsgLockTag lockMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					lockMsg = new ReaderAPI.Protocol.CRP.MsgLockTag(lockTagParameter, wAnt);
 				}
 				else
@@ -691,14 +691,14 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				LockTagParameter lockTagParameter = new LockTagParameter();
 				lockTagParameter.AccessPassword = param.AccessPassword;
-				lockTagParameter.Antenna = (uint)((byte)param.Antenna);
+				lockTagParameter.Antenna = (byte)param.Antenna;
 				lockTagParameter.LockMemory = param.LockMemory;
 				lockTagParameter.LockType = param.LockType;
 				lockTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.GXP.MsgLockTag lockMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter, wAnt);
 				}
 				else
@@ -783,12 +783,12 @@ namespace ReaderAPI.Protocol.GRP
 			else if (this.SubProtocolVer == ProtocolVersion.CRP)
 			{
 				ScanTagParameter scanTagParameter = new ScanTagParameter();
-				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.Antenna = (byte)antenna;
 				scanTagParameter.IsLoop = isLoop;
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
 					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
@@ -815,12 +815,12 @@ namespace ReaderAPI.Protocol.GRP
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
 				ScanTagParameter scanTagParameter = new ScanTagParameter();
-				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.Antenna = (byte)antenna;
 				scanTagParameter.IsLoop = isLoop;
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
 					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
@@ -1017,14 +1017,14 @@ namespace ReaderAPI.Protocol.GRP
 			else if (this.SubProtocolVer == ProtocolVersion.CRP)
 			{
 				ScanTagParameter scanTagParameter = new ScanTagParameter();
-				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.Antenna = (byte)antenna;
 				scanTagParameter.IsLoop = isLoop;
 				scanTagParameter.TidParameter = new byte[2];
 				scanTagParameter.TidParameter[1] = 6;
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
 					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
@@ -1051,14 +1051,14 @@ namespace ReaderAPI.Protocol.GRP
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
 				ScanTagParameter scanTagParameter = new ScanTagParameter();
-				scanTagParameter.Antenna = (uint)((byte)antenna);
+				scanTagParameter.Antenna = (byte)antenna;
 				scanTagParameter.IsLoop = isLoop;
 				scanTagParameter.TidParameter = new byte[2];
 				scanTagParameter.TidParameter[1] = 6;
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
 					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
@@ -1496,7 +1496,7 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					step = 4;
 					ScanTagParameter scanTagParameter = new ScanTagParameter();
-					scanTagParameter.Antenna = (uint)antenna;
+					scanTagParameter.Antenna = antenna;
 					scanTagParameter.IsLoop = param.IsLoop;
 					scanTagParameter.TidParameter = param.TidParameter;
 					scanTagParameter.UserDataParameter = param.UserDataParameter;
@@ -1504,7 +1504,7 @@ namespace ReaderAPI.Protocol.GRP
 					if (this.is16Port)
 					{
 						step = 5;
-						ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+						ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 						inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 					}
 					else
@@ -1533,7 +1533,7 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					step = 4;
 					ScanTagParameter scanTagParameter = new ScanTagParameter();
-					scanTagParameter.Antenna = (uint)antenna;
+					scanTagParameter.Antenna = antenna;
 					scanTagParameter.IsLoop = param.IsLoop;
 					scanTagParameter.TidParameter = param.TidParameter;
 					scanTagParameter.UserDataParameter = param.UserDataParameter;
@@ -1541,7 +1541,7 @@ namespace ReaderAPI.Protocol.GRP
 					if (this.is16Port)
 					{
 						step = 5;
-						ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+						ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 					}
 					else
@@ -1637,7 +1637,7 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgWriteTag writeMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					writeMsg = new ReaderAPI.Protocol.CRP.MsgWriteTag(writeTagParameter, wAnt);
 				}
 				else
@@ -1682,7 +1682,7 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.GXP.MsgWriteTag writeMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter, wAnt);
 				}
 				else
@@ -2201,7 +2201,7 @@ namespace ReaderAPI.Protocol.GRP
 							byte endIndex = (byte)((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.EndFreqIndex - 7);
 							// An end index below the start makes endIndex - startIndex + 1 zero or
 							// negative. Negative values throw when the array is allocated.
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2214,7 +2214,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.ETSI;
 							byte startIndex = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.StartFreqIndex;
 							byte endIndex = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.EndFreqIndex;
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2229,7 +2229,7 @@ namespace ReaderAPI.Protocol.GRP
 							// [0, 1, 2]. Band 2 indices pass unchanged.
 							byte startIndex = (byte)((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.StartFreqIndex - 43);
 							byte endIndex = (byte)((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.EndFreqIndex - 43);
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2327,7 +2327,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.FCC;
 							byte startIndex = (byte)(frequencyQuery.ReceivedMessage.StartFreqIndex - 7);
 							byte endIndex = (byte)(frequencyQuery.ReceivedMessage.EndFreqIndex - 7);
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2342,7 +2342,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.ETSI;
 							byte startIndex = frequencyQuery.ReceivedMessage.StartFreqIndex;
 							byte endIndex = (byte)frequencyQuery.ReceivedMessage.EndFreqIndex;
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2357,7 +2357,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.CN1;
 							byte startIndex = (byte)(frequencyQuery.ReceivedMessage.StartFreqIndex - 43);
 							byte endIndex = (byte)(frequencyQuery.ReceivedMessage.EndFreqIndex - 43);
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{

@@ -1813,12 +1813,12 @@ namespace ReaderAPI.Protocol.GRP
 			case ProtocolVersion.LRP:
 			{
 				ReaderAPI.Protocol.LRP.PowerQuery8Ant powerQuery = new ReaderAPI.Protocol.LRP.PowerQuery8Ant();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.LRP, 1, powerQuery);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 1, powerQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+					if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						int powerCount = ((ReaderAPI.Protocol.LRP.PowerQuery8Ant)gate_PassingMessages.ReceivedMessage.SubMessage).ReceivedMessage.Power.Length;
+						int powerCount = ((ReaderAPI.Protocol.LRP.PowerQuery8Ant)passMsg.ReceivedMessage.SubMessage).ReceivedMessage.Power.Length;
 						// A reply with 1 or 8 power values marks the reader as 8-antenna. Any
 						// other count returns null and leaves isLrp8 unchanged.
 						if (powerCount == 1 || powerCount == 8)
@@ -2764,18 +2764,18 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgBasebandUpgrade upgradeMsg = new ReaderAPI.Protocol.CRP.MsgBasebandUpgrade(package);
 				upgradeMsg.Timeout = 1000;
 				upgradeMsg.IsReturn = true;
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, upgradeMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, upgradeMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgBasebandUpgrade)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgBasebandUpgrade)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							success = false;
 						}
 					}
@@ -2786,7 +2786,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					success = false;
 				}
 				return success;
@@ -2798,18 +2798,18 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.GXP.MsgBasebandUpgrade upgradeMsg = new ReaderAPI.Protocol.GXP.MsgBasebandUpgrade(package);
 				upgradeMsg.Timeout = 1000;
 				upgradeMsg.IsReturn = true;
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, upgradeMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, upgradeMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgBasebandUpgrade)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgBasebandUpgrade)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							success = false;
 						}
 					}
@@ -2820,7 +2820,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					success = false;
 				}
 				return success;
@@ -2915,18 +2915,18 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				bool success = true;
 				ReaderAPI.Protocol.CRP.MsgTagReportParamConfig reportMsg = new ReaderAPI.Protocol.CRP.MsgTagReportParamConfig(repeatTime, rssi);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamConfig)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							success = false;
 						}
 					}
@@ -2937,7 +2937,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					success = false;
 				}
 				result = success;
@@ -2946,18 +2946,18 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				bool success = true;
 				ReaderAPI.Protocol.GXP.MsgTagReportParamConfig reportMsg = new ReaderAPI.Protocol.GXP.MsgTagReportParamConfig(repeatTime, rssi);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamConfig)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							success = false;
 						}
 					}
@@ -2968,7 +2968,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					success = false;
 				}
 				result = success;
@@ -3003,18 +3003,18 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				TagReportParameter tagReportParameter = new TagReportParameter();
 				ReaderAPI.Protocol.CRP.MsgTagReportParamQuery reportQuery = new ReaderAPI.Protocol.CRP.MsgTagReportParamQuery();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportQuery);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamQuery)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamQuery)
 					{
-						tagReportParameter.repeatTime = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
-						tagReportParameter.rssi = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.rssi;
+						tagReportParameter.repeatTime = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
+						tagReportParameter.rssi = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.rssi;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
 				result = tagReportParameter;
 			}
@@ -3022,18 +3022,18 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				TagReportParameter tagReportParameter = new TagReportParameter();
 				ReaderAPI.Protocol.GXP.MsgTagReportParamQuery reportQuery = new ReaderAPI.Protocol.GXP.MsgTagReportParamQuery();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportQuery);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamQuery)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamQuery)
 					{
-						tagReportParameter.repeatTime = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
-						tagReportParameter.rssi = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.rssi;
+						tagReportParameter.repeatTime = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
+						tagReportParameter.rssi = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.rssi;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
 				result = tagReportParameter;
 			}
@@ -3079,18 +3079,18 @@ namespace ReaderAPI.Protocol.GRP
 				dictionary.Add(EpcBasebandParam.Session, param.Session);
 				dictionary.Add(EpcBasebandParam.Flag, param.Target);
 				ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig basebandMsg = new ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig(dictionary);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, basebandMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, basebandMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							result = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							result = false;
 						}
 					}
@@ -3101,7 +3101,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					result = false;
 				}
 			}
@@ -3111,18 +3111,18 @@ namespace ReaderAPI.Protocol.GRP
 				dictionary.Add(EpcBasebandParam.Session, param.Session);
 				dictionary.Add(EpcBasebandParam.Flag, param.Target);
 				ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig basebandMsg = new ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig(dictionary);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, basebandMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, basebandMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							result = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							result = false;
 						}
 					}
@@ -3133,7 +3133,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					result = false;
 				}
 			}
@@ -3187,32 +3187,32 @@ namespace ReaderAPI.Protocol.GRP
 			if (this.subprotocolver == ProtocolVersion.CRP)
 			{
 				ReaderAPI.Protocol.CRP.MsgCarrierWave carrierMsg = new ReaderAPI.Protocol.CRP.MsgCarrierWave(ant, freq);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, carrierMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, carrierMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgCarrierWave && (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgCarrierWave).ReceivedMessage.Result == 0)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgCarrierWave && (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgCarrierWave).ReceivedMessage.Result == 0)
 					{
 						result = true;
 					}
 					else
 					{
-						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
 				ReaderAPI.Protocol.GXP.MsgCarrierWave carrierMsg = new ReaderAPI.Protocol.GXP.MsgCarrierWave(ant, freq);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, carrierMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, carrierMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgCarrierWave && (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgCarrierWave).ReceivedMessage.Result == 0)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgCarrierWave && (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgCarrierWave).ReceivedMessage.Result == 0)
 					{
 						result = true;
 					}
 					else
 					{
-						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 			}
@@ -3241,43 +3241,43 @@ namespace ReaderAPI.Protocol.GRP
 			if (this.subprotocolver == ProtocolVersion.CRP)
 			{
 				ReaderAPI.Protocol.CRP.MsgSWRQuery swrQuery = new ReaderAPI.Protocol.CRP.MsgSWRQuery();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, swrQuery);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, swrQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgSWRQuery && gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						sWRParameter.Forward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Forward;
-						sWRParameter.Backward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.BackWord;
+						sWRParameter.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Forward;
+						sWRParameter.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.BackWord;
 					}
 					else
 					{
-						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
 				ReaderAPI.Protocol.GXP.MsgSWRQuery swrQuery = new ReaderAPI.Protocol.GXP.MsgSWRQuery();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.GXP, 1, swrQuery);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, swrQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						sWRParameter.Forward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
-						sWRParameter.Backward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
+						sWRParameter.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
+						sWRParameter.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
 					}
 					else
 					{
-						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GRP)

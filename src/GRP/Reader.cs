@@ -1260,13 +1260,13 @@ namespace ReaderAPI.Protocol.GRP
 		{
 			bool result = false;
 			errStr = "";
-			Gate_IpParameter gate_IpParameter = new Gate_IpParameter();
-			gate_IpParameter.IP = ipParam.IP;
-			gate_IpParameter.Gateway = ipParam.Gateway;
-			gate_IpParameter.Subnet = ipParam.Subnet;
+			Gate_IpParameter gateIpParam = new Gate_IpParameter();
+			gateIpParam.IP = ipParam.IP;
+			gateIpParam.Gateway = ipParam.Gateway;
+			gateIpParam.Subnet = ipParam.Subnet;
 			// The IP config always carries port 9090, whatever the caller's IpParameter holds.
-			gate_IpParameter.Port = 9090;
-			Gate_CtrbIPConfig ipMsg = new Gate_CtrbIPConfig(gate_IpParameter);
+			gateIpParam.Port = 9090;
+			Gate_CtrbIPConfig ipMsg = new Gate_CtrbIPConfig(gateIpParam);
 			if (this.Send(ipMsg))
 			{
 				result = true;
@@ -1399,16 +1399,16 @@ namespace ReaderAPI.Protocol.GRP
 			if (this.SubProtocolVer == ProtocolVersion.LRP || this.SubProtocolVer == ProtocolVersion.GRP)
 			{
 				this.scanTag = false;
-				Gate_ManualInventory gate_ManualInventory = new Gate_ManualInventory(false);
-				gate_ManualInventory.IsReturn = true;
-				if (!this.Send(gate_ManualInventory))
+				Gate_ManualInventory inventoryMsg = new Gate_ManualInventory(false);
+				inventoryMsg.IsReturn = true;
+				if (!this.Send(inventoryMsg))
 				{
-					errStr = gate_ManualInventory.ErrInfo;
+					errStr = inventoryMsg.ErrInfo;
 					result = false;
 				}
 				else
 				{
-					if (gate_ManualInventory.StatusCode == MsgStatusCode.Success)
+					if (inventoryMsg.StatusCode == MsgStatusCode.Success)
 					{
 						result = true;
 					}
@@ -2830,7 +2830,7 @@ namespace ReaderAPI.Protocol.GRP
 
 		public RS485Parameter GetRS485Parameter(out string errStr)
 		{
-			RS485Parameter rS485Parameter = new RS485Parameter();
+			RS485Parameter rs485Param = new RS485Parameter();
 			ReaderAddressQuery addressQuery = new ReaderAddressQuery();
 			errStr = "";
 			addressQuery.address = 255;
@@ -2838,8 +2838,8 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				if (addressQuery.StatusCode == MsgStatusCode.Success)
 				{
-					rS485Parameter.Address = addressQuery.ReceivedMessage.Address;
-					return rS485Parameter;
+					rs485Param.Address = addressQuery.ReceivedMessage.Address;
+					return rs485Param;
 				}
 			}
 			errStr = addressQuery.ErrInfo;
@@ -3236,7 +3236,7 @@ namespace ReaderAPI.Protocol.GRP
 
 		public SWRParameter GetSWRParameter(uint ant, byte freq, out string errStr)
 		{
-			SWRParameter sWRParameter = new SWRParameter();
+			SWRParameter swrParam = new SWRParameter();
 			errStr = "";
 			if (this.subprotocolver == ProtocolVersion.CRP)
 			{
@@ -3246,8 +3246,8 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						sWRParameter.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Forward;
-						sWRParameter.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.BackWord;
+						swrParam.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Forward;
+						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.BackWord;
 					}
 					else
 					{
@@ -3267,8 +3267,8 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						sWRParameter.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
-						sWRParameter.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
+						swrParam.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
+						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
 					}
 					else
 					{
@@ -3287,18 +3287,18 @@ namespace ReaderAPI.Protocol.GRP
 				swrQuery.Timeout = 2000;
 				if (this.Send(swrQuery) && swrQuery.StatusCode == MsgStatusCode.Success)
 				{
-					sWRParameter.Forward = swrQuery.ReceivedMessage.Forward;
-					sWRParameter.Backward = swrQuery.ReceivedMessage.BackWord;
-					sWRParameter.CalcType = swrQuery.ReceivedMessage.CalcType;
-					switch (sWRParameter.CalcType)
+					swrParam.Forward = swrQuery.ReceivedMessage.Forward;
+					swrParam.Backward = swrQuery.ReceivedMessage.BackWord;
+					swrParam.CalcType = swrQuery.ReceivedMessage.CalcType;
+					switch (swrParam.CalcType)
 					{
 					case 1:
 					{
 						// Calc type 1: return loss = (F - B) / 4.4, reflection = 10^(-RL/20), SWR
 						// = (1 + r)/(1 - r). F - B = 88 gives RL 20, r 0.1, SWR about 1.22.
-						sWRParameter.ReturnLoss = (sWRParameter.Forward - sWRParameter.Backward) / 4.4;
-						double reflection = Math.Pow(10.0, sWRParameter.ReturnLoss / -20.0);
-						sWRParameter.SWR = (1.0 + reflection) / (1.0 - reflection);
+						swrParam.ReturnLoss = (swrParam.Forward - swrParam.Backward) / 4.4;
+						double reflection = Math.Pow(10.0, swrParam.ReturnLoss / -20.0);
+						swrParam.SWR = (1.0 + reflection) / (1.0 - reflection);
 						break;
 					}
 					case 2:
@@ -3306,24 +3306,24 @@ namespace ReaderAPI.Protocol.GRP
 						// Calc type 2 derives reflection from both readings, then SWR from it, and
 						// return loss from SWR as 20·log10((S + 1)/(S - 1)). A reflection of 1 or
 						// more makes the SWR infinite or negative.
-						double reflection = Math.Pow(10.0, 0.8 + 0.01183 * (sWRParameter.Backward - 1.26923 * sWRParameter.Forward));
-						sWRParameter.SWR = (1.0 + reflection) / (1.0 - reflection);
-						sWRParameter.ReturnLoss = 20.0 * Math.Log10((sWRParameter.SWR + 1.0) / (sWRParameter.SWR - 1.0));
+						double reflection = Math.Pow(10.0, 0.8 + 0.01183 * (swrParam.Backward - 1.26923 * swrParam.Forward));
+						swrParam.SWR = (1.0 + reflection) / (1.0 - reflection);
+						swrParam.ReturnLoss = 20.0 * Math.Log10((swrParam.SWR + 1.0) / (swrParam.SWR - 1.0));
 						break;
 					}
 					case 3:
 					{
 						// Calc type 3 treats Forward as the return loss in dB. Forward 20 gives
 						// ratio 10 and SWR 11/9, about 1.22. Forward 0 divides by zero.
-						double ratio = Math.Pow(10.0, sWRParameter.Forward / 20.0);
-						sWRParameter.SWR = (ratio + 1.0) / (ratio - 1.0);
-						sWRParameter.ReturnLoss = sWRParameter.Forward;
+						double ratio = Math.Pow(10.0, swrParam.Forward / 20.0);
+						swrParam.SWR = (ratio + 1.0) / (ratio - 1.0);
+						swrParam.ReturnLoss = swrParam.Forward;
 						break;
 					}
 					}
 				}
 			}
-			return sWRParameter;
+			return swrParam;
 		}
 
 		public bool SetReaderPortNum(byte portnum, out string errStr)

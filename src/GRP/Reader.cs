@@ -3347,7 +3347,7 @@ namespace ReaderAPI.Protocol.GRP
 			return result;
 		}
 
-		#region 不支持或补齐的IReader成员
+		#region 不支持的IReader成员
 
 		public bool SwitchModuleGroup(byte group, out string errStr)
 		{

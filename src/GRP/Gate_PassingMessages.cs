@@ -106,8 +106,8 @@ namespace ReaderAPI.Protocol.GRP
                 if (((msg as ReaderAPI.Protocol.LRP.WriteTag).writeParam.Antenna & 0x80) != 0) antenna = 7;
 
 
-                ReaderAPI.Protocol.LRP.WorkAntennaConfig ants = new ReaderAPI.Protocol.LRP.WorkAntennaConfig(antenna);
-                Gate_PassingMessages antMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 0x01, ants);
+                ReaderAPI.Protocol.LRP.WorkAntennaConfig antConfig = new ReaderAPI.Protocol.LRP.WorkAntennaConfig(antenna);
+                Gate_PassingMessages antMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 0x01, antConfig);
 
                 if (reader.Send(antMsg))
                 {
@@ -132,8 +132,8 @@ namespace ReaderAPI.Protocol.GRP
 
                 //1： 设置工作天线
                 byte antenna = 255;
-                ReaderAPI.Protocol.LRP.WorkAntennaConfig ants = new ReaderAPI.Protocol.LRP.WorkAntennaConfig(antenna);
-                Gate_PassingMessages antMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 0x01, ants);
+                ReaderAPI.Protocol.LRP.WorkAntennaConfig antConfig = new ReaderAPI.Protocol.LRP.WorkAntennaConfig(antenna);
+                Gate_PassingMessages antMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 0x01, antConfig);
 
                 reader.Send(antMsg);
 

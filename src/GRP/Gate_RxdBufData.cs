@@ -96,8 +96,8 @@ namespace ReaderAPI.Protocol.GRP
                         // Big-endian seconds since 1970-01-01, taken as a local DateTime with no
                         // time-zone conversion. Values of 0x80000000 and above turn negative once
                         // shifted into an int.
-                        int s = (time[0] << 24) + (time[1] << 16) + (time[2] << 8) + time[3];
-                        result = new DateTime(1970, 1, 1).AddSeconds(s);
+                        int seconds = (time[0] << 24) + (time[1] << 16) + (time[2] << 8) + time[3];
+                        result = new DateTime(1970, 1, 1).AddSeconds(seconds);
                     }
 
                     return result;

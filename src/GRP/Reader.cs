@@ -404,14 +404,14 @@ namespace ReaderAPI.Protocol.GRP
 			BaudRate result = BaudRate.R115200;
 			if (this.CommPort.Port == PortType.RS232)
 			{
-				string[] array = this.CommPort.ConnStr.Split(new char[]
+				string[] connParts = this.CommPort.ConnStr.Split(new char[]
 				{
 					','
 				});
 				// The RS232 connection string is split on commas, and its second field names the
 				// baud rate. "COM3,115200" gives BaudRate.R115200. A string without a second
 				// field, or with an unknown rate, throws.
-				result = (BaudRate)Enum.Parse(typeof(BaudRate), "R" + array[1]);
+				result = (BaudRate)Enum.Parse(typeof(BaudRate), "R" + connParts[1]);
 			}
 			return result;
 		}

@@ -91,7 +91,7 @@ namespace ReaderAPI.Protocol.GRP
             {
                 Reader reader = (Reader)sender;
 
-                ///1： 设置工作天线
+                //1： 设置工作天线
                 byte antenna = 0;
 
                 // The highest set bit of the antenna mask wins. For a mask of 0x05, antenna 2 is

@@ -337,7 +337,7 @@ namespace ReaderAPI.Protocol.GRP
             Gate_CtrbUpdataApp upgradeMsg = new Gate_CtrbUpdataApp(package);
             if (this.Send(upgradeMsg))
             {
-                if (upgradeMsg.ReceivedMessage.IsSuccessded)
+                if (upgradeMsg.ReceivedMessage.IsSucceeded)
                 {
                     if (package.SerialNumber == upgradeMsg.ReceivedMessage.SerialNumber)
                         result = true;
@@ -627,7 +627,7 @@ namespace ReaderAPI.Protocol.GRP
             Gate_GpiTriggerParameter result = null;
             Gate_GpiTriggerQuery triggerQuery = new Gate_GpiTriggerQuery(port);
             if (this.Send(triggerQuery))
-                result = triggerQuery.ReceivedMessage.Gate_GpoTriggerParam;
+                result = triggerQuery.ReceivedMessage.Gate_GpiTriggerParam;
             else
                 errStr = triggerQuery.ErrInfo;
             return result;

@@ -404,14 +404,14 @@ namespace ReaderAPI.Protocol.GRP
 			BaudRate result = BaudRate.R115200;
 			if (this.CommPort.Port == PortType.RS232)
 			{
-				string[] array = this.CommPort.ConnStr.Split(new char[]
+				string[] connParts = this.CommPort.ConnStr.Split(new char[]
 				{
 					','
 				});
 				// The RS232 connection string is split on commas, and its second field names the
 				// baud rate. "COM3,115200" gives BaudRate.R115200. A string without a second
 				// field, or with an unknown rate, throws.
-				result = (BaudRate)Enum.Parse(typeof(BaudRate), "R" + array[1]);
+				result = (BaudRate)Enum.Parse(typeof(BaudRate), "R" + connParts[1]);
 			}
 			return result;
 		}
@@ -571,7 +571,7 @@ namespace ReaderAPI.Protocol.GRP
 				KillTagParameter killTagParameter = new KillTagParameter();
 				// The cast to byte drops everything above bit 7 of the caller's antenna mask. Only
 				// the 16-port path sends the upper bits, through wAnt.
-				killTagParameter.Antenna = (uint)((byte)param.Antenna);
+				killTagParameter.Antenna = (byte)param.Antenna;
 				killTagParameter.KillPassword = param.KillPassword;
 				killTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.CRP.MsgKillTag killMsg;
@@ -580,7 +580,7 @@ namespace ReaderAPI.Protocol.GRP
 					// On 16-port readers the antenna value is split in two. Bits 0-7 become
 					// Antenna and bits 8-23 become wAnt. Example: 0x00010203 gives Antenna 0x03
 					// and wAnt 0x0102. Readers with fewer ports keep only the low byte.
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					killMsg = new ReaderAPI.Protocol.CRP.MsgKillTag(killTagParameter, wAnt);
 				}
 				else
@@ -596,19 +596,19 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				KillTagParameter killTagParameter2 = new KillTagParameter();
-				killTagParameter2.Antenna = (uint)((byte)param.Antenna);
-				killTagParameter2.KillPassword = param.KillPassword;
-				killTagParameter2.SelectTagParameter = param.SelectTagParameter;
+				KillTagParameter killTagParameter = new KillTagParameter();
+				killTagParameter.Antenna = (byte)param.Antenna;
+				killTagParameter.KillPassword = param.KillPassword;
+				killTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.GXP.MsgKillTag killMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter2, wAnt2);
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
+					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter, wAnt);
 				}
 				else
 				{
-					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter2);
+					killMsg = new ReaderAPI.Protocol.GXP.MsgKillTag(killTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, killMsg);
 				if (!this.Send(passMsg))
@@ -619,11 +619,11 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				KillTagParameter killTagParameter3 = new KillTagParameter();
-				killTagParameter3.Antenna = param.Antenna;
-				killTagParameter3.KillPassword = param.KillPassword;
-				killTagParameter3.SelectTagParameter = param.SelectTagParameter;
-				MsgKillTag killMsg = new MsgKillTag(killTagParameter3);
+				KillTagParameter killTagParameter = new KillTagParameter();
+				killTagParameter.Antenna = param.Antenna;
+				killTagParameter.KillPassword = param.KillPassword;
+				killTagParameter.SelectTagParameter = param.SelectTagParameter;
+				MsgKillTag killMsg = new MsgKillTag(killTagParameter);
 				if (this.Send(killMsg))
 				{
 					if (killMsg.ReceivedMessage != null)
@@ -666,14 +666,14 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				LockTagParameter lockTagParameter = new LockTagParameter();
 				lockTagParameter.AccessPassword = param.AccessPassword;
-				lockTagParameter.Antenna = (uint)((byte)param.Antenna);
+				lockTagParameter.Antenna = (byte)param.Antenna;
 				lockTagParameter.LockMemory = param.LockMemory;
 				lockTagParameter.LockType = param.LockType;
 				lockTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.CRP.MsgLockTag lockMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					lockMsg = new ReaderAPI.Protocol.CRP.MsgLockTag(lockTagParameter, wAnt);
 				}
 				else
@@ -689,21 +689,21 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				LockTagParameter lockTagParameter2 = new LockTagParameter();
-				lockTagParameter2.AccessPassword = param.AccessPassword;
-				lockTagParameter2.Antenna = (uint)((byte)param.Antenna);
-				lockTagParameter2.LockMemory = param.LockMemory;
-				lockTagParameter2.LockType = param.LockType;
-				lockTagParameter2.SelectTagParameter = param.SelectTagParameter;
+				LockTagParameter lockTagParameter = new LockTagParameter();
+				lockTagParameter.AccessPassword = param.AccessPassword;
+				lockTagParameter.Antenna = (byte)param.Antenna;
+				lockTagParameter.LockMemory = param.LockMemory;
+				lockTagParameter.LockType = param.LockType;
+				lockTagParameter.SelectTagParameter = param.SelectTagParameter;
 				ReaderAPI.Protocol.GXP.MsgLockTag lockMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter2, wAnt2);
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
+					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter, wAnt);
 				}
 				else
 				{
-					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter2);
+					lockMsg = new ReaderAPI.Protocol.GXP.MsgLockTag(lockTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, lockMsg);
 				if (!this.Send(passMsg))
@@ -714,13 +714,13 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				LockTagParameter lockTagParameter3 = new LockTagParameter();
-				lockTagParameter3.Antenna = param.Antenna;
-				lockTagParameter3.LockMemory = param.LockMemory;
-				lockTagParameter3.LockType = param.LockType;
-				lockTagParameter3.AccessPassword = param.AccessPassword;
-				lockTagParameter3.SelectTagParameter = param.SelectTagParameter;
-				MsgLockTag lockMsg = new MsgLockTag(lockTagParameter3);
+				LockTagParameter lockTagParameter = new LockTagParameter();
+				lockTagParameter.Antenna = param.Antenna;
+				lockTagParameter.LockMemory = param.LockMemory;
+				lockTagParameter.LockType = param.LockType;
+				lockTagParameter.AccessPassword = param.AccessPassword;
+				lockTagParameter.SelectTagParameter = param.SelectTagParameter;
+				MsgLockTag lockMsg = new MsgLockTag(lockTagParameter);
 				if (this.Send(lockMsg))
 				{
 					if (lockMsg.ReceivedMessage != null)
@@ -782,18 +782,18 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.CRP)
 			{
-				ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-				scanTagParameter2.Antenna = (uint)((byte)antenna);
-				scanTagParameter2.IsLoop = isLoop;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (byte)antenna;
+				scanTagParameter.IsLoop = isLoop;
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2, wAnt);
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -814,18 +814,18 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				ScanTagParameter scanTagParameter3 = new ScanTagParameter();
-				scanTagParameter3.Antenna = (uint)((byte)antenna);
-				scanTagParameter3.IsLoop = isLoop;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (byte)antenna;
+				scanTagParameter.IsLoop = isLoop;
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3, wAnt2);
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3);
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -1016,20 +1016,20 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.CRP)
 			{
-				ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-				scanTagParameter2.Antenna = (uint)((byte)antenna);
-				scanTagParameter2.IsLoop = isLoop;
-				scanTagParameter2.TidParameter = new byte[2];
-				scanTagParameter2.TidParameter[1] = 6;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (byte)antenna;
+				scanTagParameter.IsLoop = isLoop;
+				scanTagParameter.TidParameter = new byte[2];
+				scanTagParameter.TidParameter[1] = 6;
 				ReaderAPI.Protocol.CRP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2, wAnt);
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter2);
+					inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -1050,20 +1050,20 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				ScanTagParameter scanTagParameter3 = new ScanTagParameter();
-				scanTagParameter3.Antenna = (uint)((byte)antenna);
-				scanTagParameter3.IsLoop = isLoop;
-				scanTagParameter3.TidParameter = new byte[2];
-				scanTagParameter3.TidParameter[1] = 6;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = (byte)antenna;
+				scanTagParameter.IsLoop = isLoop;
+				scanTagParameter.TidParameter = new byte[2];
+				scanTagParameter.TidParameter[1] = 6;
 				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((antenna >> 8 & 65535u));
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3, wAnt2);
+					ushort wAnt = (ushort)(antenna >> 8 & 65535u);
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 				}
 				else
 				{
-					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter3);
+					inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
 				if (!this.Send(passMsg))
@@ -1212,31 +1212,31 @@ namespace ReaderAPI.Protocol.GRP
 				gateInventoryModeParameter.Address = 1;
 				// ParamType is never sent, and Address is always fixed to 1. Keys that are absent
 				// keep the defaults of GateInventoryModeParameter.
-				foreach (EpcBasebandParam current in paramList.Keys)
+				foreach (EpcBasebandParam key in paramList.Keys)
 				{
-					if (current != EpcBasebandParam.ParamType)
+					if (key != EpcBasebandParam.ParamType)
 					{
-						if (current == EpcBasebandParam.BasebandRate)
+						if (key == EpcBasebandParam.BasebandRate)
 						{
 							gateInventoryModeParameter.BandRate = paramList[EpcBasebandParam.BasebandRate];
 						}
-						else if (current == EpcBasebandParam.Session)
+						else if (key == EpcBasebandParam.Session)
 						{
 							gateInventoryModeParameter.Session = paramList[EpcBasebandParam.Session];
 						}
-						else if (current == EpcBasebandParam.Flag)
+						else if (key == EpcBasebandParam.Flag)
 						{
 							gateInventoryModeParameter.Target = paramList[EpcBasebandParam.Flag];
 						}
-						else if (current == EpcBasebandParam.Q)
+						else if (key == EpcBasebandParam.Q)
 						{
 							gateInventoryModeParameter.Q = paramList[EpcBasebandParam.Q];
 						}
-						else if (current == EpcBasebandParam.Mode)
+						else if (key == EpcBasebandParam.Mode)
 						{
 							gateInventoryModeParameter.Mode = paramList[EpcBasebandParam.Mode];
 						}
-						else if (current == EpcBasebandParam.Repeat)
+						else if (key == EpcBasebandParam.Repeat)
 						{
 							gateInventoryModeParameter.Repeat = paramList[EpcBasebandParam.Repeat];
 						}
@@ -1260,13 +1260,13 @@ namespace ReaderAPI.Protocol.GRP
 		{
 			bool result = false;
 			errStr = "";
-			Gate_IpParameter gate_IpParameter = new Gate_IpParameter();
-			gate_IpParameter.IP = ipParam.IP;
-			gate_IpParameter.Gateway = ipParam.Gateway;
-			gate_IpParameter.Subnet = ipParam.Subnet;
+			Gate_IpParameter gateIpParam = new Gate_IpParameter();
+			gateIpParam.IP = ipParam.IP;
+			gateIpParam.Gateway = ipParam.Gateway;
+			gateIpParam.Subnet = ipParam.Subnet;
 			// The IP config always carries port 9090, whatever the caller's IpParameter holds.
-			gate_IpParameter.Port = 9090;
-			Gate_CtrbIPConfig ipMsg = new Gate_CtrbIPConfig(gate_IpParameter);
+			gateIpParam.Port = 9090;
+			Gate_CtrbIPConfig ipMsg = new Gate_CtrbIPConfig(gateIpParam);
 			if (this.Send(ipMsg))
 			{
 				result = true;
@@ -1282,7 +1282,7 @@ namespace ReaderAPI.Protocol.GRP
 		{
 			bool result = false;
 			errStr = "";
-			byte[] array = new byte[19];
+			byte[] workReaderFlags = new byte[19];
 			Dictionary<byte, byte> dictionary = new Dictionary<byte, byte>();
 			// Any list other than exactly 8 entries is merged over the powers currently reported
 			// by the reader, so antennas not given keep their value. If that query fails, only the
@@ -1295,50 +1295,50 @@ namespace ReaderAPI.Protocol.GRP
 					dictionary[key] = powerList[key];
 					if (key <= 8)
 					{
-						// Flagged as in the full-list branch below: keys 1-4 at array[k + 2], keys
-						// 5-8 at array[k + 6]. Keys above 8 change power but set no flag.
-						array[(int)(key > 4 ? key + 6 : key + 2)] = 1;
+						// Flagged as in the full-list branch below: keys 1-4 at flag k + 2, keys 5-8 at
+						// flag k + 6. Keys above 8 change power but set no flag.
+						workReaderFlags[key > 4 ? key + 6 : key + 2] = 1;
 					}
 				}
 			}
 			else
 			{
-				foreach (byte current in powerList.Keys)
+				foreach (byte key in powerList.Keys)
 				{
-					dictionary.Add(current, powerList[current]);
-					// With a full 8-entry list, keys 1-4 flag array[k + 2] and keys 5-8 flag
-					// array[k + 6]. Key 1 sets array[3] and key 5 sets array[11]. Keys above 12
-					// would index past the 19-byte array.
-					if (current > 4)
+					dictionary.Add(key, powerList[key]);
+					// With a full 8-entry list, keys 1-4 set flag k + 2 and keys 5-8 set flag k + 6.
+					// Key 1 sets workReaderFlags[3] and key 5 sets workReaderFlags[11]. Keys above
+					// 12 would index past the 19-byte array.
+					if (key > 4)
 					{
-						array[(int)(current + 6)] = 1;
+						workReaderFlags[key + 6] = 1;
 					}
 					else
 					{
-						array[(int)(current + 2)] = 1;
+						workReaderFlags[key + 2] = 1;
 					}
 				}
 			}
-			byte[] array2 = new byte[dictionary.Count];
+			byte[] powers = new byte[dictionary.Count];
 			int count = 0;
 			// Bytes 1 and 2 are always set, whatever the caller passed.
-			array[1] = 1;
-			array[2] = 1;
-			foreach (byte current2 in dictionary.Keys)
+			workReaderFlags[1] = 1;
+			workReaderFlags[2] = 1;
+			foreach (byte key in dictionary.Keys)
 			{
 				// Power bytes are sent in the dictionary's enumeration order, not sorted by
 				// antenna. Callers relying on position must insert keys in ascending order.
-				array2[count++] = dictionary[current2];
+				powers[count++] = dictionary[key];
 			}
 			if (this.SubProtocolVer == ProtocolVersion.LRP)
 			{
-				ReaderAPI.Protocol.LRP.PowerConfig powerMsg = new ReaderAPI.Protocol.LRP.PowerConfig(array2);
+				ReaderAPI.Protocol.LRP.PowerConfig powerMsg = new ReaderAPI.Protocol.LRP.PowerConfig(powers);
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 1, powerMsg);
 				if (this.Send(passMsg))
 				{
 					// The work-reader flags are sent only after the LRP power set succeeds. Their
 					// result is ignored and does not affect the return value.
-					Gate_WorkReaderConfig workReaderMsg = new Gate_WorkReaderConfig(array);
+					Gate_WorkReaderConfig workReaderMsg = new Gate_WorkReaderConfig(workReaderFlags);
 					this.Send(workReaderMsg);
 					result = true;
 				}
@@ -1375,7 +1375,7 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				Gate_PowerListConfig powerMsg = new Gate_PowerListConfig(array2);
+				Gate_PowerListConfig powerMsg = new Gate_PowerListConfig(powers);
 				if (this.Send(powerMsg))
 				{
 					result = true;
@@ -1399,16 +1399,16 @@ namespace ReaderAPI.Protocol.GRP
 			if (this.SubProtocolVer == ProtocolVersion.LRP || this.SubProtocolVer == ProtocolVersion.GRP)
 			{
 				this.scanTag = false;
-				Gate_ManualInventory gate_ManualInventory = new Gate_ManualInventory(false);
-				gate_ManualInventory.IsReturn = true;
-				if (!this.Send(gate_ManualInventory))
+				Gate_ManualInventory inventoryMsg = new Gate_ManualInventory(false);
+				inventoryMsg.IsReturn = true;
+				if (!this.Send(inventoryMsg))
 				{
-					errStr = gate_ManualInventory.ErrInfo;
+					errStr = inventoryMsg.ErrInfo;
 					result = false;
 				}
 				else
 				{
-					if (gate_ManualInventory.StatusCode == MsgStatusCode.Success)
+					if (inventoryMsg.StatusCode == MsgStatusCode.Success)
 					{
 						result = true;
 					}
@@ -1496,7 +1496,7 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					step = 4;
 					ScanTagParameter scanTagParameter = new ScanTagParameter();
-					scanTagParameter.Antenna = (uint)antenna;
+					scanTagParameter.Antenna = antenna;
 					scanTagParameter.IsLoop = param.IsLoop;
 					scanTagParameter.TidParameter = param.TidParameter;
 					scanTagParameter.UserDataParameter = param.UserDataParameter;
@@ -1504,7 +1504,7 @@ namespace ReaderAPI.Protocol.GRP
 					if (this.is16Port)
 					{
 						step = 5;
-						ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+						ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 						inventoryMsg = new ReaderAPI.Protocol.CRP.MsgTagInventory(scanTagParameter, wAnt);
 					}
 					else
@@ -1532,21 +1532,21 @@ namespace ReaderAPI.Protocol.GRP
 				else if (this.SubProtocolVer == ProtocolVersion.GXP)
 				{
 					step = 4;
-					ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-					scanTagParameter2.Antenna = (uint)antenna;
-					scanTagParameter2.IsLoop = param.IsLoop;
-					scanTagParameter2.TidParameter = param.TidParameter;
-					scanTagParameter2.UserDataParameter = param.UserDataParameter;
+					ScanTagParameter scanTagParameter = new ScanTagParameter();
+					scanTagParameter.Antenna = antenna;
+					scanTagParameter.IsLoop = param.IsLoop;
+					scanTagParameter.TidParameter = param.TidParameter;
+					scanTagParameter.UserDataParameter = param.UserDataParameter;
 					ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg;
 					if (this.is16Port)
 					{
 						step = 5;
-						ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter2, wAnt2);
+						ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
+						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter, wAnt);
 					}
 					else
 					{
-						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter2);
+						inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 					}
 					Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
 					if (!this.Send(passMsg))
@@ -1637,7 +1637,7 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgWriteTag writeMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt = (ushort)((param.Antenna >> 8 & 65535u));
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
 					writeMsg = new ReaderAPI.Protocol.CRP.MsgWriteTag(writeTagParameter, wAnt);
 				}
 				else
@@ -1671,23 +1671,23 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				WriteTagParameter writeTagParameter2 = new WriteTagParameter();
-				writeTagParameter2.Antenna = param.Antenna;
-				writeTagParameter2.MemoryBank = param.MemoryBank;
-				writeTagParameter2.MemoryBankPtr = param.MemoryBankPtr;
-				writeTagParameter2.WriteData = param.WriteData;
-				writeTagParameter2.SelectTagParameter = param.SelectTagParameter;
-				writeTagParameter2.AccessPassword = param.AccessPassword;
-				writeTagParameter2.BlockWriteParameter = param.BlockWriteParameter;
+				WriteTagParameter writeTagParameter = new WriteTagParameter();
+				writeTagParameter.Antenna = param.Antenna;
+				writeTagParameter.MemoryBank = param.MemoryBank;
+				writeTagParameter.MemoryBankPtr = param.MemoryBankPtr;
+				writeTagParameter.WriteData = param.WriteData;
+				writeTagParameter.SelectTagParameter = param.SelectTagParameter;
+				writeTagParameter.AccessPassword = param.AccessPassword;
+				writeTagParameter.BlockWriteParameter = param.BlockWriteParameter;
 				ReaderAPI.Protocol.GXP.MsgWriteTag writeMsg;
 				if (this.is16Port)
 				{
-					ushort wAnt2 = (ushort)((param.Antenna >> 8 & 65535u));
-					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter2, wAnt2);
+					ushort wAnt = (ushort)(param.Antenna >> 8 & 65535u);
+					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter, wAnt);
 				}
 				else
 				{
-					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter2);
+					writeMsg = new ReaderAPI.Protocol.GXP.MsgWriteTag(writeTagParameter);
 				}
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, writeMsg);
 				if (this.Send(passMsg))
@@ -1714,15 +1714,15 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GRP)
 			{
-				WriteTagParameter writeTagParameter3 = new WriteTagParameter();
-				writeTagParameter3.Antenna = param.Antenna;
-				writeTagParameter3.MemoryBank = param.MemoryBank;
-				writeTagParameter3.MemoryBankPtr = param.MemoryBankPtr;
-				writeTagParameter3.WriteData = param.WriteData;
-				writeTagParameter3.SelectTagParameter = param.SelectTagParameter;
-				writeTagParameter3.AccessPassword = param.AccessPassword;
-				writeTagParameter3.BlockWriteParameter = param.BlockWriteParameter;
-				MsgWriteTag writeMsg = new MsgWriteTag(writeTagParameter3);
+				WriteTagParameter writeTagParameter = new WriteTagParameter();
+				writeTagParameter.Antenna = param.Antenna;
+				writeTagParameter.MemoryBank = param.MemoryBank;
+				writeTagParameter.MemoryBankPtr = param.MemoryBankPtr;
+				writeTagParameter.WriteData = param.WriteData;
+				writeTagParameter.SelectTagParameter = param.SelectTagParameter;
+				writeTagParameter.AccessPassword = param.AccessPassword;
+				writeTagParameter.BlockWriteParameter = param.BlockWriteParameter;
+				MsgWriteTag writeMsg = new MsgWriteTag(writeTagParameter);
 				if (this.Send(writeMsg))
 				{
 					if (writeMsg.ReceivedMessage != null)
@@ -1813,18 +1813,15 @@ namespace ReaderAPI.Protocol.GRP
 			case ProtocolVersion.LRP:
 			{
 				ReaderAPI.Protocol.LRP.PowerQuery8Ant powerQuery = new ReaderAPI.Protocol.LRP.PowerQuery8Ant();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.LRP, 1, powerQuery);
-				bool sent = this.Send(gate_PassingMessages);
-				if (sent)
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.LRP, 1, powerQuery);
+				if (this.Send(passMsg))
 				{
-					bool success = gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success;
-					if (success)
+					if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						int powerCount = ((ReaderAPI.Protocol.LRP.PowerQuery8Ant)gate_PassingMessages.ReceivedMessage.SubMessage).ReceivedMessage.Power.Length;
+						int powerCount = ((ReaderAPI.Protocol.LRP.PowerQuery8Ant)passMsg.ReceivedMessage.SubMessage).ReceivedMessage.Power.Length;
 						// A reply with 1 or 8 power values marks the reader as 8-antenna. Any
 						// other count returns null and leaves isLrp8 unchanged.
-						bool isEightAntenna = powerCount == 1 || powerCount == 8;
-						if (isEightAntenna)
+						if (powerCount == 1 || powerCount == 8)
 						{
 							this.isLrp8 = true;
 							rfidCapabilityQueryResponse.AntennaCount = 8;
@@ -1839,11 +1836,9 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery capabilityQuery = new ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery();
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, capabilityQuery);
 				passMsg.IsReturn = true;
-				bool sent = this.Send(passMsg);
-				if (sent)
+				if (this.Send(passMsg))
 				{
-					bool success = passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success;
-					if (success)
+					if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
 						ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery msgRfidCapabilityQuery = passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgRfidCapabilityQuery;
 						int antennaCount = msgRfidCapabilityQuery.ReceivedMessage.AntennaCount;
@@ -1876,30 +1871,28 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery capabilityQuery = new ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery();
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, capabilityQuery);
 				passMsg.IsReturn = true;
-				bool sent = this.Send(passMsg);
-				if (sent)
+				if (this.Send(passMsg))
 				{
-					bool success = passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success;
-					if (success)
+					if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery msgRfidCapabilityQuery2 = passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery;
-						int antennaCount2 = msgRfidCapabilityQuery2.ReceivedMessage.AntennaCount;
-						if (antennaCount2 >= 16)
+						ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery msgRfidCapabilityQuery = passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgRfidCapabilityQuery;
+						int antennaCount = msgRfidCapabilityQuery.ReceivedMessage.AntennaCount;
+						if (antennaCount >= 16)
 						{
 							this.is16Port = true;
 						}
 						else
 						{
-							if (antennaCount2 >= 8)
+							if (antennaCount >= 8)
 							{
 								this.isLrp8 = true;
 							}
 						}
-						rfidCapabilityQueryResponse.AntennaCount = msgRfidCapabilityQuery2.ReceivedMessage.AntennaCount;
-						rfidCapabilityQueryResponse.FreqList = msgRfidCapabilityQuery2.ReceivedMessage.FreqList;
-						rfidCapabilityQueryResponse.MaxPower = msgRfidCapabilityQuery2.ReceivedMessage.MaxPower;
-						rfidCapabilityQueryResponse.MinPower = msgRfidCapabilityQuery2.ReceivedMessage.MinPower;
-						rfidCapabilityQueryResponse.RfidProtocolList = msgRfidCapabilityQuery2.ReceivedMessage.RfidProtocolList;
+						rfidCapabilityQueryResponse.AntennaCount = msgRfidCapabilityQuery.ReceivedMessage.AntennaCount;
+						rfidCapabilityQueryResponse.FreqList = msgRfidCapabilityQuery.ReceivedMessage.FreqList;
+						rfidCapabilityQueryResponse.MaxPower = msgRfidCapabilityQuery.ReceivedMessage.MaxPower;
+						rfidCapabilityQueryResponse.MinPower = msgRfidCapabilityQuery.ReceivedMessage.MinPower;
+						rfidCapabilityQueryResponse.RfidProtocolList = msgRfidCapabilityQuery.ReceivedMessage.RfidProtocolList;
 						return rfidCapabilityQueryResponse;
 					}
 				}
@@ -1982,9 +1975,9 @@ namespace ReaderAPI.Protocol.GRP
 			errStr = "";
 			// Every GPO is attempted even after one fails. The result is false if any failed, and
 			// errStr holds the last error.
-			foreach (byte current in gpoLevel.Keys)
+			foreach (byte port in gpoLevel.Keys)
 			{
-				Gate_GpoConfig gpoMsg = new Gate_GpoConfig(current, gpoLevel[current]);
+				Gate_GpoConfig gpoMsg = new Gate_GpoConfig(port, gpoLevel[port]);
 				if (!this.Send(gpoMsg))
 				{
 					result = false;
@@ -2020,7 +2013,7 @@ namespace ReaderAPI.Protocol.GRP
 				{
 					if (triggerQuery.StatusCode == MsgStatusCode.Success)
 					{
-						return triggerQuery.ReceivedMessage.Gate_GpoTriggerParam;
+						return triggerQuery.ReceivedMessage.Gate_GpiTriggerParam;
 					}
 					errStr = triggerQuery.ErrInfo;
 				}
@@ -2037,8 +2030,7 @@ namespace ReaderAPI.Protocol.GRP
 			bool result = true;
 			errStr = "";
 			Gate_TriggerFrameConfig frameMsg = new Gate_TriggerFrameConfig(param);
-			bool failed = !this.Send(frameMsg);
-			if (failed)
+			if (!this.Send(frameMsg))
 			{
 				errStr = frameMsg.ErrInfo;
 				result = false;
@@ -2051,8 +2043,7 @@ namespace ReaderAPI.Protocol.GRP
 			errStr = "";
 			Gate_TriggerFrameParameter result = null;
 			Gate_TriggerFrameQuery frameQuery = new Gate_TriggerFrameQuery(protocol);
-			bool sent = this.Send(frameQuery);
-			if (sent)
+			if (this.Send(frameQuery))
 			{
 				result = frameQuery.ReceivedMessage.Gate_TriggerFrameParam;
 			}
@@ -2139,34 +2130,34 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.SubProtocolVer == ProtocolVersion.GXP)
 			{
-				ScanTagParameter scanTagParameter2 = new ScanTagParameter();
-				scanTagParameter2.Antenna = param.Antenna;
-				scanTagParameter2.IsLoop = false;
-				scanTagParameter2.SelectTagParameter = param.SelectTagParameter;
+				ScanTagParameter scanTagParameter = new ScanTagParameter();
+				scanTagParameter.Antenna = param.Antenna;
+				scanTagParameter.IsLoop = false;
+				scanTagParameter.SelectTagParameter = param.SelectTagParameter;
 				switch (param.MemoryBank)
 				{
 				case MemoryBank.TIDMemory:
-					scanTagParameter2.TidParameter = new byte[2];
-					scanTagParameter2.TidParameter[1] = param.MemoryBankLen;
+					scanTagParameter.TidParameter = new byte[2];
+					scanTagParameter.TidParameter[1] = param.MemoryBankLen;
 					break;
 				case MemoryBank.UserMemory:
-					scanTagParameter2.UserDataParameter = new byte[3];
-					scanTagParameter2.UserDataParameter[0] = (byte)(param.MemoryBankPtr >> 8);
-					scanTagParameter2.UserDataParameter[1] = (byte)(param.MemoryBankPtr & 255);
-					scanTagParameter2.UserDataParameter[2] = param.MemoryBankLen;
+					scanTagParameter.UserDataParameter = new byte[3];
+					scanTagParameter.UserDataParameter[0] = (byte)(param.MemoryBankPtr >> 8);
+					scanTagParameter.UserDataParameter[1] = (byte)(param.MemoryBankPtr & 255);
+					scanTagParameter.UserDataParameter[2] = param.MemoryBankLen;
 					break;
 				}
-				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter2);
+				ReaderAPI.Protocol.GXP.MsgTagInventory inventoryMsg = new ReaderAPI.Protocol.GXP.MsgTagInventory(scanTagParameter);
 				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, inventoryMsg);
-				ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo singleTagInventoryInfo2 = new ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo();
-				singleTagInventoryInfo2.ev = new AutoResetEvent(false);
+				ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo singleTagInventoryInfo = new ReaderAPI.Protocol.GXP.Reader.SingleTagInventoryInfo();
+				singleTagInventoryInfo.ev = new AutoResetEvent(false);
 				this.Send(passMsg);
-				if (singleTagInventoryInfo2.ev.WaitOne(1000, true))
+				if (singleTagInventoryInfo.ev.WaitOne(1000, true))
 				{
-					rxdTagData = singleTagInventoryInfo2.TagData;
-					singleTagInventoryInfo2.ev = null;
+					rxdTagData = singleTagInventoryInfo.TagData;
+					singleTagInventoryInfo.ev = null;
 					Thread.Sleep(200);
-					singleTagInventoryInfo2 = null;
+					singleTagInventoryInfo = null;
 				}
 				else
 				{
@@ -2210,7 +2201,7 @@ namespace ReaderAPI.Protocol.GRP
 							byte endIndex = (byte)((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.EndFreqIndex - 7);
 							// An end index below the start makes endIndex - startIndex + 1 zero or
 							// negative. Negative values throw when the array is allocated.
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2223,7 +2214,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.ETSI;
 							byte startIndex = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.StartFreqIndex;
 							byte endIndex = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.EndFreqIndex;
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2238,7 +2229,7 @@ namespace ReaderAPI.Protocol.GRP
 							// [0, 1, 2]. Band 2 indices pass unchanged.
 							byte startIndex = (byte)((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.StartFreqIndex - 43);
 							byte endIndex = (byte)((passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.LRP.FrequencyQuery).ReceivedMessage.EndFreqIndex - 43);
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2288,14 +2279,14 @@ namespace ReaderAPI.Protocol.GRP
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				FrequencyArea frequencyArea2 = FrequencyArea.FCC;
+				FrequencyArea frequencyArea = FrequencyArea.FCC;
 				ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery bandQuery = new ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery();
 				Gate_PassingMessages bandPassMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, bandQuery);
 				if (this.Send(bandPassMsg))
 				{
 					if (bandPassMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery)
 					{
-						frequencyArea2 = (bandPassMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery).ReceivedMessage.FrequencyBand;
+						frequencyArea = (bandPassMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgFrequencyBandQuery).ReceivedMessage.FrequencyBand;
 					}
 				}
 				ReaderAPI.Protocol.GXP.MsgFrequencyQuery frequencyQuery = new ReaderAPI.Protocol.GXP.MsgFrequencyQuery();
@@ -2305,7 +2296,7 @@ namespace ReaderAPI.Protocol.GRP
 					if (freqPassMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgFrequencyQuery)
 					{
 						frequencyParameter = (freqPassMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgFrequencyQuery).ReceivedMessage.FrequencyParam;
-						frequencyParameter.FrequencyBand = frequencyArea2;
+						frequencyParameter.FrequencyBand = frequencyArea;
 					}
 				}
 				else
@@ -2336,7 +2327,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.FCC;
 							byte startIndex = (byte)(frequencyQuery.ReceivedMessage.StartFreqIndex - 7);
 							byte endIndex = (byte)(frequencyQuery.ReceivedMessage.EndFreqIndex - 7);
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2351,7 +2342,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.ETSI;
 							byte startIndex = frequencyQuery.ReceivedMessage.StartFreqIndex;
 							byte endIndex = (byte)frequencyQuery.ReceivedMessage.EndFreqIndex;
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2366,7 +2357,7 @@ namespace ReaderAPI.Protocol.GRP
 							frequencyParameter.FrequencyBand = FrequencyArea.CN1;
 							byte startIndex = (byte)(frequencyQuery.ReceivedMessage.StartFreqIndex - 43);
 							byte endIndex = (byte)(frequencyQuery.ReceivedMessage.EndFreqIndex - 43);
-							frequencyParameter.FrequencyList = new byte[(int)(endIndex - startIndex + 1)];
+							frequencyParameter.FrequencyList = new byte[endIndex - startIndex + 1];
 							int count = 0;
 							for (byte freq = startIndex; freq <= endIndex; freq += 1)
 							{
@@ -2739,17 +2730,14 @@ namespace ReaderAPI.Protocol.GRP
 			errStr = "";
 			bool result = false;
 			Gate_CtrbUpdataApp upgradeMsg = new Gate_CtrbUpdataApp(package);
-			bool sent = this.Send(upgradeMsg);
-			if (sent)
+			if (this.Send(upgradeMsg))
 			{
-				bool isSuccessded = upgradeMsg.ReceivedMessage.IsSuccessded;
-				if (isSuccessded)
+				if (upgradeMsg.ReceivedMessage.IsSucceeded)
 				{
 					// Success needs both the success flag and a serial number equal to the
 					// package's. When the flag is set but the serial differs, false is returned
 					// with an empty errStr.
-					bool serialMatches = package.SerialNumber == upgradeMsg.ReceivedMessage.SerialNumber;
-					if (serialMatches)
+					if (package.SerialNumber == upgradeMsg.ReceivedMessage.SerialNumber)
 					{
 						result = true;
 					}
@@ -2776,18 +2764,18 @@ namespace ReaderAPI.Protocol.GRP
 				ReaderAPI.Protocol.CRP.MsgBasebandUpgrade upgradeMsg = new ReaderAPI.Protocol.CRP.MsgBasebandUpgrade(package);
 				upgradeMsg.Timeout = 1000;
 				upgradeMsg.IsReturn = true;
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, upgradeMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, upgradeMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgBasebandUpgrade)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgBasebandUpgrade)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							success = false;
 						}
 					}
@@ -2798,51 +2786,51 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					success = false;
 				}
 				return success;
 			}
 			if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				bool success2 = true;
+				bool success = true;
 				errStr = "";
 				ReaderAPI.Protocol.GXP.MsgBasebandUpgrade upgradeMsg = new ReaderAPI.Protocol.GXP.MsgBasebandUpgrade(package);
 				upgradeMsg.Timeout = 1000;
 				upgradeMsg.IsReturn = true;
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, upgradeMsg);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, upgradeMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgBasebandUpgrade)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgBasebandUpgrade)
 					{
-						if (gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
-							success2 = true;
+							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
-							success2 = false;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
+							success = false;
 						}
 					}
 					else
 					{
-						success2 = false;
+						success = false;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
-					success2 = false;
+					errStr = passMsg.ErrInfo;
+					success = false;
 				}
-				return success2;
+				return success;
 			}
 			return false;
 		}
 
 		public RS485Parameter GetRS485Parameter(out string errStr)
 		{
-			RS485Parameter rS485Parameter = new RS485Parameter();
+			RS485Parameter rs485Param = new RS485Parameter();
 			ReaderAddressQuery addressQuery = new ReaderAddressQuery();
 			errStr = "";
 			addressQuery.address = 255;
@@ -2850,8 +2838,8 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				if (addressQuery.StatusCode == MsgStatusCode.Success)
 				{
-					rS485Parameter.Address = addressQuery.ReceivedMessage.Address;
-					return rS485Parameter;
+					rs485Param.Address = addressQuery.ReceivedMessage.Address;
+					return rs485Param;
 				}
 			}
 			errStr = addressQuery.ErrInfo;
@@ -2927,18 +2915,18 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				bool success = true;
 				ReaderAPI.Protocol.CRP.MsgTagReportParamConfig reportMsg = new ReaderAPI.Protocol.CRP.MsgTagReportParamConfig(repeatTime, rssi);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamConfig)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							success = false;
 						}
 					}
@@ -2949,55 +2937,55 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					success = false;
 				}
 				result = success;
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				bool success2 = true;
+				bool success = true;
 				ReaderAPI.Protocol.GXP.MsgTagReportParamConfig reportMsg = new ReaderAPI.Protocol.GXP.MsgTagReportParamConfig(repeatTime, rssi);
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportMsg);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamConfig)
 					{
-						if (gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
-							success2 = true;
+							success = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
-							success2 = false;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
+							success = false;
 						}
 					}
 					else
 					{
-						success2 = false;
+						success = false;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
-					success2 = false;
+					errStr = passMsg.ErrInfo;
+					success = false;
 				}
-				result = success2;
+				result = success;
 			}
 			else if (this.subprotocolver == ProtocolVersion.GRP)
 			{
-				bool success3 = true;
+				bool success = true;
 				FilterParameter filterParameter = new FilterParameter();
 				filterParameter.interval = repeatTime;
 				filterParameter.rssi = rssi;
 				CMD_EPCFilterConfig filterMsg = new CMD_EPCFilterConfig(filterParameter);
 				if (!this.Send(filterMsg))
 				{
-					success3 = false;
+					success = false;
 					errStr = filterMsg.ErrInfo;
 				}
-				result = success3;
+				result = success;
 			}
 			else
 			{
@@ -3015,43 +3003,43 @@ namespace ReaderAPI.Protocol.GRP
 			{
 				TagReportParameter tagReportParameter = new TagReportParameter();
 				ReaderAPI.Protocol.CRP.MsgTagReportParamQuery reportQuery = new ReaderAPI.Protocol.CRP.MsgTagReportParamQuery();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportQuery);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, reportQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamQuery)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgTagReportParamQuery)
 					{
-						tagReportParameter.repeatTime = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
-						tagReportParameter.rssi = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.rssi;
+						tagReportParameter.repeatTime = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
+						tagReportParameter.rssi = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgTagReportParamQuery).ReceivedMessage.rssi;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
 				result = tagReportParameter;
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				TagReportParameter tagReportParameter2 = new TagReportParameter();
+				TagReportParameter tagReportParameter = new TagReportParameter();
 				ReaderAPI.Protocol.GXP.MsgTagReportParamQuery reportQuery = new ReaderAPI.Protocol.GXP.MsgTagReportParamQuery();
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportQuery);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, reportQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamQuery)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgTagReportParamQuery)
 					{
-						tagReportParameter2.repeatTime = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
-						tagReportParameter2.rssi = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.rssi;
+						tagReportParameter.repeatTime = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.repeatTime;
+						tagReportParameter.rssi = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgTagReportParamQuery).ReceivedMessage.rssi;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
-				result = tagReportParameter2;
+				result = tagReportParameter;
 			}
 			else if (this.subprotocolver == ProtocolVersion.GRP)
 			{
-				TagReportParameter tagReportParameter3 = new TagReportParameter();
+				TagReportParameter tagReportParameter = new TagReportParameter();
 				CMD_EPCFilterQuery filterQuery = new CMD_EPCFilterQuery();
 				if (this.Send(filterQuery))
 				{
@@ -3059,9 +3047,9 @@ namespace ReaderAPI.Protocol.GRP
 					{
 						// Filter RSSI and interval are narrowed to byte and ushort. A failure
 						// while reading the reply returns null.
-						tagReportParameter3.rssi = (byte)filterQuery.ReceivedMessage.FilterRSSI;
-						tagReportParameter3.repeatTime = (ushort)filterQuery.ReceivedMessage.FilterInterval;
-						return tagReportParameter3;
+						tagReportParameter.rssi = (byte)filterQuery.ReceivedMessage.FilterRSSI;
+						tagReportParameter.repeatTime = (ushort)filterQuery.ReceivedMessage.FilterInterval;
+						return tagReportParameter;
 					}
 					catch (Exception)
 					{
@@ -3091,18 +3079,18 @@ namespace ReaderAPI.Protocol.GRP
 				dictionary.Add(EpcBasebandParam.Session, param.Session);
 				dictionary.Add(EpcBasebandParam.Flag, param.Target);
 				ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig basebandMsg = new ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig(dictionary);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, basebandMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, basebandMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgEpcBasebandParameterConfig)
 					{
-						if (gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							result = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							result = false;
 						}
 					}
@@ -3113,28 +3101,28 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					result = false;
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
-				Dictionary<EpcBasebandParam, byte> dictionary2 = new Dictionary<EpcBasebandParam, byte>();
-				dictionary2.Add(EpcBasebandParam.Session, param.Session);
-				dictionary2.Add(EpcBasebandParam.Flag, param.Target);
-				ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig basebandMsg = new ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig(dictionary2);
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, basebandMsg);
-				if (this.Send(gate_PassingMessages2))
+				Dictionary<EpcBasebandParam, byte> dictionary = new Dictionary<EpcBasebandParam, byte>();
+				dictionary.Add(EpcBasebandParam.Session, param.Session);
+				dictionary.Add(EpcBasebandParam.Flag, param.Target);
+				ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig basebandMsg = new ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig(dictionary);
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, basebandMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgEpcBasebandParameterConfig)
 					{
-						if (gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+						if (passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 						{
 							result = true;
 						}
 						else
 						{
-							errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
+							errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 							result = false;
 						}
 					}
@@ -3145,7 +3133,7 @@ namespace ReaderAPI.Protocol.GRP
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
+					errStr = passMsg.ErrInfo;
 					result = false;
 				}
 			}
@@ -3199,32 +3187,32 @@ namespace ReaderAPI.Protocol.GRP
 			if (this.subprotocolver == ProtocolVersion.CRP)
 			{
 				ReaderAPI.Protocol.CRP.MsgCarrierWave carrierMsg = new ReaderAPI.Protocol.CRP.MsgCarrierWave(ant, freq);
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, carrierMsg);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, carrierMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgCarrierWave && (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgCarrierWave).ReceivedMessage.Result == 0)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgCarrierWave && (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgCarrierWave).ReceivedMessage.Result == 0)
 					{
 						result = true;
 					}
 					else
 					{
-						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
 				ReaderAPI.Protocol.GXP.MsgCarrierWave carrierMsg = new ReaderAPI.Protocol.GXP.MsgCarrierWave(ant, freq);
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, carrierMsg);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, carrierMsg);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgCarrierWave && (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgCarrierWave).ReceivedMessage.Result == 0)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgCarrierWave && (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgCarrierWave).ReceivedMessage.Result == 0)
 					{
 						result = true;
 					}
 					else
 					{
-						errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 			}
@@ -3248,48 +3236,48 @@ namespace ReaderAPI.Protocol.GRP
 
 		public SWRParameter GetSWRParameter(uint ant, byte freq, out string errStr)
 		{
-			SWRParameter sWRParameter = new SWRParameter();
+			SWRParameter swrParam = new SWRParameter();
 			errStr = "";
 			if (this.subprotocolver == ProtocolVersion.CRP)
 			{
 				ReaderAPI.Protocol.CRP.MsgSWRQuery swrQuery = new ReaderAPI.Protocol.CRP.MsgSWRQuery();
-				Gate_PassingMessages gate_PassingMessages = new Gate_PassingMessages(ProtocolVersion.CRP, 1, swrQuery);
-				if (this.Send(gate_PassingMessages))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.CRP, 1, swrQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgSWRQuery && gate_PassingMessages.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						sWRParameter.Forward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Forward;
-						sWRParameter.Backward = (gate_PassingMessages.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.BackWord;
+						swrParam.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Forward;
+						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.BackWord;
 					}
 					else
 					{
-						errStr = gate_PassingMessages.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GXP)
 			{
 				ReaderAPI.Protocol.GXP.MsgSWRQuery swrQuery = new ReaderAPI.Protocol.GXP.MsgSWRQuery();
-				Gate_PassingMessages gate_PassingMessages2 = new Gate_PassingMessages(ProtocolVersion.GXP, 1, swrQuery);
-				if (this.Send(gate_PassingMessages2))
+				Gate_PassingMessages passMsg = new Gate_PassingMessages(ProtocolVersion.GXP, 1, swrQuery);
+				if (this.Send(passMsg))
 				{
-					if (gate_PassingMessages2.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && gate_PassingMessages2.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
+					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
-						sWRParameter.Forward = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
-						sWRParameter.Backward = (gate_PassingMessages2.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
+						swrParam.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
+						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
 					}
 					else
 					{
-						errStr = gate_PassingMessages2.ReceivedMessage.SubMessage.ErrInfo;
+						errStr = passMsg.ReceivedMessage.SubMessage.ErrInfo;
 					}
 				}
 				else
 				{
-					errStr = gate_PassingMessages2.ErrInfo;
+					errStr = passMsg.ErrInfo;
 				}
 			}
 			else if (this.subprotocolver == ProtocolVersion.GRP)
@@ -3299,18 +3287,18 @@ namespace ReaderAPI.Protocol.GRP
 				swrQuery.Timeout = 2000;
 				if (this.Send(swrQuery) && swrQuery.StatusCode == MsgStatusCode.Success)
 				{
-					sWRParameter.Forward = swrQuery.ReceivedMessage.Forward;
-					sWRParameter.Backward = swrQuery.ReceivedMessage.BackWord;
-					sWRParameter.CalcType = swrQuery.ReceivedMessage.CalcType;
-					switch (sWRParameter.CalcType)
+					swrParam.Forward = swrQuery.ReceivedMessage.Forward;
+					swrParam.Backward = swrQuery.ReceivedMessage.BackWord;
+					swrParam.CalcType = swrQuery.ReceivedMessage.CalcType;
+					switch (swrParam.CalcType)
 					{
 					case 1:
 					{
 						// Calc type 1: return loss = (F - B) / 4.4, reflection = 10^(-RL/20), SWR
 						// = (1 + r)/(1 - r). F - B = 88 gives RL 20, r 0.1, SWR about 1.22.
-						sWRParameter.ReturnLoss = (sWRParameter.Forward - sWRParameter.Backward) / 4.4;
-						double reflection = Math.Pow(10.0, sWRParameter.ReturnLoss / -20.0);
-						sWRParameter.SWR = (1.0 + reflection) / (1.0 - reflection);
+						swrParam.ReturnLoss = (swrParam.Forward - swrParam.Backward) / 4.4;
+						double reflection = Math.Pow(10.0, swrParam.ReturnLoss / -20.0);
+						swrParam.SWR = (1.0 + reflection) / (1.0 - reflection);
 						break;
 					}
 					case 2:
@@ -3318,24 +3306,24 @@ namespace ReaderAPI.Protocol.GRP
 						// Calc type 2 derives reflection from both readings, then SWR from it, and
 						// return loss from SWR as 20·log10((S + 1)/(S - 1)). A reflection of 1 or
 						// more makes the SWR infinite or negative.
-						double reflection = Math.Pow(10.0, 0.8 + 0.01183 * (sWRParameter.Backward - 1.26923 * sWRParameter.Forward));
-						sWRParameter.SWR = (1.0 + reflection) / (1.0 - reflection);
-						sWRParameter.ReturnLoss = 20.0 * Math.Log10((sWRParameter.SWR + 1.0) / (sWRParameter.SWR - 1.0));
+						double reflection = Math.Pow(10.0, 0.8 + 0.01183 * (swrParam.Backward - 1.26923 * swrParam.Forward));
+						swrParam.SWR = (1.0 + reflection) / (1.0 - reflection);
+						swrParam.ReturnLoss = 20.0 * Math.Log10((swrParam.SWR + 1.0) / (swrParam.SWR - 1.0));
 						break;
 					}
 					case 3:
 					{
 						// Calc type 3 treats Forward as the return loss in dB. Forward 20 gives
 						// ratio 10 and SWR 11/9, about 1.22. Forward 0 divides by zero.
-						double ratio = Math.Pow(10.0, sWRParameter.Forward / 20.0);
-						sWRParameter.SWR = (ratio + 1.0) / (ratio - 1.0);
-						sWRParameter.ReturnLoss = sWRParameter.Forward;
+						double ratio = Math.Pow(10.0, swrParam.Forward / 20.0);
+						swrParam.SWR = (ratio + 1.0) / (ratio - 1.0);
+						swrParam.ReturnLoss = swrParam.Forward;
 						break;
 					}
 					}
 				}
 			}
-			return sWRParameter;
+			return swrParam;
 		}
 
 		public bool SetReaderPortNum(byte portnum, out string errStr)
@@ -3359,7 +3347,7 @@ namespace ReaderAPI.Protocol.GRP
 			return result;
 		}
 
-		#region 不支持或补齐的IReader成员
+		#region 不支持的IReader成员
 
 		public bool SwitchModuleGroup(byte group, out string errStr)
 		{

@@ -1468,7 +1468,7 @@ namespace ReaderAPI.Protocol.CRP
         }
         #endregion
 
-        #region 不支持或补齐的IReader成员
+        #region 其他IReader成员
 
         /// <summary>
         /// 查询固件版本: 读写器信息查询的应答带版本号 (Version)

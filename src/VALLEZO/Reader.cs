@@ -919,7 +919,7 @@ namespace ReaderAPI.Protocol.VALLEZO
             public volatile int readCount = 0;
         }
 
-        #region 不支持或补齐的IReader成员
+        #region 其他IReader成员
 
         /// <summary>
         /// 查询固件 (软件) 版本

@@ -39,7 +39,7 @@ namespace ReaderAPI.Protocol.GRP
                         bufMode = new Gate_BufModeInfo();
                         // Only 1 counts as enabled. Every other value, including 2, reads as
                         // disabled.
-                        bufMode.IsEnable = buff[1] == 1 ? true : false;
+                        bufMode.IsEnable = buff[1] == 1;
                         // The count is big-endian at indices 2 and 3. For example, 0x01 0x2C gives
                         // 300.
                         bufMode.OffLineDataCount = Convert.ToUInt16((buff[2] << 8) + buff[3]);

@@ -96,7 +96,7 @@ namespace ReaderAPI.Protocol.GRP
                     // succeeded.
                     if (buff.Length >= 6)
                     {
-                        result =( buff[5] == 0x00)?true:false;
+                        result = buff[5] == 0x00;
                     }
 
                     return result;

@@ -108,7 +108,7 @@ namespace ReaderAPI.Protocol.GRP
                     {
                         if (buff[1] == 1)
                         {
-                            result = buff[3] == 0 ? false : true;
+                            result = buff[3] != 0;
                         }
                     }
 

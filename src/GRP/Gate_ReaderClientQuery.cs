@@ -40,12 +40,12 @@ namespace ReaderAPI.Protocol.GRP
                     if (buff.Length == 2)
                     {
                         param = new Gate_ReaderClientParameter();
-                        param.IsEnable = buff[1] == 1 ? true : false;
+                        param.IsEnable = buff[1] == 1;
                     }
                     else if (buff.Length >= 8)
                     {
                         param = new Gate_ReaderClientParameter();
-                        param.IsEnable = buff[1] == 1 ? true : false;
+                        param.IsEnable = buff[1] == 1;
                         param.IP = buff[2].ToString() + "."
                                                         + buff[3].ToString() + "."
                                                         + buff[4].ToString() + "."

@@ -54,42 +54,42 @@ namespace ReaderAPI.Protocol.GRP
                         {
                             // Only the byte value 1 counts as triggered; any other value,
                             // including 0xFF, reads as false.
-                            result.Add(1, buff[0] == 1 ? true : false);
+                            result.Add(1, buff[0] == 1);
                         }
 
                         if (buff.Length >= 2)
                         {
-                            result.Add(2, buff[1] == 1 ? true : false);
+                            result.Add(2, buff[1] == 1);
                         }
 
                         if (buff.Length >= 3)
                         {
-                            result.Add(3, buff[2] == 1 ? true : false);
+                            result.Add(3, buff[2] == 1);
                         }
 
                         if (buff.Length >= 4)
                         {
-                            result.Add(4, buff[3] == 1 ? true : false);
+                            result.Add(4, buff[3] == 1);
                         }
 
                         if (buff.Length >= 5)
                         {
-                            result.Add(5, buff[4] == 1 ? true : false);
+                            result.Add(5, buff[4] == 1);
                         }
 
                         if (buff.Length >= 6)
                         {
-                            result.Add(6, buff[5] == 1 ? true : false);
+                            result.Add(6, buff[5] == 1);
                         }
 
                         if (buff.Length >= 7)
                         {
-                            result.Add(7, buff[6] == 1 ? true : false);
+                            result.Add(7, buff[6] == 1);
                         }
 
                         if (buff.Length >= 8)
                         {
-                            result.Add(8, buff[7] == 1 ? true : false);
+                            result.Add(8, buff[7] == 1);
                         }
                     }
 

@@ -45,7 +45,7 @@ namespace ReaderAPI.Protocol.GRP
                     {
                         result = new Gate_TriggerRxdDataStateParameter();
                         result.Channel = buff[0];
-                        result.IsStart = (buff[1] == 0 ? true : false);
+                        result.IsStart = buff[1] == 0;
                     }
 
                     return result;

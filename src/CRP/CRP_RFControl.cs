@@ -37,7 +37,7 @@ namespace ReaderAPI.Protocol.CRP
             {
                 get { return buff[0]; }
             }
-            public ushort BackWord
+            public ushort Backward
             {
                 get { return buff[1]; }
             }

@@ -1414,7 +1414,7 @@ namespace ReaderAPI.Protocol.CRP
                 if (msg.StatusCode == MsgStatusCode.Success)
                 {
                     swr.Forward = msg.ReceivedMessage.Forward;
-                    swr.Backward = msg.ReceivedMessage.BackWord;
+                    swr.Backward = msg.ReceivedMessage.Backward;
                 }
                 else
                 {

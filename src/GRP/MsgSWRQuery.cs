@@ -29,7 +29,7 @@ namespace ReaderAPI.Protocol.GRP
                 }
             }
             //反向功率
-            public ushort BackWord
+            public ushort Backward
             {
                 get
                 {

@@ -3247,7 +3247,7 @@ namespace ReaderAPI.Protocol.GRP
 					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.CRP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
 						swrParam.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Forward;
-						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.BackWord;
+						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.CRP.MsgSWRQuery).ReceivedMessage.Backward;
 					}
 					else
 					{
@@ -3268,7 +3268,7 @@ namespace ReaderAPI.Protocol.GRP
 					if (passMsg.ReceivedMessage.SubMessage is ReaderAPI.Protocol.GXP.MsgSWRQuery && passMsg.ReceivedMessage.SubMessage.StatusCode == MsgStatusCode.Success)
 					{
 						swrParam.Forward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Forward;
-						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.BackWord;
+						swrParam.Backward = (passMsg.ReceivedMessage.SubMessage as ReaderAPI.Protocol.GXP.MsgSWRQuery).ReceivedMessage.Backward;
 					}
 					else
 					{
@@ -3288,7 +3288,7 @@ namespace ReaderAPI.Protocol.GRP
 				if (this.Send(swrQuery) && swrQuery.StatusCode == MsgStatusCode.Success)
 				{
 					swrParam.Forward = swrQuery.ReceivedMessage.Forward;
-					swrParam.Backward = swrQuery.ReceivedMessage.BackWord;
+					swrParam.Backward = swrQuery.ReceivedMessage.Backward;
 					swrParam.CalcType = swrQuery.ReceivedMessage.CalcType;
 					switch (swrParam.CalcType)
 					{

@@ -46,7 +46,7 @@ namespace ReaderAPI.Protocol.GXP
             /// <summary>
             /// Second reply byte; a reply shorter than 2 bytes throws.
             /// </summary>
-            public ushort BackWord
+            public ushort Backward
             {
                 get
                 {

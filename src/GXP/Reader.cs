@@ -1140,7 +1140,7 @@ namespace ReaderAPI.Protocol.GXP
                 if (msg.StatusCode == MsgStatusCode.Success)
                 {
                     swr.Forward = msg.ReceivedMessage.Forward;
-                    swr.Backward = msg.ReceivedMessage.BackWord;
+                    swr.Backward = msg.ReceivedMessage.Backward;
                 }
                 else
                 {
